@@ -1,0 +1,12 @@
+using System.Runtime.CompilerServices;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// An 8-byte opaque block; its layout belongs to native code.
+/// </summary>
+[StructLayout(LayoutKind.Sequential, CharSet = CharSet.None, Size = 8)]
+[NativeCppClass]
+internal struct ICLRRuntimeHost
+{
+    private long storage;
+}

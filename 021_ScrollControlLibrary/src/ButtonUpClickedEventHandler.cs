@@ -1,0 +1,10 @@
+using System;
+
+namespace ScrollControlLibrary{
+
+/// <summary>
+/// The click on the up button carries plain EventArgs, with no cursor position.
+/// </summary>
+public delegate void ButtonUpClickedEventHandler(object sender, EventArgs e);
+
+}

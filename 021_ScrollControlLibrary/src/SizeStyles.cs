@@ -1,0 +1,11 @@
+namespace ScrollControlLibrary{
+
+    /// <summary>
+    /// Background is 0 and so is the default; the order sets the stored numbers.
+    /// </summary>
+    public enum SizeStyles{
+        Background,
+        Control,
+        Manual
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+
+namespace ThreadingTools
+{
+    public interface IDispatcherWorker : IDisposable, ISupportWatchDog
+    {
+        /// <summary>
+        /// Cleared after any command completes, even if others are still queued.
+        /// </summary>
+        bool IsBusy { get; }
+
+        bool IsStarted { get; }
+
+        event Action<IDispatcherWorker> EvStart;
+
+        event Action<IDispatcherWorker> EvStop;
+
+        event Action<IDispatcherWorker, Exception, ICommand> EvError;
+
+        void Stop();
+
+        void Start();
+
+        /// <summary>
+        /// Enqueues and returns; the command runs later on the worker thread.
+        /// </summary>
+        void Proceed(ICommand command);
+    }
+}
