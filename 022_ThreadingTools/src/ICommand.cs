@@ -5,9 +5,15 @@ namespace ThreadingTools
     /// </summary>
     public interface ICommand
     {
+        /// <summary>
+        /// Member name is kept as spelled.
+        /// </summary>
         int SequenceNumer { get; }
+
         string GetName();
+
         void Proceed();
+
         void Drop();
     }
 

@@ -6,7 +6,7 @@ using System.Diagnostics;
 namespace ThreadingTools
 {
     [GeneratedCode("Microsoft.VisualStudio.Editors.SettingsDesigner.SettingsSingleFileGenerator", "10.0.0.0")]
-    internal sealed class Settings : ApplicationSettingsBase
+    public sealed class Settings : ApplicationSettingsBase
     {
         private static Settings defaultInstance = (Settings)Synchronized(new Settings());
 

@@ -1,30 +1,53 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Threading;
+using LogLib;
 
 namespace ThreadingTools
 {
     /// <summary>
-    /// Runs one command at a time on a dedicated thread woken by an auto-reset event; it holds no
-    /// queue of its own.
+    /// Runs queued commands one at a time on a single dedicated thread, in the order they were
+    /// posted; Start and Stop bracket the thread's life.
     /// </summary>
     public class WaitEventDispatcherWorker : IDispatcherWorker
     {
-        private static readonly log4net.ILog Logger = LogLib.Logger.GetLogger(typeof(WaitEventDispatcherWorker));
-
-        private ICommand _task;
-        private readonly EventWaitHandle _ev;
         private readonly Thread _thread;
-        private readonly ManualResetEvent _wait;
-        private volatile bool disposed;
+        private EventWaitHandle _started;
+        /// <summary>
+        /// Auto-reset, so one Set wakes the loop once; the inner loop then drains every queued
+        /// command, so several posts coalesce into one wake-up.
+        /// </summary>
+        private EventWaitHandle _commandPosted;
+        /// <summary>
+        /// Set true on every post and false after each command, so with several queued it may read
+        /// false while work remains.
+        /// </summary>
         private volatile bool _isBusy;
+
+        private readonly Queue<ICommand> _commandQueue;
 
         public event Action<IDispatcherWorker> EvStart;
         public event Action<IDispatcherWorker> EvStop;
         public event Action<IDispatcherWorker, Exception, ICommand> EvError;
 
-        public string Name
+        public WaitEventDispatcherWorker(string name)
         {
-            get { return _thread.Name; }
+            _thread = new Thread(ThreadProc) { Name = name };
+            _commandQueue = new Queue<ICommand>();
+        }
+
+        public WaitEventDispatcherWorker(string name, int stackSize)
+        {
+            _thread = new Thread(ThreadProc, stackSize) { Name = name };
+            _commandQueue = new Queue<ICommand>();
+        }
+
+        public bool IsStarted
+        {
+            // Started state is tied to the handles existing: Start creates them and Stop nulls
+            // them after the thread has joined.
+            get { return _started != null; }
         }
 
         public bool IsBusy
@@ -32,81 +55,146 @@ namespace ThreadingTools
             get { return _isBusy; }
         }
 
-        public DateTime WatchdogTime { get; private set; }
-
-        public WaitEventDispatcherWorker(string name, int stackSize)
+        public void Stop()
         {
-            _wait = new ManualResetEvent(false);
-            _ev = new EventWaitHandle(false, EventResetMode.AutoReset);
-            _thread = new Thread(ThreadProc, stackSize) { Name = name };
+            if (!IsStarted)
+            {
+                return;
+            }
+            Logger.DebugFormat("Stopping Workthread {0}", _thread.Name);
+            // Pending commands are discarded rather than run, so the exit command is the next one
+            // the thread sees.
+            lock (_commandQueue)
+            {
+                _commandQueue.Clear();
+            }
+            Proceed(new ExitCommmand());
+            // Waits for the current command to finish; called from the worker thread itself this
+            // would never return.
+            _thread.Join();
+            _started.Dispose();
+            _started = null;
+            _commandPosted.Dispose();
+            _commandPosted = null;
+            Logger.DebugFormat("Workthread stopped {0}", _thread.Name);
         }
 
-        public WaitEventDispatcherWorker(string name)
+        public void Start()
         {
-            _wait = new ManualResetEvent(false);
-            _ev = new EventWaitHandle(false, EventResetMode.AutoReset);
-            _thread = new Thread(ThreadProc) { Name = name };
-        }
-
-        /// <summary>
-        /// Only one command slot exists, so callers must hand over a command only while the worker
-        /// is idle or it overwrites the one not yet taken.
-        /// </summary>
-        public void Proceed(ICommand command)
-        {
-            _isBusy = true;
-            _task = command;
-            // Auto-reset, so one Set wakes the thread for one command; several Sets before it
-            // wakes still give one run.
-            _ev.Set();
+            if (IsStarted)
+            {
+                return;
+            }
+            Logger.DebugFormat("Starting Workthread {0}", _thread.Name);
+            _started = new EventWaitHandle(false, EventResetMode.ManualReset);
+            _commandPosted = new EventWaitHandle(false, EventResetMode.AutoReset);
+            _thread.Start();
+            // Blocks until the thread is running, so Stop right after Start finds it alive.
+            _started.WaitOne();
+            Logger.DebugFormat("Workthread started {0}", _thread.Name);
         }
 
         private void ThreadProc(object obj)
         {
             Logger.DebugFormat("Workthread {0} ThreadProc begin", _thread.Name);
-            try
+            _started.Set();
+            Logger.DebugFormat("Workthread {0} Run", _thread.Name);
+
+            var stopping = false;
+            while (!stopping)
             {
-                // Signals Start that the thread is running before it first waits for work.
-                _wait.Set();
+                // Refreshed at least once a second while idle; a command longer than the watchdog
+                // period with no heartbeat in between gets the process killed.
+                UpdateWatchdog();
+                // The one-second timeout exists only to keep the heartbeat fresh.
+                if (_commandPosted.WaitOne(1000) == false)
+                {
+                    continue;
+                }
                 while (true)
                 {
-                    _ev.WaitOne();
-                    // The watchdog time is updated on wake-up and after each command, not while
-                    // waiting or running.
-                    UpdateWatchdog();
-                    // Checked after every wake-up, so Stop's Set ends the loop instead of running
-                    // a command.
-                    if (disposed)
+                    ICommand command;
+                    lock (_commandQueue)
                     {
-                        Logger.DebugFormat("Workthread {0} Exiting", _thread.Name);
+                        if (_commandQueue.Count == 0)
+                        {
+                            break;
+                        }
+                        command = _commandQueue.Dequeue();
+                    }
+                    // Null commands are skipped silently, raising no events.
+                    if (command == null)
+                    {
+                        continue;
+                    }
+                    // The exit marker stops the loop; anything still queued behind it is left
+                    // unrun.
+                    if (command is ExitCommmand)
+                    {
+                        Logger.DebugFormat("Workthread {0} stop requested", _thread.Name);
+                        stopping = true;
                         break;
                     }
-                    Logger.DebugFormat("Workthread {0} command proceeding {1}", _thread.Name, _task);
-                    try
-                    {
-                        RaiseStart();
-                        _task.Proceed();
-                        Logger.DebugFormat("Workthread {0} command proceeding done", _thread.Name);
-                        UpdateWatchdog();
-                        // Cleared before EvStop so a handler that hands this worker another
-                        // command sees it idle.
-                        _isBusy = false;
-                        RaiseStop();
-                    }
-                    catch (Exception ex)
-                    {
-                        Logger.Error(string.Format("Workthread {0} command proceeding error {1}", _thread.Name, _task), ex);
-                        UpdateWatchdog();
-                        // Cleared before EvError for the same reason: the error handler may give
-                        // this worker the next command.
-                        _isBusy = false;
-                        RaiseError(ex, _task);
-                    }
+                    ProceedCommandInThread(command);
                 }
+            }
+            Logger.DebugFormat("Workthread {0} ThreadProc done", _thread.Name);
+        }
+
+        public void Proceed(ICommand command)
+        {
+            Logger.DebugFormat("Workthread {0} command sheduling {1}", _thread.Name, command);
+            // Set before enqueueing so a caller never sees idle for a command it has just posted.
+            _isBusy = true;
+            lock (_commandQueue)
+            {
+                _commandQueue.Enqueue(command);
+            }
+            // Throws if the worker was never started, because the handle is still null.
+            _commandPosted.Set();
+        }
+
+        /// <summary>
+        /// Any exception from the command or from an EvStart/EvStop handler is logged and reported
+        /// through EvError; one reaching EvError itself escapes and ends the thread.
+        /// </summary>
+        private void ProceedCommandInThread(ICommand command)
+        {
+            try
+            {
+                Logger.DebugFormat("Workthread {0} command proceeding {1}", _thread.Name, command);
+                RaiseStart();
+                command.Proceed();
+                Logger.DebugFormat("Workthread {0} command proceeding done", _thread.Name);
+                // Heartbeat after each command, so a steady run of short commands keeps the worker
+                // alive.
+                UpdateWatchdog();
+                RaiseStop();
+            }
+            catch (Exception e)
+            {
+                Logger.Error(string.Format("Workthread {0} command proceeding error {1}", _thread.Name, command), e);
+                UpdateWatchdog();
+                RaiseError(e, command);
             }
             finally
             {
-                Logger.DebugFormat("Workthread {0} ThreadProc done", _thread.Name);
+                _isBusy = false;
+            }
+        }
+
+        /// <summary>
+        /// Private marker type, so only Stop can post it.
+        /// </summary>
+        private class ExitCommmand : SequencedCommand
+        {
+            public override string GetName()
+            {
+                return "WaitEventDispatcherWorker.ExitCommand";
+            }
+
+            public override void Proceed()
+            {
             }
         }
 
@@ -115,32 +203,31 @@ namespace ThreadingTools
             WatchdogTime = DateTime.Now;
         }
 
-        /// <summary>
-        /// Blocks until the thread has started; the thread can be started only once, so this worker
-        /// cannot restart.
-        /// </summary>
-        public void Start()
+        private void RaiseStart()
         {
-            Logger.DebugFormat("Starting Workthread {0}", _thread.Name);
-            disposed = false;
-            _thread.Start();
-            _wait.WaitOne();
-            Logger.DebugFormat("Workthread started {0}", _thread.Name);
+            var handler = EvStart;
+            if (handler != null)
+            {
+                handler(this);
+            }
         }
 
-        /// <summary>
-        /// Sets the flag before waking the thread so the loop sees it and exits; the handles are
-        /// closed only after Join.
-        /// </summary>
-        public void Stop()
+        private void RaiseStop()
         {
-            Logger.DebugFormat("Stopping Workthread {0}", _thread.Name);
-            disposed = true;
-            _ev.Set();
-            _thread.Join();
-            _ev.Close();
-            _wait.Close();
-            Logger.DebugFormat("Workthread stopped {0}", _thread.Name);
+            var handler = EvStop;
+            if (handler != null)
+            {
+                handler(this);
+            }
+        }
+
+        private void RaiseError(Exception ex, ICommand command)
+        {
+            var handler = EvError;
+            if (handler != null)
+            {
+                handler(this, ex, command);
+            }
         }
 
         public void Dispose()
@@ -148,25 +235,13 @@ namespace ThreadingTools
             Stop();
         }
 
-        private void RaiseStart()
+        public string Name
         {
-            var ev = EvStart;
-            if (ev != null)
-                ev(this);
+            get { return _thread.Name; }
         }
 
-        private void RaiseStop()
-        {
-            var ev = EvStop;
-            if (ev != null)
-                ev(this);
-        }
-
-        private void RaiseError(Exception ex, ICommand command)
-        {
-            var ev = EvError;
-            if (ev != null)
-                ev(this, ex, command);
-        }
+        public DateTime WatchdogTime { get; private set; }
+        
+        private static readonly log4net.ILog Logger = LogLib.Logger.GetLogger("AbstractServer");
     }
 }
