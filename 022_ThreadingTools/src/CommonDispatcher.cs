@@ -66,7 +66,7 @@ namespace ThreadingTools
         #endregion
 
         #region [.queue.]
-        private readonly Queue<ICommand> _queue;
+        protected readonly Queue<ICommand> _queue;
         private volatile int _queueSize;
         #endregion
 
@@ -166,14 +166,16 @@ namespace ThreadingTools
             
             Logger.DebugFormat("{0} dispatching command {1}", Name, command);
 
-            if (DispatchInternal(command))
-            {
-                Logger.DebugFormat("{0} dispatched command {1}", Name, command);
-                return true;
-            }
-
+            // Handing over and queueing happen under the queue lock, so a worker that finishes in
+            // between can't miss the queued command and let a later one overtake it.
             lock (_queue)
             {
+                if (DispatchInternal(command))
+                {
+                    Logger.DebugFormat("{0} dispatched command {1}", Name, command);
+                    return true;
+                }
+
                 // With MaxQueueSize 10 and 10 queued, the new command is dropped instead of
                 // enqueued.
                 if (MaxQueueSize != -1 && _queueSize >= MaxQueueSize)

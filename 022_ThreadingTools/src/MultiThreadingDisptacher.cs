@@ -140,12 +140,13 @@ namespace ThreadingTools
         }
 
         /// <summary>
-        /// Dequeue and requeue happen under the free list lock, so a Dispatch cannot find the queue
-        /// empty and all workers busy at the same moment.
+        /// Dequeue and requeue happen under the queue lock that Dispatch holds, then the free list
+        /// lock, so a Dispatch cannot find the queue empty and all workers busy at the same moment.
         /// </summary>
         private void worker_OnStop(IDispatcherWorker worker)
         {
             ICommand command;
+            lock (_queue)
             lock (_freeWorkers)
             {
                 command = TryDequeueCommand();

@@ -68,14 +68,14 @@ namespace ThreadingTools
         #endregion
 
         /// <summary>
-        /// Hands the command over only while the worker reports idle; otherwise the base class
-        /// queues it.
+        /// Hands the command over only while the worker reports idle and nothing waits before it;
+        /// otherwise the base class queues it.
         /// </summary>
         protected override bool DispatchInternal(ICommand command)
         {
             lock (_worker)
             {
-                if (!_worker.IsBusy)
+                if (!_worker.IsBusy && _queue.Count == 0)
                 {
                     _worker.Proceed(command);
                     return true;
@@ -108,11 +108,16 @@ namespace ThreadingTools
         /// </summary>
         private void worker_OnStop(IDispatcherWorker worker)
         {
-            var command = TryDequeueCommand();
-
-            if (command != null)
+            // Under the queue lock that Dispatch holds, so no command can be handed over between
+            // this dequeue and its hand-over.
+            lock (_queue)
             {
-                worker.Proceed(command);
+                var command = TryDequeueCommand();
+
+                if (command != null)
+                {
+                    worker.Proceed(command);
+                }
             }
         }
     }

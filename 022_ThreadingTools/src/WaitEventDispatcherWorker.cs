@@ -169,17 +169,17 @@ namespace ThreadingTools
                 // Heartbeat after each command, so a steady run of short commands keeps the worker
                 // alive.
                 UpdateWatchdog();
+                // Cleared before EvStop so a handler that hands this worker another command sees
+                // it idle.
+                _isBusy = false;
                 RaiseStop();
             }
             catch (Exception e)
             {
                 Logger.Error(string.Format("Workthread {0} command proceeding error {1}", _thread.Name, command), e);
                 UpdateWatchdog();
-                RaiseError(e, command);
-            }
-            finally
-            {
                 _isBusy = false;
+                RaiseError(e, command);
             }
         }
 

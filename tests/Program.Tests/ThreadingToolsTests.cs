@@ -13,14 +13,14 @@ public class ThreadingToolsTests
     {
         var seen = new List<string>();
         using (var dispatcher = new SingleThreadingDispatcher("Ordered"))
-        using (var done = new CountdownEvent(20))
+        using (var done = new CountdownEvent(200))
         {
             dispatcher.Start();
-            for (int i = 0; i < 20; i++)
+            for (int i = 0; i < 200; i++)
                 Assert.True(dispatcher.Dispatch(n => { lock (seen) seen.Add(n + " " + Thread.CurrentThread.Name); done.Signal(); }, i));
             Assert.True(done.Wait(5000));
         }
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < 200; i++)
             Assert.Equal(i + " Ordered WorkThread", seen[i]);
     }
 
