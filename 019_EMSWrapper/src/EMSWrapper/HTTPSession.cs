@@ -206,7 +206,7 @@ namespace EMSWrapper
                 // Without the file, proxy values from an earlier read stay in the statics and are
                 // still used.
                 textFromFile = "";
-                EMSWrapper.Logger.Fatal("Failed to read proxy settings from: {0}",proxy_config_path);
+                Logger.Fatal("Failed to read proxy settings from: {0}",proxy_config_path);
             }
 
             

@@ -1,0 +1,31 @@
+using System.IO;
+using Microsoft.Deployment.WindowsInstaller;
+using SetupUtilNet.Cmd;
+using Xunit;
+
+public class SetupUtilNetCmdTests
+{
+    [Fact]
+    public void CopyFileCopiesIntoTheDestinationFolder()
+    {
+        var source = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+        var destination = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        File.WriteAllText(source, "данные");
+        try
+        {
+            var session = new Session();
+            session["CustomActionData"] = "PATHTOFILE=" + source + ";DESTINATION=" + destination;
+            Assert.Equal(ActionResult.Success, CustomActions.CopyFile(session));
+            Assert.Equal("данные", File.ReadAllText(Path.Combine(destination, Path.GetFileName(source))));
+
+            // a missing destination folder is reported, not thrown
+            session["CustomActionData"] = "PATHTOFILE=" + source + ";DESTINATION=" + Path.Combine(destination, "нет");
+            Assert.Equal(ActionResult.Failure, CustomActions.CopyFile(session));
+        }
+        finally
+        {
+            File.Delete(source);
+            Directory.Delete(destination, true);
+        }
+    }
+}
