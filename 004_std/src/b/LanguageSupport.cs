@@ -7,7 +7,7 @@ namespace b
     /// </summary>
     [StructLayout(LayoutKind.Sequential, CharSet = CharSet.None, Size = 8)]
     [NativeCppClass]
-    internal struct LanguageSupport
+    public struct LanguageSupport
     {
         private long storage;
     }
