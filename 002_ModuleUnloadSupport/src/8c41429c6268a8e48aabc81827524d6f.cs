@@ -242,7 +242,7 @@ internal struct HDC__
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 4), NativeCppClass]
-internal struct HINSTANCE__
+public struct HINSTANCE__
 {
     private int storage;
 }
@@ -301,7 +301,7 @@ internal struct _Dconst
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass]
-internal struct _EXCEPTION_POINTERS
+public struct _EXCEPTION_POINTERS
 {
     private long storage;
 }

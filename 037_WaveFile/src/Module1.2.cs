@@ -8,6 +8,7 @@ using System.Runtime.Versioning;
 using System.Security;
 using System.Threading;
 using b;
+using ModuleUnloadSupport;
 
 internal partial class Module1
 {

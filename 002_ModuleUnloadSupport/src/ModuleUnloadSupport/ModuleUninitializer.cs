@@ -11,12 +11,12 @@ namespace ModuleUnloadSupport
     /// <summary>
     /// A stack, so handlers run last-added first when the domain unloads or the process exits.
     /// </summary>
-    internal class ModuleUninitializer: Stack
+    public class ModuleUninitializer: Stack
     {
         private static object @lock;
 
         [SecuritySafeCritical]
-        internal void AddHandler(EventHandler handler)
+        public void AddHandler(EventHandler handler)
         {
             bool flag = false;
             try
@@ -91,7 +91,7 @@ namespace ModuleUnloadSupport
             }
         }
 
-        internal static ModuleUninitializer _ModuleUninitializer;
+        public static ModuleUninitializer _ModuleUninitializer;
     }
     /// <summary>
     /// Serializable together with the protected constructor lets the exception cross app domain
