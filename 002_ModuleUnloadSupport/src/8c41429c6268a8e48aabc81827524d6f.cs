@@ -307,7 +307,7 @@ public struct _EXCEPTION_POINTERS
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 16), NativeCppClass, UnsafeValueType]
-internal struct _GUID
+public struct _GUID
 {
     private int storage;
 }
@@ -399,7 +399,7 @@ internal struct _s__RTTICompleteObjectLocator2
 }
 
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 28)]
-internal struct _s__ThrowInfo
+public struct _s__ThrowInfo
 {
     private int storage;
 }

@@ -5,6 +5,7 @@ using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
 using System.Security;
 using System.Threading;
+using std;
 
 internal partial class Module1
 {
@@ -45,350 +46,350 @@ internal partial class Module1
     [System.Security.SecurityCritical, ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success), SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* EncodePointer(void* Ptr);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "JournalSetFlags", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void JournalSetFlags(JOURNAL* p0, uint p1, [MarshalAs(UnmanagedType.U1)] bool p2);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "__CxxUnregisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __CxxUnregisterExceptionObject(void* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "__CxxQueryExceptionSize", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxQueryExceptionSize();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "__CxxDetectRethrow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxDetectRethrow(void* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxRegisterExceptionObject(void* p0, void* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "__CxxExceptionFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxExceptionFilter(void* p0, void* p1, int p2, void* p3);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "JournalOpen", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe JOURNAL* JournalOpen(JOURNAL* p0, sbyte* p1, int p2, int p3, [MarshalAs(UnmanagedType.U1)] bool p4);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("msvcrt.dll", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void delete(void* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("msvcrt.dll", EntryPoint = "malloc", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* @new(uint p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("MSVCP100.dll", EntryPoint = "?_Orphan_all@_Container_base0@std@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void ContainerBaseDestroy(std._Container_base0* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("MSVCP100.dll", EntryPoint = "?_Decref@facet@locale@std@@QAEPAV123@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void LocaleFacetRelease(std.locale.facet* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void FreeNarrowBuffer(sbyte* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreAssignDouble", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreAssignDouble(PCORE* p0, double p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreCompareDouble", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreCompareDouble(PCORE* p0, double p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreSetInt", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreSetInt(PCORE* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTestInt", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTestInt(PCORE* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreCheckInt", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreCheckInt(PCORE* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreApplyInt", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreApplyInt(PCORE* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreIsReady", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreIsReady(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreSetFlag", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreSetFlag(PCORE* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreReadIntPtr", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreReadIntPtr(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreReadIntPtrAlt", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreReadIntPtrAlt(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreReadDoublePtr", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreReadDoublePtr(PCORE* p0, double* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreWriteDoublePtr", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreWriteDoublePtr(PCORE* p0, double* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreQueryIntPtr", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreQueryIntPtr(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreFetchIntPtr", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreFetchIntPtr(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreLoadIntPtr", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreLoadIntPtr(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreAssignString", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreAssignString(PCORE* p0, NativeString* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreGetIntPtr", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreGetIntPtr(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreGetIntPtrAlt", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreGetIntPtrAlt(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreGetIntPtrExtra", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreGetIntPtrExtra(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreIsEmpty", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreIsEmpty(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTryIntPtr", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTryIntPtr(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreReset", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void PcoreReset(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTryPair", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTryPair(PCORE* p0, int* p1, int* p2);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTryIndex", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTryIndex(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTryOffset", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTryOffset(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTryLength", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTryLength(PCORE* p0, int* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTryAdvance", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTryAdvance(PCORE* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTrySeek", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTrySeek(PCORE* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTryRange", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTryRange(PCORE* p0, int p1, int p2);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTryRemove", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTryRemove(PCORE* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTryReplace", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTryReplace(PCORE* p0, int p1, int p2);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreAssignFlags", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void PcoreAssignFlags(PCORE* p0, int p1, [MarshalAs(UnmanagedType.U1)] bool p2, [MarshalAs(UnmanagedType.U1)] bool p3, int p4, int p5);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreInsertRange", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreInsertRange(PCORE* p0, NativeByteBuffer* p1, int p2, int p3);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreClearAll", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreClearAll(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreTruncate", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreTruncate(PCORE* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreRingOn", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool PcoreCheckState(PCORE* p0);
+    internal static extern unsafe bool PcoreRing(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreRing", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
-    internal static extern unsafe bool PcoreCheckState(PCORE* p0, [MarshalAs(UnmanagedType.U1)] bool p1, int p2, int p3);
+    internal static extern unsafe bool PcoreRing(PCORE* p0, [MarshalAs(UnmanagedType.U1)] bool p1, int p2, int p3);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreFlush", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreFlush(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreCommit", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreCommit(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreRollback", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreRollback(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreIsOpen", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreIsOpen(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreAttach", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreAttach(PCORE* p0, NativeFileList* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreSetNotify", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void PcoreSetNotify(PCORE* p0, PCORE_NOTIFY* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreAdvanceNode", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe PCORE* PcoreAdvanceNode(PCORE* p0, int p1, short p2);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreDispose", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void PcoreDispose(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreIsDisposed", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     [return: MarshalAs(UnmanagedType.U1)]
     internal static extern unsafe bool PcoreIsDisposed(PCORE* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("PCORE.dll", EntryPoint = "PcoreFreeName", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void PcoreFreeName(sbyte* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "??0exception@std@@QAE@ABV01@@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe std.exception* ExceptionConstruct(std.exception* p0, std.exception* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "_CxxThrowException", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void _CxxThrowException(void* p0, _s__ThrowInfo* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("MSVCP100.dll", EntryPoint = "??1_Lockit@std@@QAE@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void LockitRelease(std._Lockit* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("MSVCP100.dll", EntryPoint = "??0_Lockit@std@@QAE@H@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe std._Lockit* LockitAcquire(std._Lockit* p0, int p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void NativeFreeCookie(void* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("msvcrt.dll", EntryPoint = "memmove", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* memmove(void* p0, void* p1, uint p2);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCP100.dll", EntryPoint = "?__ExceptionPtrCopy@@YAXPAXPBX@Z", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __ExceptionPtrCopy(void* p0, void* p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "??1exception@std@@UAE@XZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void ExceptionDestroy(std.exception* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "??0exception@std@@QAE@ABQBD@Z", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe std.exception* ExceptionConstruct(std.exception* p0, sbyte** p1);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [System.Runtime.InteropServices.DllImport("winmm.dll", EntryPoint = "waveOutGetDevCapsW", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe uint waveOutGetDevCapsW(uint p0, tagWAVEOUTCAPSW* p1, uint p2);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [System.Runtime.InteropServices.DllImport("winmm.dll", EntryPoint = "waveOutGetNumDevs", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern uint waveOutGetNumDevs();
 
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* _getFiberPtrId();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "_amsg_exit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void _amsg_exit(int p0);
 
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig), SuppressUnmanagedCodeSecurity]
     internal static extern void __security_init_cookie();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
+    [System.Runtime.InteropServices.DllImport("kernel32.dll", EntryPoint = "Sleep", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void Sleep(uint p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "_cexit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void _cexit();
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "__FrameUnwindFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* p0);
 
-    [System.Runtime.InteropServices.DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
+    [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "?terminate@@YAXXZ", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern void terminate();
 
@@ -523,7 +524,7 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void* EventsDestroyAndFree(PlayerEvents* self, uint flags)
     {
-        qj(self);
+        PlayerEventsDestruct(self);
         if ((flags & 1u) != 0u)
         {
             delete(self);
@@ -2935,29 +2936,31 @@ internal partial class Module1
 
     /// <summary>
     /// Each setter keeps the delegate in a GC handle so it is not collected while native code holds
-    /// its function pointer. The handle sits at an offset n, and the raw pointer at n + 4.
+    /// its function pointer. The handle sits at an offset n, and the raw pointer one pointer later
+    /// (n and n + 4 on x86; offsets are counted in pointers so that the table also holds 64-bit
+    /// pointers).
     /// </summary>
     internal static unsafe void PlayerEventsSetOpenFile(PlayerEvents* self, OpenFileCallbackDelegate callDelegate)
     {
         // The handle must be assigned before the pointer is published. Otherwise the delegate
         // could be collected, and the stored pointer would then call into freed memory.
-        GcHandleAssign((GcHandleRefNative*)((nint)self + 4), callDelegate);
+        GcHandleAssign((GcHandleRefNative*)((nint)self + 1 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 8) = (int)value.ToPointer();
+        *(void**)((nint)self + 2 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetCloseFile(PlayerEvents* self, CloseFileCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefClose*)((nint)self + 12), callDelegate);
+        GcHandleAssign((GcHandleRefClose*)((nint)self + 3 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 16) = (int)value.ToPointer();
+        *(void**)((nint)self + 4 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetState(PlayerEvents* self, StateCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefState*)((nint)self + 28), callDelegate);
+        GcHandleAssign((GcHandleRefState*)((nint)self + 7 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 32) = (int)value.ToPointer();
+        *(void**)((nint)self + 8 * sizeof(void*)) = value.ToPointer();
     }
 
     /// <summary>
@@ -2966,135 +2969,135 @@ internal partial class Module1
     /// </summary>
     internal static unsafe void PlayerEventsSetMonitoring(PlayerEvents* self, MonitoringCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefMonitor*)((nint)self + 20), callDelegate);
+        GcHandleAssign((GcHandleRefMonitor*)((nint)self + 5 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 24) = (int)value.ToPointer();
+        *(void**)((nint)self + 6 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetFileSize(PlayerEvents* self, FileSizeCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefFileSize*)((nint)self + 36), callDelegate);
+        GcHandleAssign((GcHandleRefFileSize*)((nint)self + 9 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 40) = (int)value.ToPointer();
+        *(void**)((nint)self + 10 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetPosition(PlayerEvents* self, PositionCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefPosition*)((nint)self + 44), callDelegate);
+        GcHandleAssign((GcHandleRefPosition*)((nint)self + 11 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 48) = (int)value.ToPointer();
+        *(void**)((nint)self + 12 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetVolume(PlayerEvents* self, VolumeCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefVolume*)((nint)self + 52), callDelegate);
+        GcHandleAssign((GcHandleRefVolume*)((nint)self + 13 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 56) = (int)value.ToPointer();
+        *(void**)((nint)self + 14 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetRing(PlayerEvents* self, RingCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefRing*)((nint)self + 60), callDelegate);
+        GcHandleAssign((GcHandleRefRing*)((nint)self + 15 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 64) = (int)value.ToPointer();
+        *(void**)((nint)self + 16 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetBeginGroupConfig(PlayerEvents* self, BeginGroupConfigCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefBeginGroup*)((nint)self + 68), callDelegate);
+        GcHandleAssign((GcHandleRefBeginGroup*)((nint)self + 17 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 72) = (int)value.ToPointer();
+        *(void**)((nint)self + 18 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetEndGroupConfig(PlayerEvents* self, EndGroupConfigCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefEndGroup*)((nint)self + 76), callDelegate);
+        GcHandleAssign((GcHandleRefEndGroup*)((nint)self + 19 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 80) = (int)value.ToPointer();
+        *(void**)((nint)self + 20 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetRingSize(PlayerEvents* self, RingSizeCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefRingSize*)((nint)self + 84), callDelegate);
+        GcHandleAssign((GcHandleRefRingSize*)((nint)self + 21 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 88) = (int)value.ToPointer();
+        *(void**)((nint)self + 22 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetGainBalance(PlayerEvents* self, GainBalanceCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefGainBalance*)((nint)self + 92), callDelegate);
+        GcHandleAssign((GcHandleRefGainBalance*)((nint)self + 23 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 96) = (int)value.ToPointer();
+        *(void**)((nint)self + 24 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetObject(PlayerEvents* self, ObjectCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefObject*)((nint)self + 100), callDelegate);
+        GcHandleAssign((GcHandleRefObject*)((nint)self + 25 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 104) = (int)value.ToPointer();
+        *(void**)((nint)self + 26 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetChannelsCount(PlayerEvents* self, ChannelsCountCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefChannels*)((nint)self + 108), callDelegate);
+        GcHandleAssign((GcHandleRefChannels*)((nint)self + 27 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 112) = (int)value.ToPointer();
+        *(void**)((nint)self + 28 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetChannelState(PlayerEvents* self, ChannelStateCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefChannelState*)((nint)self + 116), callDelegate);
+        GcHandleAssign((GcHandleRefChannelState*)((nint)self + 29 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 120) = (int)value.ToPointer();
+        *(void**)((nint)self + 30 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetLevelIndicator(PlayerEvents* self, LevelIndicatorCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefLevel*)((nint)self + 124), callDelegate);
+        GcHandleAssign((GcHandleRefLevel*)((nint)self + 31 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 128) = (int)value.ToPointer();
+        *(void**)((nint)self + 32 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetAgc(PlayerEvents* self, AgcCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefAgc*)((nint)self + 132), callDelegate);
+        GcHandleAssign((GcHandleRefAgc*)((nint)self + 33 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 136) = (int)value.ToPointer();
+        *(void**)((nint)self + 34 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetSpeechSearch(PlayerEvents* self, SpeechSearchCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefSpeechSearch*)((nint)self + 140), callDelegate);
+        GcHandleAssign((GcHandleRefSpeechSearch*)((nint)self + 35 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 144) = (int)value.ToPointer();
+        *(void**)((nint)self + 36 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetStretcher(PlayerEvents* self, StretcherCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefStretcher*)((nint)self + 148), callDelegate);
+        GcHandleAssign((GcHandleRefStretcher*)((nint)self + 37 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 152) = (int)value.ToPointer();
+        *(void**)((nint)self + 38 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetDenoiser(PlayerEvents* self, DenoiserCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefDenoiser*)((nint)self + 156), callDelegate);
+        GcHandleAssign((GcHandleRefDenoiser*)((nint)self + 39 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 160) = (int)value.ToPointer();
+        *(void**)((nint)self + 40 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetHLFilter(PlayerEvents* self, HLFilterCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefHLFilter*)((nint)self + 164), callDelegate);
+        GcHandleAssign((GcHandleRefHLFilter*)((nint)self + 41 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 168) = (int)value.ToPointer();
+        *(void**)((nint)self + 42 * sizeof(void*)) = value.ToPointer();
     }
 
     internal static unsafe void PlayerEventsSetEndOfFile(PlayerEvents* self, EndOfFileCallbackDelegate callDelegate)
     {
-        GcHandleAssign((GcHandleRefEndOfFile*)((nint)self + 172), callDelegate);
+        GcHandleAssign((GcHandleRefEndOfFile*)((nint)self + 43 * sizeof(void*)), callDelegate);
         IntPtr value = Marshal.GetFunctionPointerForDelegate(callDelegate);
-        *(int*)((nint)self + 176) = (int)value.ToPointer();
+        *(void**)((nint)self + 44 * sizeof(void*)) = value.ToPointer();
     }
 
     /// <summary>
@@ -3407,7 +3410,7 @@ internal partial class Module1
 
     internal static void RegisterUninitializer(EventHandler handler)
     {
-        b.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
+        ModuleUnloadSupport.ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
     }
 
     [SecuritySafeCritical]

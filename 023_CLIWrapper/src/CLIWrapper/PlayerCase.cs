@@ -27,7 +27,7 @@ namespace CLIWrapper
         {
             // The native allocation size must match what PlayerEventsConstruct expects for a
             // PlayerEvents. If the sizes differ, the constructor writes past the block.
-            PlayerEvents* mem = (PlayerEvents*)Module1.@new(180u);
+            PlayerEvents* mem = (PlayerEvents*)Module1.@new((uint)(45 * sizeof(void*)));
             // Both branches set success, including the one that stores a null pointer. So the
             // finally block frees memory only when something between the allocation and the
             // assignment throws.
@@ -399,11 +399,19 @@ namespace CLIWrapper
         #endregion
 
         /// <summary>
-        /// This property is write-only. The engine reports the current balance through
-        /// OnGainBalance.
+        /// The engine also reports the current balance through OnGainBalance.
         /// </summary>
         public unsafe Int32 Balance
         {
+            get
+            {
+                int value = 0;
+                if (!Module1.PcoreReadIntPtr(m_Pcore, &value))
+                {
+                    LogHelper.Warn("PlayerCase::GetBalance: Can't get balance");
+                }
+                return value;
+            }
             set
             {
                 if (!Module1.PcoreSetFlag(m_Pcore, value))
@@ -423,6 +431,15 @@ namespace CLIWrapper
 
         public unsafe Int32 CurrentPos
         {
+            get
+            {
+                int value = 0;
+                if (!Module1.PcoreQueryIntPtr(m_Pcore, &value))
+                {
+                    LogHelper.Warn("PlayerCase::GetCurrentPos: Can't get pos");
+                }
+                return value;
+            }
             set
             {
                 // The position is applied only when the engine reports ready. When it is not
@@ -489,6 +506,15 @@ namespace CLIWrapper
 
         public unsafe Int32 RingSize
         {
+            get
+            {
+                int value = 0;
+                if (!Module1.PcoreLoadIntPtr(m_Pcore, &value))
+                {
+                    LogHelper.Warn("PlayerCase::GetRingSize: Can't get ring size");
+                }
+                return value;
+            }
             set
             {
                 if (!Module1.PcoreSetInt(m_Pcore, value))

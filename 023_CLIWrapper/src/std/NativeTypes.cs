@@ -44,7 +44,7 @@ namespace std
 			// are never passed to delete.
 			if ( *(uint*)( (byte*)target + CapacityOffset ) > InlineCapacity )
 			{
-				Module1.delete( *(int*)target );
+				Module1.delete( (void*)*(int*)target );
 			}
 			*(uint*)( (byte*)target + CapacityOffset ) = InlineCapacity;
 			*(int*)( (byte*)target + SizeOffset ) = 0;

@@ -1,0 +1,121 @@
+using System;
+using System.Runtime.InteropServices;
+
+/// <summary>
+/// The start-up state of this module that Module1's CRT code reads and writes. No initializers
+/// are compiled into the module, and nothing adds to its exit lists.
+/// </summary>
+internal partial class Module1
+{
+    /// <summary>
+    /// uint.MaxValue: the module was not loaded through DllMain, nor through the vcclrit entry.
+    /// </summary>
+    internal static uint __native_dllmain_reason = uint.MaxValue;
+
+    internal static uint __native_vcclrit_reason = uint.MaxValue;
+
+    internal static __enative_startup_state __native_startup_state;
+
+    /// <summary>
+    /// Per-domain start-up done, exit callback registered, per-process start-up done, and the
+    /// native runtime started by this domain.
+    /// </summary>
+    internal static bool og, oh, oi, ot;
+
+    /// <summary>
+    /// Domains whose start-up has run.
+    /// </summary>
+    internal static int oj;
+
+    /// <summary>
+    /// The module's exit list: its capacity, and its begin and end, encoded.
+    /// </summary>
+    internal static uint ox;
+
+    internal static unsafe delegate*<void>* oy, oz;
+
+    /// <summary>
+    /// Whether per-domain and per-process initializers are present.
+    /// </summary>
+    internal static bool aec()
+    {
+        return false;
+    }
+
+    internal static bool aed()
+    {
+        return false;
+    }
+
+    /// <summary>
+    /// Initializes the default domain: there are no initializers to run.
+    /// </summary>
+    internal static void aeg()
+    {
+    }
+
+    /// <summary>
+    /// The start-up steps: the default domain, then the unload handler.
+    /// </summary>
+    internal static unsafe void aeu(b.LanguageSupport* self)
+    {
+        ThrowDefaultAppDomainLoadFailure(self);
+        RegisterUnloadEventsOrThrow(self);
+    }
+
+    /// <summary>
+    /// Process-wide clean-up when the last domain leaves: there is no native state to release.
+    /// </summary>
+    internal static void aex()
+    {
+    }
+
+    /// <summary>
+    /// The lock object of the exit lists, kept through a GC handle in ValueHandle.
+    /// </summary>
+    internal static unsafe void afk(object value)
+    {
+        ValueHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+    }
+
+    internal static unsafe object afl()
+    {
+        return ValueHandle == null ? null : GCHandle.FromIntPtr(new IntPtr(ValueHandle)).Target;
+    }
+
+    internal static unsafe void afm()
+    {
+        GCHandle.FromIntPtr(new IntPtr(ValueHandle)).Free();
+        ValueHandle = null;
+    }
+
+    internal static unsafe void _app_exit_callback()
+    {
+        RunExitList(__onexitbegin_app_domain, __onexitend_app_domain);
+    }
+
+    internal static unsafe void _exit_callback()
+    {
+        RunExitList(oy, oz);
+    }
+
+    /// <summary>
+    /// Calls the functions of an encoded exit list (4-byte entries, as _atexit_helper writes
+    /// them), the last added first.
+    /// </summary>
+    private static unsafe void RunExitList(delegate*<void>* begin, delegate*<void>* end)
+    {
+        if (begin == null)
+        {
+            return;
+        }
+        int* first = (int*)DecodePointer(begin);
+        for (int* entry = (int*)DecodePointer(end) - 1; entry >= first; entry--)
+        {
+            if (*entry != 0)
+            {
+                ((delegate*<void>)DecodePointer((void*)*entry))();
+            }
+        }
+    }
+}
