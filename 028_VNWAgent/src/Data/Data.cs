@@ -16,14 +16,16 @@ namespace VNWAgent.Data
     public enum TtsType
     {
         None,
-        TTS
+        TTS,
+        eServerSpeechSynthesis = TTS
     }
 
     public enum AsrType
     {
         None,
         IVR,
-        LVSR
+        LVSR,
+        eServerSpeechRecognition = LVSR
     }
 
     /// <summary>
@@ -94,7 +96,8 @@ namespace VNWAgent.Data
     {
         Undefined,
         Realtime,
-        NoRealtime
+        NoRealtime,
+        eModeStreaming = Realtime
     }
 
 }

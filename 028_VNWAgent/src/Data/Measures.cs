@@ -7,6 +7,7 @@ namespace VNWAgent.Data
     {
         Undefined,
         Samples,
-        Ms
+        Ms,
+        eOn = Ms
     }
 }
