@@ -77,6 +77,11 @@ namespace RALMEFEN.SpeechRecognition
 		/// </summary>
 		private int m_nSuccessCount;
 		ASRGrammarError[] m_Errors;
+
+		public ASRRecognException(string _message) : base(_message)
+		{
+		}
+
 		public void GetErrors(out ASRGrammarError[] _Errors)
 		{
 			_Errors = m_Errors;
