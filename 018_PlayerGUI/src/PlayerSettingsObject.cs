@@ -139,10 +139,10 @@ namespace PlayerGUI
             }
         }
 
-		PropertyGridUtils.BoolValues _VideoEnable = BoolValues.Yes;
+		PropertyGridUtils.BoolValues _VideoEnable = BoolValues.BoolEnable;
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoEnable", 10)]
 		[DisplayCategory("PlayerSettingsObjectCategoryVideo")]
-		[VideoSettings(true), DefaultValue(BoolValues.Yes)]
+		[VideoSettings(true), DefaultValue(BoolValues.BoolEnable)]
 		public PropertyGridUtils.BoolValues VideoEnable
         {
             get
@@ -159,11 +159,11 @@ namespace PlayerGUI
             }
         }
 
-		PropertyGridUtils.BoolValues _VideoAutoScaling = BoolValues.Yes;
+		PropertyGridUtils.BoolValues _VideoAutoScaling = BoolValues.BoolEnable;
 		[DisplayCategory("PlayerSettingsObjectCategoryVideo")]
 		[VideoSettings(true)]
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoAutoScaling", 11)]
-		[DefaultValue(BoolValues.Yes)]
+		[DefaultValue(BoolValues.BoolEnable)]
 		public PropertyGridUtils.BoolValues VideoAutoScaling
         {
             get
@@ -202,9 +202,9 @@ namespace PlayerGUI
             }
         }
 
-		PropertyGridUtils.BoolValues _VideoStreamEnable = BoolValues.Yes;
+		PropertyGridUtils.BoolValues _VideoStreamEnable = BoolValues.BoolEnable;
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoEnable", 13)]
-		[VideoSettings(true), DefaultValue(BoolValues.Yes)]
+		[VideoSettings(true), DefaultValue(BoolValues.BoolEnable)]
 		[DisplayCategory("PlayerSettingsObjectCategoryStreamVideo")]
 		public PropertyGridUtils.BoolValues VideoStreamEnable
         {
@@ -222,9 +222,9 @@ namespace PlayerGUI
             }
         }
 
-		PropertyGridUtils.BoolValues _VideoStreamAutoScaling = BoolValues.Yes;
+		PropertyGridUtils.BoolValues _VideoStreamAutoScaling = BoolValues.BoolEnable;
 		[VideoSettings(true), PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoAutoScaling", 14)]
-		[DefaultValue(BoolValues.Yes), DisplayCategory("PlayerSettingsObjectCategoryStreamVideo")]
+		[DefaultValue(BoolValues.BoolEnable), DisplayCategory("PlayerSettingsObjectCategoryStreamVideo")]
 		public PropertyGridUtils.BoolValues VideoStreamAutoScaling
         {
             get

@@ -1,5 +1,3 @@
-using Config;
-
 namespace UserProfile
 {
     public class ParamFilterWrapper

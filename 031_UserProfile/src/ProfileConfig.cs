@@ -411,7 +411,7 @@ namespace UserProfile
 		public void Load(UltraDockManager dm, string tag)
 		{
 			string key = GetKey(dm, tag);
-			Load(dm, key);
+			Load((object)dm, key);
 		}
 
 		/// <summary>
@@ -479,7 +479,7 @@ namespace UserProfile
 		public void Load(UltraToolbarsManager tm, string tag)
 		{
 			string key = GetKey(tm, tag);
-			Load(tm, key);
+			Load((object)tm, key);
 		}
 
 		public void Load(UltraTabControl tc)
