@@ -7,7 +7,7 @@ public class OscilloBuilderTests
     [Fact]
     public void ReducesEachChannelToPeaksAndHalvesWhenFull()
     {
-        var builder = new OscillogramBuilder();
+        var builder = new OscilloBuilder.OscillogramBuilder();
         builder.Init(2);
         var left = new short[BuildOscilloData.MaxReducedSamples * 2];
         var right = new short[left.Length];

@@ -259,15 +259,14 @@ namespace RALMEFEN.Utils
 			nSamplesPerSec = (UInt32)sampleRate;
 			if ( formatTag == 1 )
 			{
-				// Tag 1 is fixed to 16-bit; other tags are fixed to 8-bit. nBlockAlign ignores the
-				// channel count.
+				// Tag 1 is fixed to 16-bit; other tags are fixed to 8-bit.
 				nAvgBytesPerSec = (UInt32)( channelsCount * sampleRate * 2 );
-				nBlockAlign = 2; wBitsPerSample = 16;
+				nBlockAlign = (UInt16)( channelsCount * 2 ); wBitsPerSample = 16;
 			}
 			else
 			{
 				nAvgBytesPerSec = (UInt32)( channelsCount * sampleRate );
-				nBlockAlign = 1; wBitsPerSample = 8;
+				nBlockAlign = (UInt16)channelsCount; wBitsPerSample = 8;
 			}
 			cbSize = 0;
 		}

@@ -10,7 +10,6 @@ using System.Xml.Serialization;
 using Infragistics.Win.UltraWinToolTip;
 using OscillogramBuilder.OscilloBox.ScrollButton;
 using RALMEFEN.Utils;
-using RALMEFEN.Utils.Visual;
 using System.ComponentModel;
 using Delegates = OscillogramBuilder.Delegates;
 using System.IO;
