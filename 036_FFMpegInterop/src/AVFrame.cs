@@ -6,7 +6,7 @@ namespace FFMpegInterop
     /// <summary>
     /// An abstract class which stores references to unmanaged C++ AVFrame 
     /// </summary>
-	public abstract partial unsafe class AVFrame: IDisposable
+	public abstract unsafe partial class AVFrame: IDisposable
     {
         /// <summary>
         /// Size of the plane arrays and the bound of every per-plane loop below.
@@ -146,16 +146,15 @@ namespace FFMpegInterop
                 }
 
                 int i = 0;
-                // Raw byte offsets into the native frame: data pointers start at 2 ints (8 bytes)
-                // and line sizes at 10 ints (40 bytes).
-                int* linesize = (int*)((byte*)(pAVFrameU) + sizeof(int) * 10);
-                byte** pAVFrameData = (byte**)((byte*)(pAVFrameU) + sizeof(int) * 2);
+                // The plane pointers and line sizes of the native frame.
+                int* linesize = pAVFrameU->linesize;
+                byte** pAVFrameData = (byte**)&pAVFrameU->data;
                 do
                 {
                     // Null planes are skipped, leaving their native slots untouched.
                     if (_frameData[i] != null)
                     {
-                        BufferRef* ref_out = (BufferRef*)NativeMethods.AllocateMemory(4u);
+                        BufferRef* ref_out = (BufferRef*)NativeMethods.AllocateMemory((uint)sizeof(BufferRef));
                         try
                         {
                             if (ref_out != null)
@@ -176,7 +175,7 @@ namespace FFMpegInterop
                         NativeMethods.SetFrameBuffer(pAVFrameU, i, ref_out);
                         {
                             linesize[i] = _frameLinesizes[i];
-                            *pAVFrameData = NativeMethods.GetBufferData(ref_out);
+                            pAVFrameData[i] = NativeMethods.GetBufferData(ref_out);
                         }
                     }
                 }

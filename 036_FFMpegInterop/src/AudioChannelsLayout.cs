@@ -37,6 +37,8 @@ namespace FFMpegInterop
         /// <summary>
         /// Last entry, for layouts that none of the values above cover.
         /// </summary>
-        ch_layout_unsuported
+        ch_layout_unsuported,
+        av_channel_layout_mono = ch_layout_mono,
+        av_channel_layout_stereo = ch_layout_stereo,
     };
 }

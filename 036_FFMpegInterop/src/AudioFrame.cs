@@ -22,13 +22,18 @@ namespace FFMpegInterop
 
             return clone;
         }
+
+        internal override void TakeDetails(AVFrameU* pSrcNativeFrame)
+        {
+            _numberOfSamples = ((AudioFrameUnmanaged*)pSrcNativeFrame)->frame.nb_samples;
+        }
         /// <summary>
         /// The native frame stores only the sample count; planes and timestamps are set by
         /// AVFrame.Give.
         /// </summary>
         internal sealed override AVFrameU* BuildNativeFrame()
         {
-            AudioFrameUnmanaged* pMemory = (AudioFrameUnmanaged*)NativeMethods.AllocateMemory(168u);
+            AudioFrameUnmanaged* pMemory = (AudioFrameUnmanaged*)NativeMethods.AllocateMemory((uint)sizeof(AudioFrameUnmanaged));
             AudioFrameUnmanaged* pNativeFrame;
             try
             {

@@ -19,6 +19,8 @@ namespace FFMpegInterop
         sample_fmt_fltp,
         sample_fmt_dblp,
 
-        sample_fmt_nb
+        sample_fmt_nb,
+        AV_SAMPLE_FMT_S16 = sample_fmt_s16,
+        AV_SAMPLE_FMT_S16P = sample_fmt_s16p,
     };
 }

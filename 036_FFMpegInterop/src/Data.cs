@@ -39,7 +39,7 @@ namespace FFMpegInterop
         public AudioStreamDescription(AudioStreamDescr* descr)
         {
             AudioStreamDescr* descr_clone;
-            AudioStreamDescr* pMemory = (AudioStreamDescr*)NativeMethods.AllocateMemory(96u);
+            AudioStreamDescr* pMemory = (AudioStreamDescr*)NativeMethods.AllocateMemory((uint)sizeof(AudioStreamDescr));
             try
             {
                 if (pMemory != null)
@@ -65,7 +65,7 @@ namespace FFMpegInterop
 
             _descr = null;
 
-            AudioStreamDescr* descr2 = (AudioStreamDescr*)NativeMethods.AllocateMemory(96u);
+            AudioStreamDescr* descr2 = (AudioStreamDescr*)NativeMethods.AllocateMemory((uint)sizeof(AudioStreamDescr));
             try
             {
                 if (descr2 != null)
@@ -149,6 +149,16 @@ namespace FFMpegInterop
 
         public AudioSampleFormat SampleFormat => NativeMethods.AudioSampleFormatFromId(_descr->sampleFormat);
 
+        public string CodecName
+        {
+            get
+            {
+                var stds = &_descr->codecName;
+                sbyte* text = 16u <= (uint)stds->_Myres ? stds->_Bx._Ptr : stds->_Bx._Buf;
+                return new string(text, 0, (int)stds->_Mysize);
+            }
+        }
+
         public long BitPerRawSample => (long)(_descr->bitsPerRawSample);
 
         public long BitPerCodedSample => (long)(_descr->bitsPerCodedSample);
@@ -211,7 +221,7 @@ namespace FFMpegInterop
         public VideoStreamDescription(VideoStreamDescr* descr)
         {
             VideoStreamDescr* descr_clone;
-            VideoStreamDescr* pMemory = (VideoStreamDescr*)NativeMethods.AllocateMemory(96u);
+            VideoStreamDescr* pMemory = (VideoStreamDescr*)NativeMethods.AllocateMemory((uint)sizeof(VideoStreamDescr));
             try
             {
                 if (pMemory != null)
@@ -319,7 +329,8 @@ namespace FFMpegInterop
         public enum Type
         {
             Video = 1,
-            Audio = 0
+            Audio = 0,
+            StreamTypeAudio = Audio
         };
 
         Type _type;

@@ -50,7 +50,7 @@ namespace FFMpegInterop
         {
             // The DataOwner holds a handle to this instance so native callbacks can reach
             // OnAudioFrame and OnVideoFrame.
-            DataOwner* native = (DataOwner*)Module1.AllocateMemory(8u);
+            DataOwner* native = (DataOwner*)Module1.AllocateMemory((uint)sizeof(DataOwner));
             _dataOwner = native != null ? Module1.CreateDataOwner(native, this) : null;
 
             FFMpegWrapper.URL_Graph_Reader* native2 = (FFMpegWrapper.URL_Graph_Reader*)Module1.AllocateMemory(2464u);

@@ -25,6 +25,8 @@ namespace FFMpegInterop {
             BufferTooSmall = -1397118274,
             Bug = -558323010,
             BitStreamFilterNotFound = -1179861752,
+            EOF = EndOfFile,
+            ProtoNotFound = ProtocolNotFound,
         };
 
         public ErrorCode Cause;

@@ -16,6 +16,16 @@ namespace FFMpegInterop{
         private bool _isDisposed;
 
         /// <summary>
+        /// The DataOwner holds a handle to this instance so native callbacks can reach OnAudioFrame
+        /// and OnVideoFrame.
+        /// </summary>
+        public FFReader()
+        {
+            DataOwner* native = (DataOwner*)Module1.AllocateMemory((uint)sizeof(DataOwner));
+            _dataOwner = native != null ? Module1.CreateDataOwner(native, this) : null;
+        }
+
+        /// <summary>
         /// Runs once; a second call only logs. Releasing the data owner here stops native callbacks
         /// into this object.
         /// </summary>
@@ -195,9 +205,9 @@ namespace FFMpegInterop{
 
             if (_dataOwner != null)
             {
-                // Frees the handle stored 4 bytes into the DataOwner object before deleting the
-                // object that holds it.
-                Module1.FreeOwnerHandle((OwnerHandle*)((byte*)_dataOwner + 4));
+                // Frees the handle stored in the DataOwner object before deleting the object that
+                // holds it.
+                Module1.FreeOwnerHandle(&_dataOwner->_owner);
                 Module1.delete(_dataOwner);
                 _dataOwner = null;
             }

@@ -32,6 +32,49 @@ namespace FFMpegInterop {
     }
 
     /// <summary>
+    /// Copies up to count bytes of the stream's decoded audio, 16-bit interleaved at the rate and
+    /// channels of its graph, into buf at off; posSec gets the media time of the first byte. Returns
+    /// the bytes copied, 0 when none are decoded yet.
+    /// </summary>
+    public unsafe int ReadSoundData(int stream, byte[] buf, int off, int count, ref double posSec) {
+      if (_reader == null) {
+        throw new System.Exception("Error. Not opened media.");
+      }
+      if (off < 0 || count < 0 || off + count > buf.Length) {
+        throw new System.ArgumentOutOfRangeException("count");
+      }
+
+      int ret;
+      double position = posSec;
+      fixed (byte* data = buf) {
+        ret = Module1.ReadSyncAudio((FFMpegWrapper.URL_SyncReader*)_reader, stream, data + off, count, &position);
+      }
+      if (ret < 0) {
+        throw new FFMpegException("Can't read sound data", ret);
+      }
+      posSec = position;
+      return ret;
+    }
+
+    /// <summary>
+    /// The stream's next frame when it is due, else null; delayMs gets the wait before the frame
+    /// after it is due.
+    /// </summary>
+    public unsafe VideoFrame GetVideoFrame(int stream, ref long delayMs) {
+      if (_reader == null) {
+        throw new System.Exception("Error. Not opened media.");
+      }
+
+      long delay = 0;
+      FFMpegWrapper.VideoFrameUnmanaged* v = Module1.ReadSyncVideo((FFMpegWrapper.URL_SyncReader*)_reader, stream, &delay);
+      delayMs = delay;
+      if (v == null) {
+        return null;
+      }
+      return FFMpegInteropBase.CreateVideoFrameManaged(v);
+    }
+
+    /// <summary>
     /// If the allocation returns null, _reader stays null and every public call throws "Not opened
     /// media".
     /// </summary>

@@ -84,7 +84,7 @@ namespace FFMpegInterop
     };
 
 
-    public unsafe class FFilterGraphAudio : FFilterGraph
+    public unsafe partial class FFilterGraphAudio : FFilterGraph
     {
         public static void PrepareAudioGraph(AudioStreamDescription src_stream,
             AudioSampleFormat fmt, FFilterGraphAudio graph)

@@ -18,17 +18,18 @@ namespace FFMpegInterop {
       byte* fmts = (byte*)Module1.GetFormatTranslations();
       int i = 0;
       byte* items = fmts;
-      // Each entry is 12 bytes: a class int, then name and mime pointers. A zero name pointer ends
-      // the array, so entry i sits at offset i*12, for example 24 for i=2.
-      while (*(int*)(items + 4) != 0) {
+      // Each entry is three pointer-sized slots: a class int, then name and mime pointers. A zero
+      // name pointer ends the array, so entry i sits at offset i*3 slots.
+      int slot = System.IntPtr.Size;
+      while (*(System.IntPtr*)(items + slot) != System.IntPtr.Zero) {
         item = new FormatTranslationsItem();
         item._class = (FmtClass)(*(int*)items);
-        item.FormatName = Module1.PtrToAnsiString((sbyte*)*(int*)(items + 4));
-        item._mime = Module1.PtrToAnsiString((sbyte*)*(int*)(items + 8));
+        item.FormatName = Module1.PtrToAnsiString(*(sbyte**)(items + slot));
+        item._mime = Module1.PtrToAnsiString(*(sbyte**)(items + 2 * slot));
         _fmtTr.Add(item);
 
         ++i;
-        items = fmts + i * 12;
+        items = fmts + i * 3 * slot;
       }
     }
 

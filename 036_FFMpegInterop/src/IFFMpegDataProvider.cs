@@ -21,6 +21,9 @@ namespace FFMpegInterop
             AVSEEK_HOLE = 0x0004,
             AVSEEK_FORCE = 0x20000,
             AVSEEK_SIZE = 0x10000,
+            SEEK_SET = AVSEEK_SET,
+            SEEK_CUR = AVSEEK_CUR,
+            SEEK_END = AVSEEK_END,
         };
 
         int Read(byte[] data, long offset, int size);

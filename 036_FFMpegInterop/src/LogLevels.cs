@@ -12,5 +12,6 @@ namespace FFMpegInterop
         E_ERROR = 0x10,
         E_FATAL = 0x00,
         E_NONE = -0x0A,
+        Debug = E_DEBUG,
     };
 }

@@ -10,6 +10,11 @@ namespace FFMpegInterop
 	{
 		private GCHandle _logger;
 
+		public Logger(IFFMpegLogger logger)
+		{
+			this._logger = GCHandle.Alloc(logger);
+		}
+
 		public IFFMpegLogger GetLogger()
 		{
 			return (IFFMpegLogger)this._logger.Target;

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-internal class Module1
+internal partial class Module1
 {
 	internal static void LogDebugMessage(object message)
 	{
@@ -209,9 +209,8 @@ internal class Module1
 		FFMpegInterop.VideoFrame managedFrame = new FFMpegInterop.VideoFrame();
 		managedFrame.Take((FFMpegWrapper.AVFrameU*)frame);
 		*owned = true;
-		// The owner's GCHandle sits 4 bytes into the native DataOwner; this offset must match the
-		// native layout.
-		GetOwnerSource((byte*)owner + 4).OnVideoFrame(managedFrame);
+		// The owner's GCHandle is the second slot of the native DataOwner.
+		GetOwnerSource(&owner->_owner).OnVideoFrame(managedFrame);
 	}
 
 	internal static unsafe void WrapAudioFrameOwner(FFMpegInterop.DataOwner* owner, FFMpegWrapper.AudioFrameUnmanaged* frame, bool* owned)
@@ -219,7 +218,7 @@ internal class Module1
 		FFMpegInterop.AudioFrame managedFrame = new FFMpegInterop.AudioFrame();
 		managedFrame.Take((FFMpegWrapper.AVFrameU*)frame);
 		*owned = true;
-		GetOwnerSource((byte*)owner + 4).OnAudioFrame(managedFrame);
+		GetOwnerSource(&owner->_owner).OnAudioFrame(managedFrame);
 	}
 
 	internal static unsafe int GetVideoStubWidth(FFMpegInterop.VideoFrameDataProviderStub* stub)

@@ -38,7 +38,7 @@ namespace FFMpegInterop
             _planeIndex = planeIndex;
             // The reference holder is allocated first, and if its initialisation throws, the
             // holder is deleted before rethrowing so it does not leak.
-            BufferRef* pRef = (BufferRef*)NativeMethods.AllocateMemory(4u);
+            BufferRef* pRef = (BufferRef*)NativeMethods.AllocateMemory((uint)sizeof(BufferRef));
             try {
                 if (pRef != null)
              {
@@ -116,7 +116,7 @@ namespace FFMpegInterop
             IntPtr ipstr = (IntPtr)pstr;
             Marshal.Copy(_bytes, 0, ipstr, _bytes.Length);
 
-            BufferRef* pRef = (BufferRef*)NativeMethods.AllocateMemory(4u);
+            BufferRef* pRef = (BufferRef*)NativeMethods.AllocateMemory((uint)sizeof(BufferRef));
             try
             {
                 if (pRef != null)
@@ -214,6 +214,20 @@ namespace FFMpegInterop
             byte[] ret = new byte[NativeMethods.GetBufferRefCount(_pWrapperBuffer)];
             Marshal.Copy((IntPtr)NativeMethods.GetBufferData(_pWrapperBuffer), ret, 0, ret.Length);
             return ret;
+        }
+
+        /// <summary>
+        /// Copies up to count bytes of the buffer into data at offset and returns how many it
+        /// copied.
+        /// </summary>
+        public int GetBytes(byte[] data, int offset, int count)
+        {
+            int size = Math.Min(count, GetBytesCount());
+            if (_bytes != null)
+                Buffer.BlockCopy(_bytes, 0, data, offset, size);
+            else if (_pWrapperBuffer != null)
+                Marshal.Copy((IntPtr)NativeMethods.GetBufferData(_pWrapperBuffer), data, offset, size);
+            return size;
         }
 
         /// <summary>

@@ -30,13 +30,19 @@ namespace FFMpegInterop
             return clone;
         }
 
+        internal override void TakeDetails(AVFrameU* pSrcNativeFrame)
+        {
+            _frameWidth = ((VideoFrameUnmanaged*)pSrcNativeFrame)->width;
+            _frameHeight = ((VideoFrameUnmanaged*)pSrcNativeFrame)->height;
+        }
+
 		/// <summary>
 		/// A null allocation leaves pNativeFrame null, and the width and height writes then
 		/// dereference it.
 		/// </summary>
 		internal sealed override AVFrameU* BuildNativeFrame()
         {
-            VideoFrameUnmanaged* pMemory = (VideoFrameUnmanaged*)NativeMethods.AllocateMemory(176u);
+            VideoFrameUnmanaged* pMemory = (VideoFrameUnmanaged*)NativeMethods.AllocateMemory((uint)sizeof(VideoFrameUnmanaged));
             VideoFrameUnmanaged* pNativeFrame;
             try
             {

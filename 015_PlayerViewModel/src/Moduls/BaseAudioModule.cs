@@ -2,6 +2,7 @@ using System;
 using FFMpegInterop;
 using LogLib;
 using NAudio.Wave;
+using PlayerViewModel.Moduls.FFMpegFilterBuilder;
 using System.Windows.Threading;
 using System.Threading;
 
