@@ -635,7 +635,6 @@ typedef struct {
     int q_head, q_count, q_cap;
     double skip; /* after a seek: what ends before this time is dropped */
     Chunk *chunks, *chunks_tail;
-    int64_t chunk_bytes;
     double pos;
     VFrame *frames, *frames_tail;
     int nb_frames;
@@ -650,7 +649,7 @@ typedef struct Source {
     intptr_t io;
     Stream *streams;
     int nb_streams;
-    int eof, loop, drop, buffers, error;
+    int eof, loop, drop, buffers;
     int64_t clock_start;
     double clock_base;
 } Source;
@@ -708,7 +707,6 @@ static void free_output(Stream *t)
         free(c);
     }
     t->chunks_tail = NULL;
-    t->chunk_bytes = 0;
     while (t->frames) {
         VFrame *v = t->frames;
         t->frames = v->next;
@@ -860,8 +858,11 @@ EXPORT int ffw_source_open(Pkt_Source *b, const char *url, const char *mime, cha
         return AVERROR(EINVAL);
     pthread_mutex_lock(&s->lock);
     source_close(s);
-    if (io)
+    if (io) {
+        if (s->io && g_io_close)
+            g_io_close(s->io);
         s->io = io;
+    }
     AVDictionary *d = dict_from(opts, count);
     AVFormatContext *fmt = avformat_alloc_context();
     if (s->io) {
@@ -1030,7 +1031,6 @@ static int deliver(Source *s, Stream *t, AVFrame *f)
         else
             t->chunks = c;
         t->chunks_tail = c;
-        t->chunk_bytes += c->len;
         return 0;
     }
     VFrame *v = calloc(1, sizeof(*v));
@@ -1330,7 +1330,6 @@ EXPORT int ffw_sync_read_audio(Pkt_Source *b, int idx, uint8_t *buf, int count, 
         memcpy(buf + copied, c->data + c->off, n);
         c->off += n;
         copied += n;
-        t->chunk_bytes -= n;
         t->pos = c->t0 + (c->t1 - c->t0) * c->off / c->len;
         if (c->off == c->len) {
             t->chunks = c->next;
