@@ -175,7 +175,7 @@ public class FFMpegInteropTests
 
         int half = Decode(path, "atempo=2.0", AudioSampleFormat.sample_fmt_s16, AudioChannelsLayout.ch_layout_mono, 8000)[0].Count;
         Assert.InRange(half, 7600, 8400);
-        int doubled = Decode(path, null, AudioSampleFormat.sample_fmt_s16, AudioChannelsLayout.ch_layout_mono, 16000)[0].Count;
+        int doubled = Decode(path, "aresample=16000", AudioSampleFormat.sample_fmt_s16, AudioChannelsLayout.ch_layout_mono, 16000)[0].Count;
         Assert.InRange(doubled, 31800, 32200);
 
         // the original library's own filters, as the transcriber's creators write them
