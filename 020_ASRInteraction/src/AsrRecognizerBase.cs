@@ -66,6 +66,9 @@ namespace ASRInteraction
 
         public void PrepareForRecognition(IStreamDataProvider provider, ThemeSelection theme, IOutputWriter writer)
         {
+            // The sound comes from the provider, not from a file to decode.
+            FileName = null;
+            FilesCount = 1;
             PrepareForRecognition(new List<IStreamDataProvider> {provider}, theme, writer);
         }
 
@@ -108,17 +111,20 @@ namespace ASRInteraction
         public void Recognize(int[] _channels)
         {
             // Only one decoder thread is kept; a still-running one from an earlier call is aborted
-            // before a new one starts.
+            // before a new one starts. Sound prepared from a provider has no file to decode.
             if (_ffmpegThread != null && _ffmpegThread.IsAlive)
             {
                 _ffmpegThread.Abort();
             }
-            _ffmpegThread = new Thread(() =>
+            if (FileName != null)
             {
-                ProcessWithFFMpeg(FileName, _channels);
-            });
-            _ffmpegThread.IsBackground = true;
-            _ffmpegThread.Start();
+                _ffmpegThread = new Thread(() =>
+                {
+                    ProcessWithFFMpeg(FileName, _channels);
+                });
+                _ffmpegThread.IsBackground = true;
+                _ffmpegThread.Start();
+            }
             foreach (int channel in _channels)
             {
                 // Channel indexes are zero-based, speakers are numbered from 1, so channel 0 is

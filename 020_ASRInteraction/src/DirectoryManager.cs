@@ -42,8 +42,8 @@ namespace ASRInteraction
             }
             // A random name keeps files unique; ChangeExtension replaces the extension, or removes
             // it if the argument is null.
-            var file = Path.Combine(_tmpDir, Guid.NewGuid().ToString());
-            return Path.ChangeExtension(file, extention);
+            var file = System.IO.Path.Combine(_tmpDir, Guid.NewGuid().ToString());
+            return System.IO.Path.ChangeExtension(file, extention);
         }
 
         /// <summary>

@@ -146,13 +146,14 @@ namespace ASRInteraction
                     throw new Exception("cannot open stream");
                 }
 
-                // ReadData may replace this buffer through its out parameter, so data.Length is
-                // read again on every call.
+                // ReadData hands back its own buffer through the out parameter, null when nothing
+                // was read.
                 var data = new byte[1024 * 16];
                 int redBytes = provider.ReadData(out data, data.Length);
-                // Zero means end of stream. A negative count is skipped without being sent, and
-                // reading continues.
-                while (redBytes != 0)
+                // Zero with data still to come means the decoder is behind; zero at the end of the
+                // stream ends it. A negative count is skipped without being sent, and reading
+                // continues.
+                while (redBytes != 0 || provider.IsDataAvailable)
                 {
                     if (CancellationToken.IsCancellationRequested)
                     {
@@ -164,11 +165,15 @@ namespace ASRInteraction
                         _session.Process(data, redBytes, false);
                         sendedBytes += redBytes;
                     }
-                    redBytes = provider.ReadData(out data, data.Length);
+                    else
+                    {
+                        Thread.Sleep(10);
+                    }
+                    redBytes = provider.ReadData(out data, 1024 * 16);
                 }
                 // An empty final block with the last flag set marks the end of audio for the
                 // server.
-                _session.Process(data, 0, true);
+                _session.Process(data ?? new byte[0], 0, true);
                 provider.CloseStream();
 
                 Log.DebugFormat("Bytes sent {0}", sendedBytes);

@@ -98,7 +98,7 @@ namespace ASRInteraction
             var theme = string.Format(@"{0}", ThemeProfileBinding.ThemePath);
             var profile = string.Format(@"{0}", ThemeProfileBinding.ProfilePath);
 
-            var dllPath = @"C:\sl2\dictation.z\transcriber\src\ASR_Recognize\bin\ReleaseASR\ASRRecognize.exe";
+            var dllPath = Properties.Settings.Default.ASRRecognizePath;
             if (!Path.IsPathRooted(dllPath))
             {
                 dllPath = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, dllPath);

@@ -272,7 +272,7 @@ namespace ASRInteraction
         private bool ProcessOpenSessionResponse(string response)
         {
             var startSessionResponse = new StartSessionResponse();
-            if (!StartSessionResponse.TryParse(response, ref startSessionResponse))
+            if (!StartSessionResponse.TryParse(response, out startSessionResponse))
                 return false;
 
             // The grammar index returned here is used by every later sound command.
@@ -330,7 +330,7 @@ namespace ASRInteraction
         private bool ProcessASRBeginStreamResponse(string response)
         {
             var beginAsrStreamResponse = new BeginAsrStreamResponse();
-            return BeginAsrStreamResponse.TryParse(response, ref beginAsrStreamResponse);
+            return BeginAsrStreamResponse.TryParse(response, out beginAsrStreamResponse);
         }
 
         internal void ASREndStream()

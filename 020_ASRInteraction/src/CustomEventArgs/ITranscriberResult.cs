@@ -4,6 +4,9 @@ namespace ASRInteraction.CustomEventArgs
   {
     ResultText = 0,
     ResultTextFinal,
+    Temp = ResultText,
+    Regular = ResultTextFinal,
+    Final = ResultTextFinal,
     /// <summary>
     /// Marks a boundary between result blocks rather than carrying recognized text.
     /// </summary>

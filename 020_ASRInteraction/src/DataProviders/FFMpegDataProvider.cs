@@ -14,6 +14,7 @@ namespace ASRInteraction.DataProviders
         public FFMpegDataProvider(string path)
         {
             _streamDataProvider = new FileDataProvider(path);
+            _streamDataProvider.OpenStream();
         }
 
         public FFMpegDataProvider(FileDataProvider provider)

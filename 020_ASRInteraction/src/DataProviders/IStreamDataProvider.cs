@@ -7,7 +7,7 @@ namespace ASRInteraction.DataProviders
     /// <summary>
     /// Returns the number of bytes read into the buffer the method creates.
     /// </summary>
-    int ReadData(out byte[] buffer, int count);
+    int ReadData(out byte[] buffer, int dataBufferAllocSize);
     void CloseStream();
   }
 }
