@@ -7,7 +7,6 @@ using System.Media;
 using System.Drawing.Imaging;
 using ErrorsHandling;
 using PropertyGridUtils;
-using ScrollControlLibrary;
 using UserProfile;
 
 namespace PlayerGUI
@@ -26,7 +25,7 @@ namespace PlayerGUI
         }
 
         int _Balance;
-		[TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter))]
+		[TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter))]
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectBalance", 1)]
 		[DisplayCategory("PlayerSettingsObjectCategoryAudio")]
         [DefaultValue(0)]
@@ -56,7 +55,7 @@ namespace PlayerGUI
 		/// when applied.
 		/// </summary>
 		int _Ring = 3;
-		[TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter))]
+		[TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter))]
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectRing", 2)]
 		[DisplayCategory("PlayerSettingsObjectCategoryAudio"), DefaultValue(3)]
 		[DisplayTrackBar(2, 60), DisplayValueBounds(2, 60)]
@@ -77,7 +76,7 @@ namespace PlayerGUI
         }
 
 		int _Aru = 30;
-        [TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter))]
+        [TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter))]
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectAru", 4), DisplayCategory("PlayerSettingsObjectCategoryAudio"), DefaultValue(30)]
 		[DisplayTrackBar(1, 96), DisplayValueBounds(1, 96)]
 		public int Aru
@@ -101,7 +100,7 @@ namespace PlayerGUI
 		/// 20000.
 		/// </summary>
 		int _DenoiserThreshold = 20;
-		[TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter)), DefaultValue(20)]
+		[TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter)), DefaultValue(20)]
 		[DisplayCategory("PlayerSettingsObjectCategoryAudio"), PropertyGridUtils.DisplayName("PlayerSettingsObjectDenoiserThreshold", 6)]
 		[DisplayTrackBar(6, 36), DisplayValueBounds(6, 36)]
 		public int DenoiserThreshold
@@ -139,10 +138,10 @@ namespace PlayerGUI
             }
         }
 
-		PropertyGridUtils.BoolValues _VideoEnable = BoolValues.Yes;
+		PropertyGridUtils.BoolValues _VideoEnable = BoolValues.BoolEnable;
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoEnable", 10)]
 		[DisplayCategory("PlayerSettingsObjectCategoryVideo")]
-		[VideoSettings(true), DefaultValue(BoolValues.Yes)]
+		[VideoSettings(true), DefaultValue(BoolValues.BoolEnable)]
 		public PropertyGridUtils.BoolValues VideoEnable
         {
             get
@@ -159,11 +158,11 @@ namespace PlayerGUI
             }
         }
 
-		PropertyGridUtils.BoolValues _VideoAutoScaling = BoolValues.Yes;
+		PropertyGridUtils.BoolValues _VideoAutoScaling = BoolValues.BoolEnable;
 		[DisplayCategory("PlayerSettingsObjectCategoryVideo")]
 		[VideoSettings(true)]
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoAutoScaling", 11)]
-		[DefaultValue(BoolValues.Yes)]
+		[DefaultValue(BoolValues.BoolEnable)]
 		public PropertyGridUtils.BoolValues VideoAutoScaling
         {
             get
@@ -181,7 +180,7 @@ namespace PlayerGUI
         }
 
 		int _VideoSize = 100;
-		[TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter))]
+		[TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter))]
 		[VideoSettings(true), DefaultValue(100)]
 		[DisplayTrackBar(25, 100), DisplayValueBounds(25, 100)]
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoSize", 12)]
@@ -202,9 +201,9 @@ namespace PlayerGUI
             }
         }
 
-		PropertyGridUtils.BoolValues _VideoStreamEnable = BoolValues.Yes;
+		PropertyGridUtils.BoolValues _VideoStreamEnable = BoolValues.BoolEnable;
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoEnable", 13)]
-		[VideoSettings(true), DefaultValue(BoolValues.Yes)]
+		[VideoSettings(true), DefaultValue(BoolValues.BoolEnable)]
 		[DisplayCategory("PlayerSettingsObjectCategoryStreamVideo")]
 		public PropertyGridUtils.BoolValues VideoStreamEnable
         {
@@ -222,9 +221,9 @@ namespace PlayerGUI
             }
         }
 
-		PropertyGridUtils.BoolValues _VideoStreamAutoScaling = BoolValues.Yes;
+		PropertyGridUtils.BoolValues _VideoStreamAutoScaling = BoolValues.BoolEnable;
 		[VideoSettings(true), PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoAutoScaling", 14)]
-		[DefaultValue(BoolValues.Yes), DisplayCategory("PlayerSettingsObjectCategoryStreamVideo")]
+		[DefaultValue(BoolValues.BoolEnable), DisplayCategory("PlayerSettingsObjectCategoryStreamVideo")]
 		public PropertyGridUtils.BoolValues VideoStreamAutoScaling
         {
             get
@@ -244,7 +243,7 @@ namespace PlayerGUI
 		int _VideoStreamSize = 100;
 		[DefaultValue(100), DisplayTrackBar(25, 100), DisplayValueBounds(25, 100)]
 		[DisplayCategory("PlayerSettingsObjectCategoryStreamVideo")]
-		[VideoSettings(true), TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter)), PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoSize", 15)]
+		[VideoSettings(true), TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter)), PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoSize", 15)]
 		public int VideoStreamSize
         {
             get

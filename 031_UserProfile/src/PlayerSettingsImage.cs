@@ -11,7 +11,8 @@ namespace UserProfile
         public enum DenoiserMode
         {
             DenoiserModePhoneLine,
-            DenoiserModeMicrophone
+            DenoiserModeMicrophone,
+            ManualFiltering
         }
 
         public int _Balance;

@@ -250,6 +250,7 @@ core *PcoreAdvanceNode(core **p, int device, short period)
     c->agc = 30;
     c->denoiser_depth = 20000;
     c->speed = 100;
+    c->object[0] = c->object[STRETCHER] = 1; /* the mixer, and the stretcher at normal speed */
     for (int i = 0; i < MAX_CHANNELS; i++) c->left[i] = c->right[i] = 100;
     *p = c;
     return (core *)p;
@@ -428,14 +429,15 @@ u1 PcoreFlush(core **p)
     return 1;
 }
 
-/* Stop: back to the start of the file. */
+/* Stop: back to the start of the file. A stopped player stays as it is. */
 u1 PcoreIsDisposed(core **p)
 {
     core *c = CORE(p);
     pthread_mutex_lock(&c->lock);
-    if (!c->file) {
+    if (!c->file || c->state == STOPPED) {
+        int open = c->file != NULL;
         pthread_mutex_unlock(&c->lock);
-        return 0;
+        return (u1)open;
     }
     set_state(c, STOPPED);
     c->pos = 0;
@@ -445,7 +447,8 @@ u1 PcoreIsDisposed(core **p)
     return 1;
 }
 
-/* Reports the player's state: file, size, state, position, gain and balance, ring. */
+/* Reports the player's state: file, size, state and position (or that no file is open), gain and
+ * balance, ring. */
 u1 PcoreCommit(core **p)
 {
     core *c = CORE(p);
@@ -456,9 +459,11 @@ u1 PcoreCommit(core **p)
     if (s.file) {
         fire_list(c, EV_OPEN, &s.name, 1, sizeof(wchar16 *));
         fire1(c, EV_FILESIZE, s.length);
+        fire2(c, EV_STATE, s.state, (int)s.pos);
+        fire1(c, EV_POSITION, (int)s.pos);
+    } else {
+        fire0(c, EV_CLOSE);
     }
-    fire2(c, EV_STATE, s.file ? s.state : STOPPED, (int)s.pos);
-    fire1(c, EV_POSITION, (int)s.pos);
     fire2(c, EV_GAINBALANCE, s.gain, s.balance);
     fire1(c, EV_RINGSIZE, s.ring_size);
     fire_ring(c, (u1)s.ring, s.ring_head, s.ring_tail);

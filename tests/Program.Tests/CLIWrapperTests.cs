@@ -61,6 +61,7 @@ public class CLIWrapperTests
 
             player.CurrentPos = 200;
             Assert.Equal(200, player.CurrentPos);
+            player.Play();
             player.Stop();
             Assert.Equal(0, player.CurrentPos);
             Assert.Equal("stop 0", events[events.Count - 1]);
@@ -77,13 +78,13 @@ public class CLIWrapperTests
         using (var player = new PlayerCaseFactory().OpenWaveOutInstance(0))
         {
             player.OnPlay += pos => states.Add("play");
-            player.OnStop += pos => states.Add("stop");
+            player.OnCloseFile += () => states.Add("closed");
             Assert.Throws<COMException>(() => player.OpenFile(path));
             Assert.Throws<COMException>(() => player.OpenFile(path + ".missing"));
             Assert.Equal(0, player.MaxPos);
             // with no file play fails, and the player's state is asked for instead
             player.Play();
-            Assert.Equal(new[] { "stop" }, states);
+            Assert.Equal(new[] { "closed" }, states);
         }
         File.Delete(path);
     }
