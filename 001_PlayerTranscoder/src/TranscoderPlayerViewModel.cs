@@ -154,7 +154,7 @@ namespace PlayerTranscoder
             OnPropertyChanged("VideoModule");
         }
 
-        public TranscoderPlayerViewModel(PlayerConfigType playerConfigType = PlayerConfigType.Default)
+        public TranscoderPlayerViewModel(PlayerConfigType playerConfigType = PlayerConfigType.Audio)
             : base(playerConfigType) 
         { }
 
@@ -186,7 +186,7 @@ namespace PlayerTranscoder
             {
                 // The stream description is passed only when audio opened with status Ok;
                 // otherwise the builder gets null.
-                AudioStreamDescription audioDesc = AudioModule != null && AudioModule.Status == StreamStatus.Ok
+                AudioStreamDescription audioDesc = AudioModule != null && AudioModule.Status == StreamStatus.Initialized
                                                        ? AudioModule.AudioStreamDescription
                                                        : null;
 
@@ -265,7 +265,7 @@ namespace PlayerTranscoder
                 if (!string.IsNullOrEmpty(extension))
                 {
                     var table = FormatTranslations.GetTranslationTable();
-                    item = table.FirstOrDefault(i => i._fmt.Equals(extension, StringComparison.InvariantCultureIgnoreCase));
+                    item = table.FirstOrDefault(i => i.FormatName.Equals(extension, StringComparison.InvariantCultureIgnoreCase));
                     if (item != null)
                         mime = item._mime;
                 }

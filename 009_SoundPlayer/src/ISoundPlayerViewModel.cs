@@ -4,7 +4,7 @@ namespace SoundPlayer
 {
     public enum PlayerType
     {
-        None,Audio,Video,AudioVideo
+        None,Audio,Video,AudioVideo,Transcriber
     }
 }
 namespace SoundPlayer

@@ -298,13 +298,13 @@ namespace OscillogramCtrlWPF
         {
             switch (PlayerPresentationMode)
             {
-                case PlayerPresentationMode.Normal:
+                case PlayerPresentationMode.Common:
                     foreach (var oscilloManager in OscilloManagers)
                     {
                         oscilloManager.RemoveSelectionLayer();
                     }
                     break;
-                case PlayerPresentationMode.Trimming:
+                case PlayerPresentationMode.User:
 
                     foreach (var oscilloManager in OscilloManagers)
                     {
@@ -312,7 +312,7 @@ namespace OscillogramCtrlWPF
                     }
                     break;
                 default:
-                    // Any value other than Normal or Trimming throws.
+                    // Any value other than Common or User throws.
                     throw new ArgumentOutOfRangeException();
             }
         }

@@ -5,7 +5,6 @@ using System.Diagnostics;
 using System.Threading;
 using System.Linq;
 using OscilloBuilder;
-using OscilloBuilder.Others;
 using FFMpegInterop;
 using PlayerViewModel.Moduls;
 using PlayerTranscoder.Properties;
@@ -290,10 +289,10 @@ namespace PlayerTranscoder.OscillogramModule
 
             logger.Info("create graph audo async render");
 
-            FFilterGraphAudio.PrepareAudioGraph(audioStreamDescription, AudioSampleFormat.Sample16Bit, AudioGraph);
+            FFilterGraphAudio.PrepareAudioGraph(audioStreamDescription, AudioSampleFormat.sample_fmt_s16p, AudioGraph);
             FFilterGraphAudio.ConfigureDefaultAudioGraph(audioStreamDescription.Channels == 1
-                        ? AudioChannelsLayout.MONO
-                        : AudioChannelsLayout.STEREO, (int)audioStreamDescription.SampleRate, AudioGraph);
+                        ? AudioChannelsLayout.ch_layout_mono
+                        : AudioChannelsLayout.ch_layout_stereo, (int)audioStreamDescription.SampleRate, AudioGraph);
             reader.AddStreamAudio(audioStreamDescription.Index, AudioGraph, false);
         }
 

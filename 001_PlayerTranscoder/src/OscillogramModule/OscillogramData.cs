@@ -3,7 +3,6 @@ using System.ComponentModel;
 using System.Threading;
 using System.Windows.Media;
 using OscilloBuilder;
-using OscilloBuilder.Others;
 
 namespace PlayerTranscoder.OscillogramModule
 {

@@ -85,13 +85,13 @@ namespace PlayerTranscoder.TranscoderAudio
                     FilterBuilder.AddChannelFilterParameter("resample44100");
                 }
 
-                FilterBuilder.AddChannelFilterParameter(AgcBoolFilterCreator.AGCBoolFilterKey);
+                FilterBuilder.AddChannelFilterParameter(AgcBoolFilterCreator.AgcBoolFilterKey);
             }
             else
             {
                 // Disabling AGC leaves the resample key in place, since noise reduction may still
                 // rely on it.
-                FilterBuilder.RemoveChannelFilterParameter(AgcBoolFilterCreator.AGCBoolFilterKey);
+                FilterBuilder.RemoveChannelFilterParameter(AgcBoolFilterCreator.AgcBoolFilterKey);
             }
 
             ApplyFilter();

@@ -56,8 +56,9 @@ namespace SoundPlayer.Converters
         #region IMultiValueConverter Members
 
         /// <summary>
-        /// Expects value, minimum and maximum in that order. Fewer than three values, or any of
-        /// them not a double, returns null and leaves the image unset.
+        /// The view passes the slider's minimum, maximum and value, in that order: the minimum
+        /// shows muted, above 60% of the range high, else middle. Fewer than three values, or any
+        /// of them not a double, returns null and leaves the image unset.
         /// </summary>
         public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
         {

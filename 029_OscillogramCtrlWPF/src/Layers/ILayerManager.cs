@@ -1,16 +1,32 @@
 using System;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 
 namespace OscillogramCtrlWPF.Layers
 {
     /// <summary>
-    /// Disposing the manager is expected to dispose its layers.
+    /// Owns the set of layers; the observable collection lets a view add or drop layers as they
+    /// change.
     /// </summary>
-    public interface ILayerManager: IDisposable
+    public interface ILayerManager : INotifyPropertyChanged, IDisposable
     {
+        /// <summary>
+        /// Слои данных
+        /// </summary>
         ObservableCollection<ILayer> Layers { get; }
-        ScaleType ScaleType { get; set; }
 
+        /// <summary>
+        /// Тип масштабирования
+        /// </summary>
+        ScaleType ScaleType { get; }
+    }
 
+    /// <summary>
+    /// Real and Mini name two scale types; their numeric values are fixed as shown.
+    /// </summary>
+    public enum ScaleType
+    {
+        Real = 0,
+        Mini = 1
     }
 }

@@ -165,7 +165,7 @@ namespace OscillogramCtrlWPF.Layers.BaseLayers
             if (handler != null && Rectangles.Rectangles.Count == 1)
             {
                 // Mode is derived from color, so the add and remove colors must stay distinct.
-                SelectionMode mode = Rectangles.Rectangles[0].RectangleColor.Equals(_addedSelectionColor) ? SelectionMode.Add : SelectionMode.Remove;
+                SelectionMode mode = Rectangles.Rectangles[0].RectangleColor.Equals(_addedSelectionColor) ? SelectionMode.Added : SelectionMode.Removed;
                 handler(new SelectionSegmenatationChangedArgs(mode, Rectangles.Rectangles[0]));
             }
             Rectangles.Rectangles.Clear();
