@@ -13,8 +13,14 @@ using VNWAgent.XmlJob;
 using WaveFileLibWrap;
 using Xunit;
 
-public class ASRInteractionTests
+public class ASRInteractionTests : IDisposable
 {
+    /// <summary>The recognizers set FFmpeg's shared data-provider factory; other tests read files directly.</summary>
+    public void Dispose()
+    {
+        FFMpegInterop.FFMpegInteropBase.SetFactory(null);
+    }
+
     private const string ServerUrl = "http://127.0.0.1:47321/WSServer/";
     private const string ThemesKey = @"Software\Fabrikam Audio\Caesar-T\Themes\";
 
