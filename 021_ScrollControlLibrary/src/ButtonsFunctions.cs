@@ -5,6 +5,10 @@ namespace ScrollControlLibrary{
     /// </summary>
     public enum ButtonsFunctions{
         ChangeValue,
-        Other
+        Other,
+        /// <summary>
+        /// The buttons step the value by SmallChange: the name ExScrollBar tests for ChangeValue.
+        /// </summary>
+        Incremental = ChangeValue
     }
 }

@@ -529,5 +529,17 @@ namespace ScrollControlLibrary
         }
 
         protected bool init;
+
+        /// <summary>
+        /// A null region (no image yet, or an empty panel) repaints the whole panel, as .NET does;
+        /// Mono's Control.Invalidate(Region) throws on null.
+        /// </summary>
+        public new void Invalidate(Region region)
+        {
+            if (region == null)
+                base.Invalidate();
+            else
+                base.Invalidate(region);
+        }
     }
 }

@@ -629,9 +629,9 @@ namespace ScrollControlLibrary
 			{
 				this.scrollBarState = value;
 				// Replacing the state resizes the control to the state's size, which in turn runs
-				// OnResize and relayout.
-				this.Height = this.scrollBarState.Height;
-				this.Width = this.scrollBarState.Width;
+				// OnResize and relayout. Both sides are set at once: OnResize hands the control's
+				// size back to the state, so setting the height alone would lose the state's width.
+				this.Size = this.scrollBarState.Size;
 			}
 		}
 

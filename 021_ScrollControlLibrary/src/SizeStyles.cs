@@ -6,6 +6,10 @@ namespace ScrollControlLibrary{
     public enum SizeStyles{
         Background,
         Control,
-        Manual
+        Manual,
+        /// <summary>
+        /// An ExPanel takes the size of its background image.
+        /// </summary>
+        Child
     }
 }
