@@ -7,6 +7,7 @@ using System.Media;
 using System.Drawing.Imaging;
 using ErrorsHandling;
 using PropertyGridUtils;
+using ScrollControlLibrary;
 using UserProfile;
 
 namespace PlayerGUI

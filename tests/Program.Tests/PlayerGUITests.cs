@@ -45,6 +45,21 @@ public class PlayerGUITests
         control.GetType().GetMethod(method, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(control, new object[] { args });
     }
 
+    // Lets the control run what the player's events queued on it before the wrapper lets the player go
+    // (a queued settings refresh without a player would show the device error), then releases it.
+    static void Release(PlayerWrapper wrapper)
+    {
+        var player = wrapper.Player;
+        player.Stop();
+        for (int i = 0; i < 20; i++)
+        {
+            Application.DoEvents();
+            System.Threading.Thread.Sleep(5);
+        }
+        wrapper.Dispose();
+        player.Dispose();
+    }
+
     static Config FreshProfile()
     {
         Config.SetConfigPathForTranscriber(Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString(), "config.xml"));
@@ -101,9 +116,7 @@ public class PlayerGUITests
             Until(() => position.Value == 0 && wrapper.Player.CurrentPos == 0);
             Find<Button>(ucPlayer, b => b.Text == "Закрыть").PerformClick();
             Until(() => !play.Enabled);
-            var player = wrapper.Player;
-            wrapper.Dispose();
-            player.Dispose();
+            Release(wrapper);
         }
         File.Delete(path);
     }
@@ -137,8 +150,7 @@ public class PlayerGUITests
             player.SetAgc(50);
             Until(() => { wrapper.OnClosing(); return image._Ring == 7 && image._Balance == -2; });
             Config.Instance.Save();
-            wrapper.Dispose();
-            player.Dispose();
+            Release(wrapper);
         }
         typeof(Config).GetField("instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         var saved = Config.Instance._PlayerSettingsImage;
@@ -174,9 +186,7 @@ public class PlayerGUITests
             Until(() => wrapper.RewindState == PlayerWrapper.RewindDirection.None);
             Assert.InRange(wrapper.Player.CurrentPos, 0, 1500);
             Assert.Equal(string.Join(",", new[] { PlayerWrapper.RewindDirection.Forward, PlayerWrapper.RewindDirection.None, PlayerWrapper.RewindDirection.Backward, PlayerWrapper.RewindDirection.None }), string.Join(",", directions));
-            var player = wrapper.Player;
-            wrapper.Dispose();
-            player.Dispose();
+            Release(wrapper);
         }
         File.Delete(path);
     }
