@@ -182,6 +182,10 @@ public class PlayerGUITests
             wrapper.RewindState = PlayerWrapper.RewindDirection.Forward;
             Until(() => wrapper.RewindState == PlayerWrapper.RewindDirection.None);
             Assert.InRange(wrapper.Player.CurrentPos, 4000, 6000);
+            // the core's end-of-file notice, still queued for the control, ends any rewind
+            var settle = Stopwatch.StartNew();
+            while (settle.ElapsedMilliseconds < 500)
+                Application.DoEvents();
             wrapper.RewindState = PlayerWrapper.RewindDirection.Backward;
             Until(() => wrapper.RewindState == PlayerWrapper.RewindDirection.None);
             Assert.InRange(wrapper.Player.CurrentPos, 0, 1500);
