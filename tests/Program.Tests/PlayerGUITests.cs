@@ -179,17 +179,15 @@ public class PlayerGUITests
             Assert.Equal(PlayerWrapper.RewindDirection.None, wrapper.RewindState);
 
             Assert.True(wrapper.OpenFile(path, true));
-            wrapper.RewindState = PlayerWrapper.RewindDirection.Forward;
-            Until(() => wrapper.RewindState == PlayerWrapper.RewindDirection.None);
-            Assert.InRange(wrapper.Player.CurrentPos, 4000, 6000);
-            // the core's end-of-file notice, still queued for the control, ends any rewind
-            var settle = Stopwatch.StartNew();
-            while (settle.ElapsedMilliseconds < 500)
-                Application.DoEvents();
+            // rewinding only runs while playing, and playing ends soon after a forward rewind
+            wrapper.Player.CurrentPos = 3500;
             wrapper.RewindState = PlayerWrapper.RewindDirection.Backward;
             Until(() => wrapper.RewindState == PlayerWrapper.RewindDirection.None);
             Assert.InRange(wrapper.Player.CurrentPos, 0, 1500);
-            Assert.Equal(string.Join(",", new[] { PlayerWrapper.RewindDirection.Forward, PlayerWrapper.RewindDirection.None, PlayerWrapper.RewindDirection.Backward, PlayerWrapper.RewindDirection.None }), string.Join(",", directions));
+            wrapper.RewindState = PlayerWrapper.RewindDirection.Forward;
+            Until(() => wrapper.RewindState == PlayerWrapper.RewindDirection.None);
+            Assert.InRange(wrapper.Player.CurrentPos, 4000, 6000);
+            Assert.Equal(string.Join(",", new[] { PlayerWrapper.RewindDirection.Backward, PlayerWrapper.RewindDirection.None, PlayerWrapper.RewindDirection.Forward, PlayerWrapper.RewindDirection.None }), string.Join(",", directions));
             Release(wrapper);
         }
         File.Delete(path);
