@@ -64,7 +64,99 @@ namespace TranscrAddin
 
 		#endregion
 
+		#region event subscription
+
+		/// <summary>
+		///     Connects to Word's application events at start-up. Until InitAppEvents only new,
+		///     opened and changed documents are handled, so a transcriber document is picked up.
+		/// </summary>
+		internal void InitMainAppEvents()
+		{
+			if ( !m_bUseHelperAppEvents || m_oAppEvents != null )
+				return;
+			m_oAppEvents = new WordAppEventHelper();
+			m_oAppEvents.SetupConnection( this );
+		}
+
+		/// <summary>
+		///     While a transcriber document is open every application event is handled.
+		/// </summary>
+		internal void InitAppEvents()
+		{
+			InitMainAppEvents();
+			if ( m_oAppEvents != null )
+				m_oAppEvents.bAllEvents = true;
+		}
+
+		internal void UnInitAppEvents()
+		{
+			if ( m_oAppEvents != null )
+				m_oAppEvents.bAllEvents = false;
+		}
+
+		#endregion
+
 		#region event delegates
+
+		internal void App_NewDocument( Document doc )
+		{
+			TakeDocument( doc );
+		}
+
+		internal void App_DocumentOpen( Document doc )
+		{
+			TakeDocument( doc );
+		}
+
+		/// <summary>
+		///     The active document changed: a closed transcriber document is released, and the newly
+		///     active one is taken if it is a transcriber document.
+		/// </summary>
+		internal void App_DocumentChange()
+		{
+			// Before start-up has built the UI, start-up itself takes the document.
+			if ( TranscriberLogic.TranscriberUi == null )
+				return;
+
+			try
+			{
+				TranscriberLogic.CheckIfCurrentDocumentCorrect();
+				if ( ThisDocument == null && ThisApplication.Documents.Count > 0 )
+					TakeDocument( ThisApplication.ActiveDocument );
+				TranscriberLogic.TranscriberUi.UpdateRibbon();
+			}
+			catch ( Exception e )
+			{
+				TranscriberLogic.Error( e.Message + " App_DocumentChange error", e.Source );
+			}
+		}
+
+		internal void App_Quit()
+		{
+			TranscriberLogic.Logger.Info( "App_Quit" );
+			if ( TranscriberLogic.IsInited() )
+				TranscriberLogic.UnInitTranscriber( true );
+		}
+
+		/// <summary>
+		///     Starts the transcriber on a document with the transcriber template; the
+		///     ThisDocument setter keeps only such a document.
+		/// </summary>
+		private void TakeDocument( Document doc )
+		{
+			if ( ThisDocument != null || TranscriberLogic.TranscriberUi == null )
+				return;
+			try
+			{
+				TranscriberLogic.ThisDocument = doc;
+				if ( ThisDocument != null )
+					TranscriberLogic.InitTranscriber();
+			}
+			catch ( Exception e )
+			{
+				TranscriberLogic.Error( e.Message + " TakeDocument error", e.Source );
+			}
+		}
 
 		/////////////////////////////////////////////////////////////////////////////
 		///

@@ -26,6 +26,19 @@ namespace TranscrAddin
 			transcriberLogic = _transcriberLogic;
 		}
 
+		/// <summary>
+		/// Listens for the close of the transcriber document.
+		/// </summary>
+		internal void InitDocEvents()
+		{
+			((DocumentEvents2_Event)ThisDocument).Close += Doc_Close;
+		}
+
+		internal void UnInitDocEvents()
+		{
+			((DocumentEvents2_Event)ThisDocument).Close -= Doc_Close;
+		}
+
 		private void Doc_Close()
 		{
 			// Under major version 14 the close is not handled here, so OnDocumentClose must be

@@ -5,7 +5,7 @@ using System.Drawing;
 using System.Windows;
 using System.Windows.Interop;
 
-namespace TranscrAddin
+namespace TranscrAddin.Forms
 {
     /// <summary>
     /// P/Invoke declarations for user32 and kernel32. Most handles are declared as int and some as
@@ -120,6 +120,9 @@ namespace TranscrAddin
         public static extern int SetWindowLong(IntPtr _hwnd, int _index, int _newStyle);
         #endregion
         #region SetWindowsHookEx
+        public const int WH_KEYBOARD = 2;
+        public const int HC_ACTION = 0;
+
         /// <summary>
         /// The delegate given to SetWindowsHookEx must be held in a field for as long as the hook
         /// is installed, or the garbage collector may reclaim it.

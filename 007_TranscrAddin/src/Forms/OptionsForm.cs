@@ -6,12 +6,9 @@ using Infragistics.Win.Misc;
 using System.Threading;
 using HotKeysControl;
 using PedalsProcessing;
-using ASRInteraction.ViewModel;
-using ASRInteraction.UserSettings;
 using Infragistics.Win.UltraWinEditors;
 using TranscrAddin.Properties;
 using TranscrAddin.Logic;
-using ASRInteraction.Controls;
 namespace TranscrAddin.Forms
 {
     [ComVisible(false)]

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using log4net;
 using LogLib;
 using Microsoft.Office.Interop.Word;
@@ -590,6 +591,76 @@ namespace TranscrAddin.Logic
             }
 
             return -1;
+        }
+
+        /// <summary>
+        /// The player marker starting at or before the text position that starts last, or null.
+        /// </summary>
+        internal Bookmark GetLeftBookmarkForText(int nCursorPos)
+        {
+            Bookmark left = null;
+            foreach (var bookmark in GetPlayerBookmarks())
+            {
+                if (bookmark.Start <= nCursorPos && (left == null || bookmark.Start >= left.Start))
+                    left = bookmark;
+            }
+            return left;
+        }
+
+        /// <summary>
+        /// The player marker starting after the text position that starts first, or null.
+        /// </summary>
+        internal Bookmark GetRightBookmarkForText(int nCursorPos)
+        {
+            Bookmark right = null;
+            foreach (var bookmark in GetPlayerBookmarks())
+            {
+                if (bookmark.Start > nCursorPos && (right == null || bookmark.Start < right.Start))
+                    right = bookmark;
+            }
+            return right;
+        }
+
+        internal bool ThereArePlayerBookmarks()
+        {
+            return GetPlayerBookmarks().Count > 0;
+        }
+
+        internal void DeleteAllPlayerBookmarks()
+        {
+            var playerBookmarks = GetPlayerBookmarks();
+            foreach (var bookmark in playerBookmarks)
+                bookmark.Delete();
+            m_tempBookmarks = null;
+            Logger.Info(playerBookmarks.Count + " player bookmarks deleted");
+        }
+
+        /// <summary>
+        /// Refills the cache of player markers by play position, in ascending order; without
+        /// bForceUpdate a cache younger than TEMP_BOOKMARK_COLLECTION_UPDATE_PERIOD is kept.
+        /// </summary>
+        internal void CreateTempBookmarkCollection(bool bForceUpdate)
+        {
+            double now = Environment.TickCount;
+            if (!bForceUpdate && m_tempBookmarks != null && now - m_currentTempBookmarkUpdate < TEMP_BOOKMARK_COLLECTION_UPDATE_PERIOD)
+                return;
+
+            var tempBookmarks = new Dictionary<int, Bookmark>();
+            foreach (var bookmark in GetPlayerBookmarks().OrderBy(PlayerPosFromBookmark))
+                tempBookmarks[PlayerPosFromBookmark(bookmark)] = bookmark;
+            m_tempBookmarks = tempBookmarks;
+            m_currentTempBookmarkUpdate = now;
+        }
+
+        private List<Bookmark> GetPlayerBookmarks()
+        {
+            var playerBookmarks = new List<Bookmark>();
+            foreach (Bookmark bookmark in ThisDocument.Bookmarks)
+            {
+                if (IsPlayerBookmark(bookmark))
+                    playerBookmarks.Add(bookmark);
+            }
+            return playerBookmarks;
         }
 
         public bool HaspIsValid { get; private set; }

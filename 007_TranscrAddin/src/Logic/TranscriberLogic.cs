@@ -16,7 +16,6 @@ using log4net;
 using Microsoft.Office.Core;
 using NAudio.Wave;
 using SoundPlayer;
-using TranscrAddin.DialogForms;
 using TranscrAddin.Forms;
 using TranscrAddin.MicRecording;
 using TranscrAddin.Properties;
@@ -1672,6 +1671,70 @@ namespace TranscrAddin.Logic
             catch (Exception ex)
             {
                 Error("TranscrDetach_Click " + stage, ex);
+            }
+        }
+
+        private void transcriberUi_AttachTemplate(object sender, EventArgs e)
+        {
+            int stage = 0;
+            try
+            {
+                if (ThisApplication.Documents.Count == 0)
+                {
+                    TranscriberUi.ShowMessageBox(Resources.NoDocumentOpened, Resources.Transcriber, MessageBoxButtons.OK,
+                        MessageBoxIcon.Information);
+                    return;
+                }
+
+                stage = 1;
+                // Only one document at a time is the transcriber's.
+                if (ThisDocument != null)
+                {
+                    TranscriberUi.ShowMessageBox(Resources.TranscriberIsAlreadyActive, Resources.Transcriber,
+                        MessageBoxButtons.OK, MessageBoxIcon.Information);
+                    return;
+                }
+
+                stage = 2;
+                Document doc = ThisApplication.ActiveDocument;
+                if (GetTranscriberTemplate(doc) == null)
+                {
+                    if (DialogResult.Yes !=
+                        TranscriberUi.ShowMessageBox(
+                            string.Format(Resources.QuestionAttach, doc.Name),
+                            Resources.Transcriber, MessageBoxButtons.YesNo))
+                    {
+                        return;
+                    }
+
+                    stage = 3;
+                    Logger.Info("Transcr Attaching...");
+                    // The template of this host version, from the add-in's folder.
+                    doc.AttachedTemplate = Path.Combine(Connect.AssemblyDirectory, GetTranscriberTemplateName());
+                }
+
+                stage = 4;
+                ThisDocument = doc;
+                if (InitTranscriber())
+                {
+                    TranscriberUi.EnableTranscrMenuIfExists(true);
+                }
+            }
+            catch (Exception ex)
+            {
+                Error("TranscrAttach_Click " + stage, ex);
+            }
+        }
+
+        private string GetTranscriberTemplateName()
+        {
+            switch (Transcriber.GetWordMajorVersion())
+            {
+                case 11: return "TRANSCRIBER_TEMPLATE_2003.DOT";
+                case 12: return "TRANSCRIBER_TEMPLATE_2007.DOTM";
+                case 14: return "TRANSCRIBER_TEMPLATE_2010.DOTM";
+                case 15: return "TRANSCRIBER_TEMPLATE_2013.DOTM";
+                default: return "TRANSCRIBER_TEMPLATE_2016.DOTM";
             }
         }
 

@@ -227,6 +227,15 @@ namespace TranscrAddin.Ui {
 
         private void CreatePlayerToolBar() {
             try {
+                playerToolBar = ThisApplication.CommandBars.Add(playerToolbarName, MsoBarPosition.msoBarTop, false, true);
+                buttonPlay = AddToolButton(playerToolBar, Resources.TranscrMenuPlay, Resources.TranscrMenuPlayTT, "", buttonPlay_Click);
+                buttonPause = AddToolButton(playerToolBar, Resources.TranscrMenuPause, Resources.TranscrMenuPauseTT, "", buttonPause_Click);
+                buttonStop = AddToolButton(playerToolBar, Resources.TranscrMenuStop, Resources.TranscrMenuStopTT, "", buttonStop_Click);
+                buttonRewindBackward = AddToolButton(playerToolBar, Resources.TranscrMenuBRwd, Resources.TranscrMenuBRwdTT, "", buttonRewindBackward_Click);
+                buttonRewindForward = AddToolButton(playerToolBar, Resources.TranscrMenuFRwd, Resources.TranscrMenuFRwdTT, "", buttonRewindForward_Click);
+                buttonDeaccelerate = AddToolButton(playerToolBar, Resources.TranscrMenuDeac, Resources.TranscrMenuDeacTT, "", buttonDeaccelerate_Click);
+                buttonAccelerate = AddToolButton(playerToolBar, Resources.TranscrMenuAc, Resources.TranscrMenuAcTT, "", buttonAccelerate_Click);
+                playerToolBar.Visible = true;
             } catch (Exception e) {
                 TranscriberLogic.Error(e.Message + " CreatePlayerToolBar error", e.StackTrace);
             }
@@ -234,6 +243,23 @@ namespace TranscrAddin.Ui {
 
         private void CreateTranscriberToolbar() {
             try {
+                transcriberToolBar = ThisApplication.CommandBars.Add(transcrToolbarName, MsoBarPosition.msoBarTop, false, true);
+                toolbLabelFile = (CommandBarComboBox)transcriberToolBar.Controls.Add(MsoControlType.msoControlEdit, Missing.Value, Missing.Value, Missing.Value, true);
+                toolbLabelFile.TooltipText = Resources.SoundFileNameTT;
+                buttonOpenFile = AddToolButton(transcriberToolBar, Resources.TranscrMenuOpen, Resources.TranscrMenuOpenTT, "open.png", buttonOpenFile_Click);
+                toolbEditPos = (CommandBarComboBox)transcriberToolBar.Controls.Add(MsoControlType.msoControlEdit, Missing.Value, Missing.Value, Missing.Value, true);
+                toolbEditPos.TooltipText = Resources.SoundFileSizeTT;
+                toolbEditPos.Change += toolbEditPos_Change;
+                buttonGotoText = AddToolButton(transcriberToolBar, Resources.TranscrMenuGoTo, Resources.TranscrMenuGoToTT, "gotoText.png", buttonGotoText_Click);
+                buttonPlayFromLeftBm = AddToolButton(transcriberToolBar, Resources.TranscrMenuLeft, Resources.TranscrMenuLeftTT, "playFromLeftBm.png", buttonPlayFromLeftBm_Click);
+                buttonPlayFromRightBm = AddToolButton(transcriberToolBar, Resources.TranscrMenuRight, Resources.TranscrMenuRightTT, "playFromRightBm.png", buttonPlayFromRightBm_Click);
+                buttonShowPlayerWindow = AddToolButton(transcriberToolBar, Resources.TranscrMenuPlWnd, Resources.TranscrMenuPlWndTT, "Player.png", buttonShowPlayerWindow_Click);
+                buttonRing = AddToolButton(transcriberToolBar, Resources.TranscrMenuRing, Resources.TranscrMenuRingTT, "", buttonRing_Click);
+                buttonMode = AddToolButton(transcriberToolBar, Resources.TranscrMenuMode, Resources.TranscrMenuModeTT, "mode.png", buttonMode_Click);
+                buttonMicRecord = AddToolButton(transcriberToolBar, Resources.TranscrMenuMicRecord, Resources.TranscrMenuMicRecordTT, "recStart.png", buttonMicRecord_Click);
+                buttonMicRecordStop = AddToolButton(transcriberToolBar, Resources.TranscrMenuMicStop, Resources.TranscrMenuMicStopTT, "", buttonMicRecordStop_Click);
+                buttonOptions = AddToolButton(transcriberToolBar, Resources.TranscrMenuOptions, Resources.TranscrMenuOptionsTT, "options.png", buttonOptions_Click);
+                transcriberToolBar.Visible = true;
             } catch (Exception e) {
                 TranscriberLogic.Error(e.Message + " CreateTranscriberToolBar error", e.Source);
             }
@@ -241,9 +267,149 @@ namespace TranscrAddin.Ui {
 
         private void CreateRecognitionToolBar(List<ThemeSelection> themes) {
             try {
+                recognitionToolBar = ThisApplication.CommandBars.Add(recognitionToolBarName, MsoBarPosition.msoBarTop, false, true);
+                buttonRecognize = AddToolButton(recognitionToolBar, Resources.TranscrMenuRecognize, Resources.TranscrMenuRecognizeTT, "recognize.png", buttonRecognize_Click);
+                buttonCancelRecognize = AddToolButton(recognitionToolBar, Resources.TranscrMenuCancelRecognize, Resources.TranscrMenuCancelRecognizeTT, "cancel.png", buttonCancelRecognize_Click);
+                themesComboBox = CreateCombobox(recognitionToolBar.Controls, Resources.ChooseTheme, Resources.ChooseThemeTT, themes);
+                recognitionToolBar.Visible = true;
             } catch (Exception e) {
                 TranscriberLogic.Error(e.Message + " CreateRecognitionToolBar error", e.Source);
             }
+        }
+
+        /// <summary>
+        /// The Transcriber menu of the main menu bar, with the same commands as the toolbars.
+        /// </summary>
+        private void CreateMenuBarItems() {
+            try {
+                if (!FindMainMenus(true)) {
+                    TranscriberLogic.Error("!FindMainMenus", "CreateMenuBarItems");
+                    return;
+                }
+
+                transcrMenu = (CommandBarPopup)mainMenuBar.Controls.Add(MsoControlType.msoControlPopup, Missing.Value, Missing.Value, Missing.Value, true);
+                transcrMenu.Caption = transcrMenuCaption;
+                transcrMenu.TooltipText = Resources.TranscrMenuTT;
+                menuItemOpenFile = AddMenuItem(Resources.TranscrMenuOpen, Resources.TranscrMenuOpenTT, "open.png", buttonOpenFile_Click);
+                menuItemPlay = AddMenuItem(Resources.TranscrMenuPlay, Resources.TranscrMenuPlayTT, "", buttonPlay_Click);
+                menuItemPause = AddMenuItem(Resources.TranscrMenuPause, Resources.TranscrMenuPauseTT, "", buttonPause_Click);
+                menuItemStop = AddMenuItem(Resources.TranscrMenuStop, Resources.TranscrMenuStopTT, "", buttonStop_Click);
+                menuItemRewindBackward = AddMenuItem(Resources.TranscrMenuBRwd, Resources.TranscrMenuBRwdTT, "", buttonRewindBackward_Click);
+                menuItemRewindForward = AddMenuItem(Resources.TranscrMenuFRwd, Resources.TranscrMenuFRwdTT, "", buttonRewindForward_Click);
+                menuItemDeaccelerate = AddMenuItem(Resources.TranscrMenuDeac, Resources.TranscrMenuDeacTT, "", buttonDeaccelerate_Click);
+                menuItemAccelerate = AddMenuItem(Resources.TranscrMenuAc, Resources.TranscrMenuAcTT, "", buttonAccelerate_Click);
+                menuItemGotoText = AddMenuItem(Resources.TranscrMenuGoTo, Resources.TranscrMenuGoToTT, "gotoText.png", buttonGotoText_Click);
+                menuItemPlayFromLeftBm = AddMenuItem(Resources.TranscrMenuLeft, Resources.TranscrMenuLeftTT, "playFromLeftBm.png", buttonPlayFromLeftBm_Click);
+                menuItemPlayFromRightBm = AddMenuItem(Resources.TranscrMenuRight, Resources.TranscrMenuRightTT, "playFromRightBm.png", buttonPlayFromRightBm_Click);
+                menuItemShowPlayerWindow = AddMenuItem(Resources.TranscrMenuPlWnd, Resources.TranscrMenuPlWndTT, "Player.png", buttonShowPlayerWindow_Click);
+                menuItemRing = AddMenuItem(Resources.TranscrMenuRing, Resources.TranscrMenuRingTT, "", buttonRing_Click);
+                menuItemMode = AddMenuItem(Resources.TranscrMenuMode, Resources.TranscrMenuModeTT, "mode.png", buttonMode_Click);
+                menuItemMicRecord = AddMenuItem(Resources.TranscrMenuMicRecord, Resources.TranscrMenuMicRecordTT, "recStart.png", buttonMicRecord_Click);
+                menuItemMicRecordStop = AddMenuItem(Resources.TranscrMenuMicStop, Resources.TranscrMenuMicStopTT, "", buttonMicRecordStop_Click);
+                menuItemRecognize = AddMenuItem(Resources.TranscrMenuRecognize, Resources.TranscrMenuRecognizeTT, "recognize.png", buttonRecognize_Click);
+                menuItemCancelRecognize = AddMenuItem(Resources.TranscrMenuCancelRecognize, Resources.TranscrMenuCancelRecognizeTT, "cancel.png", buttonCancelRecognize_Click);
+                menuItemOptions = AddMenuItem(Resources.TranscrMenuOptions, Resources.TranscrMenuOptionsTT, "options.png", buttonOptions_Click);
+                menuItemHelp = AddMenuItem(Resources.TranscrMenuHelp, Resources.TranscrMenuHelpTT, "", buttonHelp_Click);
+                menuItemAbout = AddMenuItem(Resources.TranscrMenuAbout, Resources.TranscrMenuAboutTT, "", buttonAbout_Click);
+            } catch (Exception e) {
+                TranscriberLogic.Error(e.Message + " CreateMenuBarItems error", e.Source);
+            }
+        }
+
+        /// <summary>
+        /// Attach and detach items in the Tools menu, present whatever the document.
+        /// </summary>
+        public void CreateMenuBarAttachDetachItems() {
+            if (m_bAttachDetachItemsCreated) {
+                return;
+            }
+            try {
+                if (!FindMainMenus(true)) {
+                    TranscriberLogic.Error("!FindMainMenus", "CreateMenuBarAttachDetachItems");
+                    return;
+                }
+                menuItemTranscrAttach = CreateMenuButton(toolsMenu, Resources.TranscrMenuAttach, Resources.TranscrMenuAttachTT, "", -1);
+                menuItemTranscrAttach.Click += buttonTranscrAttach_Click;
+                menuItemTranscrDetach = CreateMenuButton(toolsMenu, Resources.TranscrMenuDetach, Resources.TranscrMenuDetachTT, "", -1);
+                menuItemTranscrDetach.Click += buttonTranscrDetach_Click;
+                m_bAttachDetachItemsCreated = true;
+            } catch (Exception e) {
+                TranscriberLogic.Error("CreateMenuBarAttachDetachItems error", e);
+            }
+        }
+
+        /// <summary>
+        /// One toolbar button and one menu item per speaker, paired by index; each inserts its
+        /// caption as a speaker heading.
+        /// </summary>
+        public void CreateSpeakersItems(System.Collections.Specialized.StringCollection speakers) {
+            DeleteSpeakersToolbarButtons();
+            try {
+                for (int i = 0; i < speakers.Count && transcriberToolBar != null && transcrMenu != null; i++) {
+                    string pictureResName = "man" + (i % 5 + 1) + ".bmp";
+                    _buttonsSpeakers.Add(AddToolButton(transcriberToolBar, speakers[i], Resources.TranscrMenuSpeakerReplicaTT, pictureResName, buttonInsertSpeakerReplica_Click));
+                    _menuItemsSpeakers.Add(AddMenuItem(speakers[i], Resources.TranscrMenuSpeakerReplicaTT, pictureResName, buttonInsertSpeakerReplica_Click));
+                }
+            } catch (Exception e) {
+                TranscriberLogic.Error("CreateSpeakersItems error", e);
+            }
+            UpdateRibbon();
+        }
+
+        private void DeleteSpeakersToolbarButtons() {
+            try {
+                foreach (CommandBarButton button in _buttonsSpeakers) {
+                    button.Delete(false);
+                }
+                foreach (CommandBarButton menuItem in _menuItemsSpeakers) {
+                    menuItem.Delete(false);
+                }
+            } catch (Exception e) {
+                TranscriberLogic.Logger.Debug("Удаление кнопок дикторов", e);
+            } finally {
+                _buttonsSpeakers.Clear();
+                _menuItemsSpeakers.Clear();
+            }
+        }
+
+        private void DeletePlayerToolbarButtons() {
+            try {
+                foreach (CommandBarButton button in new[] { buttonPlay, buttonPause, buttonStop, buttonRewindBackward, buttonRewindForward, buttonDeaccelerate, buttonAccelerate }) {
+                    if (button != null) {
+                        button.Delete(false);
+                    }
+                }
+            } catch (Exception e) {
+                TranscriberLogic.Logger.Debug("Удаление кнопок плеера", e);
+            } finally {
+                buttonPlay = buttonPause = buttonStop = buttonRewindBackward = buttonRewindForward = buttonDeaccelerate = buttonAccelerate = null;
+            }
+        }
+
+        private CommandBarButton AddMenuItem(string caption, string tip, string pictureResName, _CommandBarButtonEvents_ClickEventHandler click) {
+            CommandBarButton menuItem = CreateMenuButton(transcrMenu, caption, tip, pictureResName, -1);
+            if (menuItem != null) {
+                menuItem.Click += click;
+            }
+            return menuItem;
+        }
+
+        private CommandBarButton AddToolButton(CommandBar toolBar, string caption, string tip, string pictureResName, _CommandBarButtonEvents_ClickEventHandler click) {
+            CommandBarButton button = CreateToolButton(toolBar, caption, tip, pictureResName);
+            if (button != null) {
+                button.Click += click;
+            }
+            return button;
+        }
+
+        /// <summary>
+        /// The host's main window; the add-in runs in the host's process.
+        /// </summary>
+        private int GetAppHandle() {
+            if (applicationWindowHandle.hwndWord == 0) {
+                applicationWindowHandle.hwndWord = (int)System.Diagnostics.Process.GetCurrentProcess().MainWindowHandle;
+            }
+            return applicationWindowHandle.hwndWord;
         }
 
         public void CreateShortCuts() {

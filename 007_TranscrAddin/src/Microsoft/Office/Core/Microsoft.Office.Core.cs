@@ -1,5 +1,7 @@
 namespace Microsoft.Office.Core
 {
+    using Accessibility;
+
     #region comimport interface CommandBar
 
     /// <summary>

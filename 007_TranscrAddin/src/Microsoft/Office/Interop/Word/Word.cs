@@ -18,11 +18,10 @@ namespace Microsoft.Office.Interop.Word
         [DispId(2)]
         int Count { [DispId(2)] get; }
         /// <summary>
-        /// Index is passed by reference as a VARIANT, so box an int or a string into an object
-        /// variable first. Word collections count from 1.
+        /// Index is passed as a VARIANT: an int or a string. Word collections count from 1.
         /// </summary>
         [DispId(0)]
-        Microsoft.Office.Interop.Word.Window this[[In, MarshalAs(UnmanagedType.Struct)] ref object Index] { [DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
+        Microsoft.Office.Interop.Word.Window this[[In, MarshalAs(UnmanagedType.Struct)] object Index] { [DispId(0)] [return: MarshalAs(UnmanagedType.Interface)] get; }
     }
 
     /// <summary>
