@@ -73,8 +73,8 @@ namespace Microsoft.Office.Interop.Word
 
     public interface Range
     {
-        int Start { get; set; }
-        int End { get; set; }
+        int Start { get; }
+        int End { get; }
         void Select();
     }
 
