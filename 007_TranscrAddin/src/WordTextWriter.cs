@@ -177,7 +177,7 @@ namespace TranscrAddin
                 }
                 foreach (ITranscriberResult result in phrase)
                 {
-                    if (!String.IsNullOrEmpty(result.Text) && result.ResultType == ResultType.ResultTextFinal)
+                    if (!String.IsNullOrEmpty(result.Text) && result.ResultType == ResultType.Final)
                     {
                         // Audio bookmarks and cursor advancing happen only while the recognized
                         // file itself is loaded in the player. Only the first result of the phrase
