@@ -10,7 +10,6 @@ namespace Microsoft.Office.Core
     /// </summary>
     [global::System.Runtime.InteropServices.ComImportAttribute()]
     [global::System.Runtime.InteropServices.GuidAttribute("000C0304-0000-0000-C000-000000000046")]
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface CommandBar : _IMsoOleAccDispObj, IAccessible
     {
         [global::System.Runtime.InteropServices.DispIdAttribute(1610874883)]
@@ -86,7 +85,6 @@ namespace Microsoft.Office.Core
 
     [global::System.Runtime.InteropServices.ComImportAttribute()]
     [global::System.Runtime.InteropServices.GuidAttribute("000C0308-0000-0000-C000-000000000046")]
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface CommandBarControl : _IMsoOleAccDispObj, IAccessible
     {
         [global::System.Runtime.InteropServices.DispIdAttribute(1610874883)]
@@ -113,7 +111,6 @@ namespace Microsoft.Office.Core
     [global::System.Reflection.DefaultMemberAttribute("Item")]
     [global::System.Runtime.InteropServices.ComImportAttribute()]
     [global::System.Runtime.InteropServices.GuidAttribute("000C0306-0000-0000-C000-000000000046")]
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface CommandBarControls : _IMsoDispObj, global::System.Collections.IEnumerable
     {
         [global::System.Runtime.InteropServices.DispIdAttribute(1610809344)]
@@ -161,7 +158,6 @@ namespace Microsoft.Office.Core
     /// </summary>
     [global::System.Runtime.InteropServices.ComImportAttribute()]
     [global::System.Runtime.InteropServices.GuidAttribute("000C030A-0000-0000-C000-000000000046")]
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface CommandBarPopup : CommandBarControl, _IMsoOleAccDispObj, IAccessible
     {
         [global::System.Runtime.InteropServices.DispIdAttribute(1610874883)]
@@ -257,7 +253,6 @@ namespace Microsoft.Office.Core
     /// </summary>
     [global::System.Runtime.InteropServices.ComImportAttribute()]
     [global::System.Runtime.InteropServices.GuidAttribute("000C0395-0000-0000-C000-000000000046")]
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface IRibbonControl
     {
         [global::System.Runtime.InteropServices.DispIdAttribute(1)]
@@ -284,7 +279,6 @@ namespace Microsoft.Office.Core
 
     [global::System.Runtime.InteropServices.ComImportAttribute()]
     [global::System.Runtime.InteropServices.GuidAttribute("000C0396-0000-0000-C000-000000000046")]
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface IRibbonExtensibility
     {
         [global::System.Runtime.InteropServices.DispIdAttribute(1)]
@@ -299,7 +293,6 @@ namespace Microsoft.Office.Core
 
     [global::System.Runtime.InteropServices.ComImportAttribute()]
     [global::System.Runtime.InteropServices.GuidAttribute("000C03A7-0000-0000-C000-000000000046")]
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute()]
     public interface IRibbonUI
     {
         [global::System.Runtime.InteropServices.DispIdAttribute(1)]
@@ -315,10 +308,8 @@ namespace Microsoft.Office.Core
     #region enum Microsoft.Office.Core.MsoBarProtection
 
     /// <summary>
-    /// The TypeIdentifier scope and name let this local enum unify with the Office type of the same
-    /// identity. Values must stay identical.
+    /// Values must stay identical to the Office type's.
     /// </summary>
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoBarProtection")]
     public enum MsoBarProtection
     {
         
@@ -342,7 +333,6 @@ namespace Microsoft.Office.Core
     #endregion
     #region enum Microsoft.Office.Core.MsoButtonState
 
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoButtonState")]
     public enum MsoButtonState
     {
         
@@ -359,7 +349,6 @@ namespace Microsoft.Office.Core
     #endregion
     #region enum Microsoft.Office.Core.MsoButtonStyle
 
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoButtonStyle")]
     public enum MsoButtonStyle
     {
        
@@ -387,7 +376,6 @@ namespace Microsoft.Office.Core
     #endregion
     #region enum Microsoft.Office.Core.MsoControlType
 
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoControlType")]
     public enum MsoControlType
     {
         
@@ -449,7 +437,6 @@ namespace Microsoft.Office.Core
     #endregion
     #region enum Microsoft.Office.Core.MsoDocProperties
 
-    [global::System.Runtime.InteropServices.TypeIdentifierAttribute("2df8d04c-5bfa-101b-bde5-00aa0044de52", "Microsoft.Office.Core.MsoDocProperties")]
     public enum MsoDocProperties
     {
         

@@ -7,12 +7,11 @@ namespace Microsoft.Office.Interop.Word
     using System.Runtime.InteropServices;
 
     /// <summary>
-    /// A local COM type matched to Word's own by this GUID and [TypeIdentifier], so Word's objects
-    /// can be cast to it. Changing the GUID breaks that match.
+    /// A COM type matched to Word's own by this GUID, so Word's objects can be cast to it. Changing
+    /// the GUID breaks that match.
     /// </summary>
     [Guid("00020961-0000-0000-C000-000000000046")]
     [ComImport]
-    [TypeIdentifier]
     public interface Windows : IEnumerable
     {
         [DispId(2)]
@@ -31,7 +30,6 @@ namespace Microsoft.Office.Interop.Word
     [DefaultMember("Caption")]
     [Guid("00020962-0000-0000-C000-000000000046")]
     [ComImport]
-    [TypeIdentifier]
     public interface Window
     {
         [DispId(2)]
@@ -56,14 +54,13 @@ namespace Microsoft.Office.Interop.Word
     /// DispIds here and below must equal Word's own. Calls made through IDispatch are resolved by
     /// these numbers, not by member names.
     /// </summary>
-    [Guid("0002095C-0000-0000-C000-000000000046"), TypeIdentifier, DefaultMember("Item"), ComImport]
+    [Guid("0002095C-0000-0000-C000-000000000046"), DefaultMember("Item"), ComImport]
     public interface Words : IEnumerable
     {
         [DispId(2)]
         int Count { [DispId(2)] get; }
     }
 
-    [TypeIdentifier]
     [DefaultMember("Name")]
     [Guid("0002096B-0000-0000-C000-000000000046")]
     [ComImport]
