@@ -7,6 +7,8 @@ using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
 using ASRInteraction.CustomEventArgs;
 using Microsoft.Office.Interop.Word;
+using PedalsProcessing;
+using SoundPlayer;
 using TranscrAddin;
 using TranscrAddin.Forms;
 using TranscrAddin.Logic;
@@ -18,15 +20,17 @@ public class TranscrAddinTests
 {
     /// <summary>
     /// The add-in's UI (TranscriberUi needs WPF): runs what the logic hands it and gives the
-    /// options; every other call does nothing.
+    /// options and the player; every other call does nothing.
     /// </summary>
     class UiStandIn : RealProxy
     {
         private readonly TranscrOptions _options;
+        private readonly SoundPlayerViewModel _player;
 
-        public UiStandIn(TranscrOptions options) : base(typeof(ITranscriberUi))
+        public UiStandIn(TranscrOptions options, SoundPlayerViewModel player) : base(typeof(ITranscriberUi))
         {
             _options = options;
+            _player = player;
         }
 
         public override IMessage Invoke(IMessage msg)
@@ -38,6 +42,8 @@ public class TranscrAddinTests
                 ((Delegate)call.Args[0]).DynamicInvoke();
             else if (call.MethodName == "get_TranscriberOptions")
                 result = _options;
+            else if (call.MethodName == "get_PlayerManager")
+                result = _player;
             return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
         }
     }
@@ -49,11 +55,11 @@ public class TranscrAddinTests
         return doc;
     }
 
-    static TranscriberLogic Logic(WordDocument doc, TranscrOptions options)
+    static TranscriberLogic Logic(WordDocument doc, TranscrOptions options, SoundPlayerViewModel soundPlayer = null)
     {
         var logic = new TranscriberLogic(null);
-        var player = new TranscriberPlayerWrapper(null);
-        Set(logic, "_transcriberUi", new UiStandIn(options).GetTransparentProxy());
+        Set(logic, "_transcriberUi", new UiStandIn(options, soundPlayer).GetTransparentProxy());
+        var player = new TranscriberPlayerWrapper(logic);
         Set(logic, "_playerWrapper", player);
         Set(logic, "_bookmarksUiLogic", new BookmarksUiLogic(player, doc));
         logic.ThisDocument = doc;
@@ -146,29 +152,63 @@ public class TranscrAddinTests
     }
 
     [Fact]
+    public void EachPedalDoesItsOperation()
+    {
+        var options = new TranscrOptions();
+        options.PedalOptions.LeftOperation = PedalSettings.Operations.ToggleRing;
+        options.PedalOptions.MiddleOperation = PedalSettings.Operations.GoBack;
+        options.PedalOptions.RightOperation = PedalSettings.Operations.ToggleRing;
+        var player = new SoundPlayerViewModel(PlayerType.Transcriber);
+        player.Player.Position = 10;
+        var logic = Logic(TranscriberDocument(""), options, player);
+        // what the pedal service calls with the pedal's id (0 left, 1 middle, 2 right) and state
+        var pedal = typeof(TranscriberLogic).GetMethod("PedalStateChanged", BindingFlags.NonPublic | BindingFlags.Instance);
+        Func<int, bool, bool> press = (id, down) => { pedal.Invoke(logic, new object[] { id, down }); return player.IsRingMode; };
+
+        Assert.True(press(0, true));
+        Assert.True(press(0, false));   // a toggle acts on the press only
+        Assert.True(press(1, true));    // rewinding back needs an open file
+        Assert.False(press(2, true));
+        Assert.False(press(3, true));   // no such pedal
+        player.Dispose();
+    }
+
+    [Fact]
     public void OptionsAreSavedAndReadBack()
     {
-        var config = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Northwind Audio", "TranscriberVoice", "Config", "TranscriberOptions.config");
-        var options = new TranscrOptions { RewindOnPause = 1.5, PlayerWindowInside = false, RingLength = 7 };
-        options.PedalOptions.LeftOperation = PedalSettings.Operations.Rollback;
-        options.MicRecOptions.SampleRate = 16000;
-        options.SpeakerNames.Add("Анна");
-        options.SaveOptions();
+        // the user's application data folder, here a folder of the test's own
+        var home = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+        Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Path.Combine(Path.GetTempPath(), "transcraddin-tests"));
+        try
+        {
+            var options = new TranscrOptions { RewindOnPause = 1.5, PlayerWindowInside = false, RingLength = 7 };
+            options.PedalOptions.LeftOperation = PedalSettings.Operations.Rollback;
+            options.MicRecOptions.SampleRate = 16000;
+            options.HotKeys.PlayPause = Keys.F9;
+            options.SpeakerNames.Add("Анна");
+            options.SaveOptions();
 
-        TranscrOptions.ReadOptions(out var read);
-        Assert.Equal(1.5, read.RewindOnPause);
-        Assert.False(read.PlayerWindowInside);
-        Assert.Equal(7, read.RingLength);
-        Assert.Equal(PedalSettings.Operations.Rollback, read.PedalOptions.LeftOperation);
-        Assert.Equal(16000, read.MicRecOptions.SampleRate);
-        Assert.Empty(read.SpeakerNames);
-        Assert.Equal("http://localhost:8080/WSServer/", read.RecognitionConnectionSettings.ServerUrl);
-        Assert.NotNull(read.HotKeys);
+            TranscrOptions.ReadOptions(out var read);
+            Assert.Equal(1.5, read.RewindOnPause);
+            Assert.False(read.PlayerWindowInside);
+            Assert.Equal(7, read.RingLength);
+            Assert.Equal(PedalSettings.Operations.Rollback, read.PedalOptions.LeftOperation);
+            Assert.Equal(16000, read.MicRecOptions.SampleRate);
+            Assert.Equal(Keys.F9, read.HotKeys.PlayPause);
+            // the speakers are the document's, not the options'
+            Assert.Empty(read.SpeakerNames);
+            Assert.Equal("http://localhost:8080/WSServer/", read.RecognitionConnectionSettings.ServerUrl);
 
-        File.WriteAllText(config, "not xml");
-        TranscrOptions.ReadOptions(out read);
-        Assert.Equal(0.5, read.RewindOnPause);
-        File.Delete(config);
+            var config = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "Northwind Audio", "TranscriberVoice", "Config", "TranscriberOptions.config");
+            File.WriteAllText(config, "not xml");
+            TranscrOptions.ReadOptions(out read);
+            Assert.Equal(0.5, read.RewindOnPause);
+        }
+        finally
+        {
+            Directory.Delete(Path.Combine(Path.GetTempPath(), "transcraddin-tests"), true);
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", home);
+        }
     }
 
     [Fact]
