@@ -26,7 +26,7 @@ namespace PlayerGUI
         }
 
         int _Balance;
-		[TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter))]
+		[TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter))]
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectBalance", 1)]
 		[DisplayCategory("PlayerSettingsObjectCategoryAudio")]
         [DefaultValue(0)]
@@ -56,7 +56,7 @@ namespace PlayerGUI
 		/// when applied.
 		/// </summary>
 		int _Ring = 3;
-		[TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter))]
+		[TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter))]
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectRing", 2)]
 		[DisplayCategory("PlayerSettingsObjectCategoryAudio"), DefaultValue(3)]
 		[DisplayTrackBar(2, 60), DisplayValueBounds(2, 60)]
@@ -77,7 +77,7 @@ namespace PlayerGUI
         }
 
 		int _Aru = 30;
-        [TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter))]
+        [TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter))]
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectAru", 4), DisplayCategory("PlayerSettingsObjectCategoryAudio"), DefaultValue(30)]
 		[DisplayTrackBar(1, 96), DisplayValueBounds(1, 96)]
 		public int Aru
@@ -101,7 +101,7 @@ namespace PlayerGUI
 		/// 20000.
 		/// </summary>
 		int _DenoiserThreshold = 20;
-		[TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter)), DefaultValue(20)]
+		[TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter)), DefaultValue(20)]
 		[DisplayCategory("PlayerSettingsObjectCategoryAudio"), PropertyGridUtils.DisplayName("PlayerSettingsObjectDenoiserThreshold", 6)]
 		[DisplayTrackBar(6, 36), DisplayValueBounds(6, 36)]
 		public int DenoiserThreshold
@@ -181,7 +181,7 @@ namespace PlayerGUI
         }
 
 		int _VideoSize = 100;
-		[TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter))]
+		[TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter))]
 		[VideoSettings(true), DefaultValue(100)]
 		[DisplayTrackBar(25, 100), DisplayValueBounds(25, 100)]
 		[PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoSize", 12)]
@@ -244,7 +244,7 @@ namespace PlayerGUI
 		int _VideoStreamSize = 100;
 		[DefaultValue(100), DisplayTrackBar(25, 100), DisplayValueBounds(25, 100)]
 		[DisplayCategory("PlayerSettingsObjectCategoryStreamVideo")]
-		[VideoSettings(true), TypeConverter(typeof(PlayerGUI.SmartInt32TypeConverter)), PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoSize", 15)]
+		[VideoSettings(true), TypeConverter(typeof(PropertyGridUtils.MyInt32TypeConverter)), PropertyGridUtils.DisplayName("PlayerSettingsObjectVideoSize", 15)]
 		public int VideoStreamSize
         {
             get

@@ -1079,7 +1079,7 @@ namespace PlayerGUI
             }
             catch (Exception e)
             {
-                ErrorsHandling.Errors.LogAndShow(ErrorsHandling.Errors.Modules.Player, e);
+                ErrorsHandling.Errors.LogAndShow(ErrorsHandling.Errors.Modules.ModulesPlayer, e);
             }
         }
         #endregion
