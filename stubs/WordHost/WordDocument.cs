@@ -31,7 +31,7 @@ namespace WordHost
         }
 
         public string Text => _text.ToString();
-        public string Name { get; }
+        public string Name { get; internal set; }
         public object BuiltInDocumentProperties { get; }
         public object CustomDocumentProperties { get; }
         public Bookmarks Bookmarks { get; }

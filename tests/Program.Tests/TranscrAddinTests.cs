@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -6,6 +7,7 @@ using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Windows.Forms;
 using ASRInteraction.CustomEventArgs;
+using Extensibility;
 using Microsoft.Office.Interop.Word;
 using PedalsProcessing;
 using SoundPlayer;
@@ -13,39 +15,141 @@ using TranscrAddin;
 using TranscrAddin.Forms;
 using TranscrAddin.Logic;
 using TranscrAddin.Ui;
+using WaveFileLibWrap;
 using WordHost;
 using Xunit;
 
-public class TranscrAddinTests
+public class TranscrAddinTests : IDisposable
 {
+    /// <summary>Recognition sets FFmpeg's shared data-provider factory.</summary>
+    public void Dispose()
+    {
+        FFMpegInterop.FFMpegInteropBase.SetFactory(null);
+    }
+
     /// <summary>
-    /// The add-in's UI (TranscriberUi needs WPF): runs what the logic hands it and gives the
-    /// options and the player; every other call does nothing.
+    /// The add-in's UI (TranscriberUi can't load under Mono: its key handling needs WPF): runs what
+    /// the logic hands it, gives the options and the player, answers its questions with Answer,
+    /// accepts the options dialog as OptionsDialog changes them, and records every call.
     /// </summary>
     class UiStandIn : RealProxy
     {
-        private readonly TranscrOptions _options;
-        private readonly SoundPlayerViewModel _player;
+        public readonly TranscrOptions Options;
+        public readonly SoundPlayerViewModel Player;
+        public readonly List<string> Calls = new List<string>();
+        public DialogResult Answer = DialogResult.Yes;
+        public Func<TranscrOptions, ModificationFlags> OptionsDialog;
 
         public UiStandIn(TranscrOptions options, SoundPlayerViewModel player) : base(typeof(ITranscriberUi))
         {
-            _options = options;
-            _player = player;
+            Options = options;
+            Player = player;
         }
 
         public override IMessage Invoke(IMessage msg)
         {
             var call = (IMethodCallMessage)msg;
+            lock (Calls)
+                Calls.Add(call.MethodName);
             var returnType = ((MethodInfo)call.MethodBase).ReturnType;
             object result = returnType.IsValueType && returnType != typeof(void) ? Activator.CreateInstance(returnType) : null;
-            if (call.MethodName == "PlayerBeginInvoke")
-                ((Delegate)call.Args[0]).DynamicInvoke();
-            else if (call.MethodName == "get_TranscriberOptions")
-                result = _options;
-            else if (call.MethodName == "get_PlayerManager")
-                result = _player;
-            return new ReturnMessage(result, null, 0, call.LogicalCallContext, call);
+            var args = call.Args;
+            switch (call.MethodName)
+            {
+                case "PlayerBeginInvoke":
+                    ((Delegate)args[0]).DynamicInvoke();
+                    break;
+                case "get_TranscriberOptions":
+                    result = Options;
+                    break;
+                case "get_PlayerManager":
+                    result = Player;
+                    break;
+                case "ShowMessageBox":
+                    result = Answer;
+                    break;
+                case "ShowOptionsDialog":
+                    args[2] = OptionsDialog(Options);
+                    result = true;
+                    break;
+            }
+            return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
         }
+
+        public bool WasCalled(string method)
+        {
+            lock (Calls)
+                return Calls.Contains(method);
+        }
+    }
+
+    /// <summary>The UI's commands, raised as TranscriberUi raises them for its ribbon buttons and keys.</summary>
+    class Commands : AbstractTranscriberUserActions
+    {
+        public void Press(string command, params object[] args)
+            => typeof(AbstractTranscriberUserActions).GetMethod("raise_On" + command, BindingFlags.NonPublic | BindingFlags.Instance).Invoke(this, args);
+    }
+
+    /// <summary>
+    /// The host with the add-in connected as the host connects it. Start-up
+    /// (OnApplicationStartupComplete) can't be compiled under Mono, as it creates TranscriberUi; its
+    /// steps run here with the UI stood in: Word's events connected, the UI's commands subscribed.
+    /// The options, the user profile and the settings go to a folder of the test's own.
+    /// </summary>
+    sealed class Word : IDisposable
+    {
+        private static readonly string Config = Path.Combine(Path.GetTempPath(), "transcraddin-host-tests");
+        private readonly string _config = Environment.GetEnvironmentVariable("XDG_CONFIG_HOME");
+        private readonly string _data = Environment.GetEnvironmentVariable("XDG_DATA_HOME");
+        public readonly WordApplication App = new WordApplication();
+        public readonly Connect AddIn;
+        public readonly UiStandIn Ui = new UiStandIn(new TranscrOptions(), new SoundPlayerViewModel(PlayerType.Transcriber));
+        public readonly Commands Commands = new Commands();
+
+        public Word()
+        {
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Config);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", Config);
+            AddIn = new Connect();
+            Array custom = new object[0];
+            AddIn.OnConnection(App, ext_ConnectMode.ext_cm_Startup, null, ref custom);
+            typeof(AppEvents).GetMethod("InitMainAppEvents", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Logic.AppEvents, null);
+            Set(Logic, "_transcriberUi", Ui.GetTransparentProxy());
+            Set(Logic, "_transcriberUiUserActions", Commands);
+            typeof(TranscriberLogic).GetMethod("SubscribeTranscriberUiEvents", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(Logic, null);
+        }
+
+        public TranscriberLogic Logic => AddIn.TranscriberLogic;
+
+        /// <summary>A document of the transcriber template, opened in the host.</summary>
+        public WordDocument OpenTranscriberDocument(string text = "")
+            => App.Open(new WordDocument("interview.doc", text) { AttachedTemplate = "TRANSCRIBER_TEMPLATE_2016.DOTM" });
+
+        public void Dispose()
+        {
+            App.Exit();
+            Array custom = new object[0];
+            AddIn.OnBeginShutdown(ref custom);
+            Ui.Player.Dispose();
+            if (Directory.Exists(Config))
+                Directory.Delete(Config, true);
+            TranscrAddin.Properties.Settings.Default.Reload();
+            Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", _config);
+            Environment.SetEnvironmentVariable("XDG_DATA_HOME", _data);
+        }
+    }
+
+    /// <summary>Mono 440 Hz at 250-550 ms and 880 Hz at 900-1300 ms, 1.8 s.</summary>
+    static string ToneFile()
+    {
+        var path = Path.Combine(Path.GetTempPath(), "transcraddin-tones.wav");
+        var samples = new short[22050 * 18 / 10];
+        foreach (var burst in new[] { new[] { 440, 250, 550 }, new[] { 880, 900, 1300 } })
+            for (int i = 22050 * burst[1] / 1000; i < 22050 * burst[2] / 1000; i++)
+                samples[i] = (short)(8000 * Math.Sin(2 * Math.PI * burst[0] * i / 22050));
+        using (var file = new OutSoundFile(path, 22050, 1))
+            file.Write(samples);
+        return path;
     }
 
     static WordDocument TranscriberDocument(string text)
@@ -220,6 +324,7 @@ public class TranscrAddinTests
         {
             form.Show();
             Assert.Equal("Настройки Транскрайбера", form.Text);
+            Assert.Equal("Клавиши...", Find<Control>(form, "ultraButtonHotkeysSettings").Text);
             Assert.Equal(new object[] { "Анна" }, Find<ListBox>(form, "listBoxSpeakers").Items.Cast<object>());
         }
 
@@ -248,5 +353,185 @@ public class TranscrAddinTests
 
         using (var form = new AboutForm())
             Assert.NotNull(form.BackgroundImage);
+    }
+    [Fact]
+    public void OpeningATranscriberDocumentStartsTheTranscriberAndQuittingEndsIt()
+    {
+        using (var word = new Word())
+        {
+            var letter = word.App.Open(new WordDocument("letter.doc", "письмо"));
+            Assert.False(word.Logic.IsInited());
+
+            var doc = new WordDocument("interview.doc", "текст") { AttachedTemplate = @"C:\Templates\transcriber_template_2016.dotm" };
+            DocPropMethods.SetCustomProperty(doc, "SpeakerName1", "Анна");
+            DocPropMethods.SetCustomIntProperty(doc, "BookmarksAverageLatency", 3);
+            object none = Type.Missing;
+            doc.Protect(WdProtectionType.wdAllowOnlyReading, ref none, ref none, ref none, ref none);
+            word.App.Open(doc);
+
+            Assert.True(word.Logic.IsInited());
+            Assert.Same(doc, word.Logic.ThisDocument);
+            Assert.Equal(WdProtectionType.wdNoProtection, doc.ProtectionType);
+            Assert.True(doc.ActiveWindow.View.ShowBookmarks);
+            // key bindings go to the document's template
+            Assert.Same(doc.AttachedTemplate, word.App.CustomizationContext);
+            Assert.Equal(new[] { "Анна" }, word.Ui.Options.SpeakerNames.Cast<string>());
+            Assert.Equal(3, word.Ui.Options.BookmarksAverageLatency);
+            Assert.True(word.Ui.WasCalled("CreateUi") && word.Ui.WasCalled("CreateShortCuts") && word.Ui.WasCalled("CreateSpeakersItems"));
+
+            // another active document leaves the transcriber on its own
+            word.App.Activate(letter);
+            Assert.Same(doc, word.Logic.ThisDocument);
+
+            doc.Saved = false;
+            word.App.Exit();
+            Assert.False(word.Logic.IsInited());
+            Assert.Null(word.Logic.ThisDocument);
+            Assert.True(doc.Saved);
+        }
+    }
+
+    [Fact]
+    public void TheTemplateIsAttachedAndDetachedOnRequest()
+    {
+        using (var word = new Word())
+        {
+            var doc = word.App.Open(new WordDocument("letter.doc", "текст"));
+            word.Ui.Answer = DialogResult.No;
+            word.Commands.Press("AttachTemplate");
+            Assert.Equal("Normal.dotm", ((Template)doc.AttachedTemplate).Name);
+            Assert.False(word.Logic.IsInited());
+
+            word.Ui.Answer = DialogResult.Yes;
+            word.Commands.Press("AttachTemplate");
+            // the template of this host version, from the add-in's folder
+            Assert.Equal("TRANSCRIBER_TEMPLATE_2016.DOTM", ((Template)doc.AttachedTemplate).Name);
+            Assert.True(word.Logic.IsInited());
+
+            word.Commands.Press("DetachTemplate");
+            Assert.False(word.Logic.IsInited());
+            Assert.Null(word.Logic.ThisDocument);
+        }
+    }
+
+    [Fact]
+    public void ReadOnlyModeProtectsTheDocumentAndMarksAreShownOrHidden()
+    {
+        using (var word = new Word())
+        {
+            var doc = word.OpenTranscriberDocument("текст");
+            word.Commands.Press("ReadonlyMode", true);
+            Assert.Equal(WdProtectionType.wdAllowOnlyReading, doc.ProtectionType);
+            word.Commands.Press("ReadonlyMode", false);
+            Assert.Equal(WdProtectionType.wdNoProtection, doc.ProtectionType);
+
+            word.Commands.Press("ShowMarks");
+            Assert.False(doc.ActiveWindow.View.ShowBookmarks);
+        }
+    }
+
+    [Fact]
+    public void AcceptedOptionsGoToTheDocumentAndBindTheNewHotKeys()
+    {
+        using (var word = new Word())
+        {
+            var doc = word.OpenTranscriberDocument();
+            word.Ui.OptionsDialog = options =>
+            {
+                options.SpeakerNames.Add("Анна");
+                options.SpeakerNames.Add("Борис");
+                options.HotKeys.PlayPause = Keys.F9;
+                return ModificationFlags.SpeakersModified | ModificationFlags.HotKeysModified;
+            };
+            doc.Saved = true;
+            word.Commands.Press("ShowTranscriberOptions");
+
+            Assert.Equal("Борис", DocPropMethods.GetCustomProperty(doc, "SpeakerName2"));
+            Assert.False(doc.Saved);
+            Assert.True(word.Ui.WasCalled("CreateSpeakersItems"));
+            // the old keys are unbound, then the new ones bound
+            var calls = word.Ui.Calls;
+            Assert.InRange(calls.LastIndexOf("UnbindPlayerShortCuts"), 0, calls.LastIndexOf("CreateShortCuts") - 1);
+            TranscrOptions.ReadOptions(out var saved);
+            Assert.Equal(Keys.F9, saved.HotKeys.PlayPause);
+        }
+    }
+
+    [Fact]
+    public void BookmarksAreDroppedWhilePlaying()
+    {
+        using (var word = new Word())
+        {
+            var doc = word.OpenTranscriberDocument();
+            var player = word.Ui.Player.Player;
+            // the player starts and moves on as playback moves it
+            typeof(PlayerViewModel.BasePlayerViewModel).GetProperty("PlayerState").SetValue(player, PlayerViewModel.PlayerState.Playing);
+            doc.ActiveWindow.Selection.TypeText("добрый день, как ваши дела ");
+            player.Position = 1;
+            player.Position = 3;
+
+            // none closer than 2 s of audio, at the cursor
+            Assert.Equal(new[] { "player_bm_00000000", "player_bm_00003000" }, doc.Bookmarks.Cast<Bookmark>().Select(b => b.Name));
+            Assert.Equal(27, doc.Bookmarks.Cast<Bookmark>().Last().Start);
+        }
+    }
+
+    [Fact]
+    public void GoToTextAndPlayFromABookmarkJoinTextAndAudio()
+    {
+        using (var word = new Word())
+        {
+            var doc = word.OpenTranscriberDocument("раз два три четыре");
+            AddBookmark(doc, "player_bm_00001000", 0);
+            AddBookmark(doc, "player_bm_00005000", 8);
+            word.Ui.Player.Player.Position = 6;
+            word.Commands.Press("GotoText", 0);
+            Assert.Equal(8, doc.ActiveWindow.Selection.Start);
+
+            // the player is sent to the bookmark left of the cursor (it can't seek with no file open)
+            doc.ActiveWindow.Selection.Start = 4;
+            word.Commands.Press("PlayFromLeftBookmark");
+            Assert.Equal(1000 + 1000 * word.Ui.Options.BookmarksAverageLatency, word.Logic.BookmarksUiLogic.m_nLastBmAdditionTime);
+        }
+    }
+
+    [Fact]
+    public void RecognitionWritesTheSoundFileIntoTheDocument()
+    {
+        using (var word = new Word())
+        {
+            var doc = word.OpenTranscriberDocument();
+            // as opening the file in the player binds it and selects the whole of it
+            word.Logic.SetSndFileBoundToDocument(ToneFile());
+            word.Ui.Player.Player.SelectLength = 1.8;
+            word.Commands.Press("Recognize");
+            // the host's message loop, where the recognition worker reports its end
+            for (int i = 0; i < 300 && !word.Ui.WasCalled("OnRecognitionFinished"); i++)
+            {
+                System.Windows.Forms.Application.DoEvents();
+                System.Threading.Thread.Sleep(100);
+            }
+            Assert.True(word.Ui.WasCalled("OnRecognitionFinished"));
+
+            Assert.Matches(@"^Тон4\d\d тон8\d\d $", doc.Text);
+            Assert.Equal(new[] { "player_bm_0000025", "player_bm_0000090" }, doc.Bookmarks.Cast<Bookmark>().Where(BookmarksUiLogic.IsPlayerBookmark).Select(b => b.Name.Substring(0, 17)));
+        }
+    }
+
+    [Fact]
+    public void SavingAsTakesTheSoundFileNameAndClosingReleasesTheDocument()
+    {
+        using (var word = new Word())
+        {
+            var doc = word.OpenTranscriberDocument("текст");
+            word.Logic.PlayerWrapper.FileName = "/records/beseda.wav";
+            // the add-in saves through the Save As dialog and cancels the host's own saving
+            Assert.False(word.App.Save(doc, true));
+            Assert.Equal("beseda.doc", doc.Name);
+            Assert.True(doc.Saved);
+
+            Assert.True(word.App.Close(doc));
+            Assert.False(word.Logic.IsInited());
+        }
     }
 }

@@ -33,6 +33,7 @@ namespace TranscrAddin.Forms
             Infragistics.Win.Appearance appearance11 = new Infragistics.Win.Appearance();
             Infragistics.Win.Appearance appearance12 = new Infragistics.Win.Appearance();
             Infragistics.Win.Appearance appearance13 = new Infragistics.Win.Appearance();
+            Infragistics.Win.Appearance appearance14 = new Infragistics.Win.Appearance();
             this.buttonOK = new Infragistics.Win.Misc.UltraButton();
             this.buttonCancel = new Infragistics.Win.Misc.UltraButton();
             this.toolTip1 = new System.Windows.Forms.ToolTip(this.components);
@@ -43,6 +44,7 @@ namespace TranscrAddin.Forms
             this.listBoxSpeakers = new Infragistics.Win.IGControls.IGListBox();
             this.textBoxName = new Infragistics.Win.UltraWinEditors.UltraTextEditor();
             this.ultraButtonPedalSettings = new Infragistics.Win.Misc.UltraButton();
+            this.ultraButtonHotkeysSettings = new Infragistics.Win.Misc.UltraButton();
             this.groupBoxSpeakers = new Infragistics.Win.Misc.UltraGroupBox();
             this.panel1 = new System.Windows.Forms.Panel();
             this.panel2 = new System.Windows.Forms.Panel();
@@ -146,6 +148,18 @@ namespace TranscrAddin.Forms
             this.toolTip1.SetToolTip(this.ultraButtonPedalSettings, resources.GetString("ultraButtonPedalSettings.ToolTip"));
             this.ultraButtonPedalSettings.Click += new System.EventHandler(this.ultraButtonPedalSettings_Click);
             // 
+            // ultraButtonHotkeysSettings
+            // 
+            appearance14.Cursor = System.Windows.Forms.Cursors.Default;
+            this.ultraButtonHotkeysSettings.Appearance = appearance14;
+            this.ultraButtonHotkeysSettings.ButtonStyle = Infragistics.Win.UIElementButtonStyle.Button3D;
+            this.ultraButtonHotkeysSettings.Cursor = System.Windows.Forms.Cursors.Default;
+            resources.ApplyResources(this.ultraButtonHotkeysSettings, "ultraButtonHotkeysSettings");
+            this.ultraButtonHotkeysSettings.HotTracking = true;
+            this.ultraButtonHotkeysSettings.Name = "ultraButtonHotkeysSettings";
+            this.toolTip1.SetToolTip(this.ultraButtonHotkeysSettings, resources.GetString("ultraButtonHotkeysSettings.ToolTip"));
+            this.ultraButtonHotkeysSettings.Click += new System.EventHandler(this.ultraButtonHotkeysSettings_Click);
+            // 
             // groupBoxSpeakers
             // 
             resources.ApplyResources(this.groupBoxSpeakers, "groupBoxSpeakers");
@@ -169,6 +183,7 @@ namespace TranscrAddin.Forms
             // 
             resources.ApplyResources(this.panel2, "panel2");
             this.panel2.Controls.Add(this.ultraButtonPedalSettings);
+            this.panel2.Controls.Add(this.ultraButtonHotkeysSettings);
             this.panel2.Controls.Add(this.buttonOK);
             this.panel2.Controls.Add(this.buttonCancel);
             this.panel2.Name = "panel2";
@@ -220,6 +235,7 @@ namespace TranscrAddin.Forms
         private Infragistics.Win.IGControls.IGListBox listBoxSpeakers;
         private Infragistics.Win.UltraWinEditors.UltraTextEditor textBoxName;
         private Infragistics.Win.Misc.UltraButton ultraButtonPedalSettings;
+        private Infragistics.Win.Misc.UltraButton ultraButtonHotkeysSettings;
         private ModificationFlags _modificationFlags;
         private System.Windows.Forms.Panel panel1;
         private System.Windows.Forms.Panel panel2;

@@ -773,6 +773,9 @@ namespace TranscrAddin.Logic
                 currentCycleNumber = 1002;
 
                 TranscriberUi.CreateUi(rThemesList);
+                // The player's hot keys as Word key bindings, in the template made the
+                // customization context above.
+                TranscriberUi.CreateShortCuts();
 
                 currentCycleNumber = 1003;
                 foreach (var theme in rThemesList)
@@ -1776,6 +1779,7 @@ namespace TranscrAddin.Logic
                 if (modified.HasFlag(ModificationFlags.HotKeysModified))
                 {
                     TranscriberUi.UnbindPlayerShortCuts(oldKeys);
+                    TranscriberUi.CreateShortCuts();
                 }
             }
         }
