@@ -108,6 +108,8 @@ public class TranscrAddinTests : IDisposable
 
         public Word()
         {
+            // ConfigLib fixes the user's folder at its first use, for every part: taken before
+            _ = ConfigLib.Config.Instance;
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Config);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Config);
             AddIn = new Connect();
