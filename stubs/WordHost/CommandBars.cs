@@ -1,7 +1,7 @@
 // Part of the word-processor stand-in (stubs/WordHost): the legacy command bars — the menu bar
 // with its Tools menu, toolbars, and the buttons, combo boxes and popups on them — implementing the
-// interop interfaces the add-in uses (stubs/Office). A button raises Click when pressed, a combo
-// box Change when its text changes; the host never shows them.
+// interop interfaces the add-in uses (stubs/Office). The host runs with no user at the screen, so
+// no button is pressed and no box edited: their Click and Change events are only subscribed.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -186,17 +186,8 @@ namespace WordHost
         public stdole.IPictureDisp Picture { get; set; }
         public stdole.IPictureDisp Mask { get; set; }
 
+        /// <summary>Raised when the user presses the button.</summary>
         public event _CommandBarButtonEvents_ClickEventHandler Click;
-
-        /// <summary>What the host does when the user presses the button; false when it is disabled.</summary>
-        public bool Execute()
-        {
-            if (!Enabled || !Visible)
-                return false;
-            bool cancelDefault = false;
-            Click?.Invoke(this, ref cancelDefault);
-            return true;
-        }
     }
 
     public class WordCommandBarComboBox : WordCommandBarControl, CommandBarComboBox
@@ -204,17 +195,10 @@ namespace WordHost
         private readonly List<string> _items = new List<string>();
         private string _text = "";
 
-        /// <summary>Setting a different text raises Change, as the user's entry does.</summary>
         public string Text
         {
             get => _text;
-            set
-            {
-                if (_text == value)
-                    return;
-                _text = value;
-                Change?.Invoke(this);
-            }
+            set => _text = value ?? "";
         }
 
         public int ListIndex
@@ -236,6 +220,7 @@ namespace WordHost
             _text = "";
         }
 
+        /// <summary>Raised when the user changes the text.</summary>
         public event _CommandBarComboBoxEvents_ChangeEventHandler Change;
     }
 

@@ -23,7 +23,7 @@ namespace WordHost
         public static readonly Guid ApplicationEvents = new Guid("000209FE-0000-0000-C000-000000000046");
 
         private const int DispQuit = 2, DispDocumentChange = 3, DispDocumentOpen = 4, DispDocumentBeforeClose = 6,
-            DispDocumentBeforeSave = 8, DispNewDocument = 9, DispWindowActivate = 10;
+            DispDocumentBeforeSave = 8, DispWindowActivate = 10;
 
         private readonly Dictionary<int, object> _sinks = new Dictionary<int, object>();
         private int _nextCookie = 1;
@@ -94,8 +94,6 @@ namespace WordHost
 
         /// <summary>Opens a document as it stands (its template and properties kept).</summary>
         public WordDocument Open(WordDocument document) => Show(document, DispDocumentOpen);
-
-        public WordDocument New() => Show(new WordDocument("Документ" + (_documents.Count + 1)), DispNewDocument);
 
         /// <summary>The user saves; with saveAsUI the host would ask for a name. False when a handler cancels.</summary>
         public bool Save(WordDocument document, bool saveAsUI)
