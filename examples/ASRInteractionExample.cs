@@ -19,7 +19,13 @@ namespace Examples
         public static void Run(string[] args)
         {
             var path = args.Length > 0 ? args[0] : ToneFile.Write(Path.Combine(Path.GetTempPath(), "asrinteraction-example.wav"), 16000, 1);
-            var kinds = args.Length > 1 ? new[] { args[1].ToLowerInvariant() } : new[] { "voco", "remote", "local" };
+            var all = new[] { "voco", "remote", "local" };
+            var kinds = args.Length > 1 ? new[] { args[1].ToLowerInvariant() } : all;
+            if (Array.IndexOf(all, kinds[0]) < 0)
+            {
+                Console.WriteLine("unknown recognizer {0}: {1}", args[1], string.Join(", ", all));
+                return;
+            }
             foreach (var kind in kinds)
             {
                 Console.WriteLine("-- {0}", kind);

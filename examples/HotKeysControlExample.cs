@@ -21,7 +21,8 @@ namespace Examples
             if (args.Length == 0)
                 HotKeysOptions.Serialize(file, keys);
             keys = HotKeysOptions.Deserialize(file);
-            Console.WriteLine(File.ReadAllText(file));
+            if (File.Exists(file))
+                Console.WriteLine(File.ReadAllText(file));
 
             using (var dialog = new HotKeysForm())
             {

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Threading;
 using PedalsProcessing;
 
@@ -13,11 +14,12 @@ namespace Examples
         {
             using (var pedals = new FootPedalsProcessor())
             {
-                foreach (var device in pedals.GetDeviceList())
+                var devices = pedals.GetDeviceList();
+                foreach (var device in devices)
                     Console.WriteLine("device: {0} {1}{2} {3:X4}:{4:X4} {5}", device.Type, device.PortName, device.DevicePath, device.VendorID, device.ProductID, device.ProductString);
 
                 var info = new PedalInformation();
-                if (args.Length > 0 && !args[0].StartsWith("/"))
+                if (args.Length > 0 && (!args[0].StartsWith("/") || devices.Any(d => d.Type == PedalType.COMPort && d.PortName == args[0])))
                     info.PortName = args[0];
                 else
                 {

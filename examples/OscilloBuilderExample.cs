@@ -27,8 +27,8 @@ namespace Examples
             {
                 var d = builder.OscilloDatum[c];
                 var data = d.GetData();
-                Console.WriteLine("channel {0}: {1} samples -> {2} points, max {3}, first {4}",
-                    c, d.OriginalSamplesCount, d.ReducedLen, data.Max(), string.Join(" ", data.Take(8)));
+                Console.WriteLine("channel {0}: {1} samples -> {2} points{3}, first {4}",
+                    c, d.OriginalSamplesCount, d.ReducedLen, data.Length > 0 ? ", max " + data.Max() : "", string.Join(" ", data.Take(8)));
             }
         }
     }

@@ -18,11 +18,11 @@ namespace Examples
             {
                 Console.WriteLine("{0} rules; in:  {1}", transcriptor.RulesCount(), text);
                 Console.WriteLine("all rules:      {0}", transcriptor.Transcribe(text));
-                for (byte id = 0; id < transcriptor.RulesCount(); id++)
+                for (int id = 0; id < transcriptor.RulesCount(); id++)
                 {
-                    transcriptor.EnableRule(id, false);
+                    transcriptor.EnableRule((byte)id, false);
                     Console.WriteLine("without rule {0}: {1}", id, transcriptor.Transcribe(text));
-                    transcriptor.EnableRule(id, true);
+                    transcriptor.EnableRule((byte)id, true);
                 }
                 transcriptor.EnableVariator(true);
                 Console.WriteLine("variator on:    {0}", transcriptor.Transcribe(text));

@@ -106,12 +106,10 @@ namespace SetupUtilNet.Cmd
             var stdOut = p.StandardOutput.ReadToEnd();
             var stdError = p.StandardError.ReadToEnd();
 
+            p.WaitForExit();
+
             // Grab the exit code - we send this back to the caller.
             var exitCode = p.ExitCode;
-
-            // ExitCode above is read before this wait; it throws if the process has not yet
-            // exited.
-            p.WaitForExit();
 
             return Tuple.Create<int, string, string>(exitCode, stdOut, stdError);
         }

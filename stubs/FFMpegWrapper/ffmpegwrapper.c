@@ -9,8 +9,8 @@
  *  - filter graphs take FFmpeg filter strings; the filters of the original library that stock
  *    FFmpeg lacks become stock ones of the same kind: auserdef nf-dynamic (AGC) -> dynaudnorm,
  *    auserdef nf-combi (noise reduction) -> afftdn, ahide (mute regions) -> volume with enable;
- *  - writing (packet and frame writers, graph-only readers) is not done by this stand-in: those
- *    calls return AVERROR(ENOSYS).
+ *  - writing (packet and frame writers), graph-only readers and the timeline are not done by this
+ *    stand-in: nothing in the program creates them, and their entry points are left out.
  * Built by 036_FFMpegInterop/FFMpegInterop.csproj with gcc into libFFMpegWrapper.so.
  */
 #include <libavcodec/avcodec.h>
@@ -99,8 +99,6 @@ typedef struct { intptr_t vtbl, handle; } DataOwner;
 struct Source;
 typedef struct { struct Source *impl; } Pkt_Source;
 typedef struct { Pkt_Source *source; int index; } PktDataProvider;
-
-typedef struct { pthread_mutex_t *lock; int64_t pts_offset, dts_offset, pts, dts; } TimelineManager;
 
 /* ---- managed ends ---- */
 
@@ -1442,21 +1440,6 @@ EXPORT VideoFrameUnmanaged *ffw_frame_read_number(Pkt_Source *b, int idx, int nu
     return ffw_frame_read_at(b, idx, rate.num ? number / av_q2d(rate) : 0);
 }
 
-/* ---- what this stand-in does not do: writing and graph-only reading ---- */
-
-EXPORT Pkt_Source *ffw_pkt_writer_create(Pkt_Source *b) { b->impl = NULL; return b; }
-EXPORT Pkt_Source *ffw_graph_reader_create(Pkt_Source *b, DataOwner *owner) { b->impl = NULL; return b; }
-EXPORT int ffw_writer_add_packets(Pkt_Source *w, PktDataProvider *p, int override) { return AVERROR(ENOSYS); }
-EXPORT int ffw_writer_add_frames(Pkt_Source *w, void *stub, FilterGraph *g, const char *codec, char **opts, int count) { return AVERROR(ENOSYS); }
-EXPORT const char *ffw_writer_name(Pkt_Source *w) { return "FFMpegWrapper stand-in: writing is not supported"; }
-EXPORT int ffw_writer_open(Pkt_Source *w) { return AVERROR(ENOSYS); }
-EXPORT int ffw_writer_proceed(Pkt_Source *w) { return AVERROR(ENOSYS); }
-EXPORT int ffw_writer_queue_size(Pkt_Source *w, int idx) { return 0; }
-EXPORT void ffw_writer_flush(Pkt_Source *w) {}
-EXPORT int ffw_graph_reader_add(Pkt_Source *r, int idx, FilterGraph *g, char **opts, int count) { return AVERROR(ENOSYS); }
-EXPORT int ffw_graph_reader_proceed(Pkt_Source *r, int idx) { return AVERROR(ENOSYS); }
-EXPORT void ffw_graph_reader_destroy(Pkt_Source *r) {}
-
 EXPORT PktDataProvider *ffw_pkt_provider_create(PktDataProvider *p, Pkt_Source *source)
 {
     p->source = source;
@@ -1478,21 +1461,7 @@ EXPORT AVRational ffw_pkt_provider_time_base(PktDataProvider *p)
     return t ? t->st->time_base : (AVRational){ 0, 1 };
 }
 
-/* ---- timeline, format table, versions ---- */
-
-EXPORT void ffw_timeline_set_pts_offset(TimelineManager *m, int64_t v) { pthread_mutex_lock(m->lock); m->pts_offset = v; pthread_mutex_unlock(m->lock); }
-EXPORT void ffw_timeline_set_dts_offset(TimelineManager *m, int64_t v) { pthread_mutex_lock(m->lock); m->dts_offset = v; pthread_mutex_unlock(m->lock); }
-EXPORT int64_t ffw_timeline_get_pts(TimelineManager *m) { return m->pts + m->pts_offset; }
-EXPORT int64_t ffw_timeline_get_dts(TimelineManager *m) { return m->dts + m->dts_offset; }
-
-EXPORT void ffw_timeline_destroy_lock(pthread_mutex_t **lock)
-{
-    if (*lock) {
-        pthread_mutex_destroy(*lock);
-        free(*lock);
-        *lock = NULL;
-    }
-}
+/* ---- format table, versions ---- */
 
 typedef struct { int cls; const char *name, *mime; } FormatEntry;
 

@@ -17,7 +17,13 @@ namespace SoundFileLib
         private InputSoundFile(WaveFileReader _reader)
         {
             m_reader = _reader;
-            m_samples = _reader.ToSampleProvider();
+            var format = _reader.WaveFormat;
+            // A WAVE_FORMAT_EXTENSIBLE file is read by its sub-format: the format tag that opens the
+            // sub-format GUID, after the valid bits and the channel mask.
+            if (format.Encoding == WaveFormatEncoding.Extensible)
+                format = WaveFormat.CreateCustomFormat((WaveFormatEncoding)BitConverter.ToUInt16(((WaveFormatExtraData)format).ExtraData, 6),
+                    format.SampleRate, format.Channels, format.AverageBytesPerSecond, format.BlockAlign, format.BitsPerSample);
+            m_samples = new RawSourceWaveStream(_reader, format).ToSampleProvider();
         }
 
         /// <summary>Opens a WAV file; zero when it can't be read or its format can't be decoded.</summary>

@@ -42,8 +42,6 @@ namespace SpeechStandIn
             frame = new short[sampleRate * FrameMs / 1000];
         }
 
-        public int SampleRate { get { return rate; } }
-
         /// <summary>The word being spoken now, or null.</summary>
         public SpeechWord Current
         {

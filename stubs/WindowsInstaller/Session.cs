@@ -5,6 +5,7 @@
 // properties; the log goes to the console.
 using System;
 using System.Collections.Generic;
+using System.Text;
 
 namespace Microsoft.Deployment.WindowsInstaller
 {
@@ -23,17 +24,28 @@ namespace Microsoft.Deployment.WindowsInstaller
     }
 
     /// <summary>
-    /// The data handed to a deferred action, written "KEY=value;KEY2=value2". A value ends at the
-    /// next ';' and may hold '='.
+    /// The data handed to a deferred action, written "KEY=value;KEY2=value2". A value may hold '=',
+    /// and a ';' inside it is written doubled; of a repeated key the first is kept.
     /// </summary>
     public sealed class CustomActionData : Dictionary<string, string>
     {
         public CustomActionData(string data)
         {
-            foreach (var pair in (data ?? "").Split(new[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
+            var pair = new StringBuilder();
+            data = (data ?? "") + ";";
+            for (int i = 0; i < data.Length; i++)
             {
-                var parts = pair.Split(new[] { '=' }, 2);
-                this[parts[0]] = parts.Length > 1 ? parts[1] : "";
+                if (data[i] != ';')
+                    pair.Append(data[i]);
+                else if (i + 1 < data.Length && data[i + 1] == ';')
+                    pair.Append(data[++i]);
+                else
+                {
+                    var parts = pair.ToString().Split(new[] { '=' }, 2);
+                    if (pair.Length > 0 && !ContainsKey(parts[0]))
+                        this[parts[0]] = parts.Length > 1 ? parts[1] : "";
+                    pair.Clear();
+                }
             }
         }
     }

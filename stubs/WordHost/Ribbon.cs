@@ -27,13 +27,10 @@ namespace WordHost
                 Call(onLoad, this);
         }
 
-        /// <summary>How often the add-in asked for the ribbon to be redrawn.</summary>
-        public int Invalidations { get; private set; }
-        public string ActiveTab { get; private set; }
+        /// <summary>Nothing to redraw or switch to: the callbacks are asked whenever a control is read.</summary>
+        public void Invalidate() { }
 
-        public void Invalidate() => Invalidations++;
-
-        public void ActivateTab(string ControlID) => ActiveTab = ControlID;
+        public void ActivateTab(string ControlID) { }
 
         /// <summary>The tabs, groups and controls: every element with an id.</summary>
         public IEnumerable<XElement> Controls => _customUI.Descendants().Where(element => element.Attribute("id") != null);
