@@ -7,7 +7,7 @@ using RALMEFEN.Utils;
 
 namespace Examples
 {
-    /// <summary>RALMEFEN: log through LogTool with blocks, watch a monitored lock, write and read a WAV, show the splash and the About box.</summary>
+    /// <summary>RALMEFEN: log through LogTool with blocks, watch a monitored lock, run jobs through a JobQueue, write and read a WAV, show the splash and the About box.</summary>
     public static class RALMEFENExample
     {
         public static void Run(string[] args)
@@ -46,6 +46,21 @@ namespace Examples
             using (root.Lock()) { }
             Lock.MonitoringEnabled = false;
             Lock.ProcessLockEvent = null;
+
+            var jobs = new JobQueue<int>(100, "example jobs");
+            var done = new System.Threading.CountdownEvent(3);
+            jobs.OnJobArrived += n =>
+            {
+                Console.WriteLine("job {0}: {0} * {0} = {1} on thread '{2}' (native id {3})", n, n * n,
+                    System.Threading.Thread.CurrentThread.Name, ThreadClass.GetCurrentNativeThreadId());
+                done.Signal();
+            };
+            jobs.Start();
+            Console.WriteLine("queued from native thread {0}", ThreadClass.GetCurrentNativeThreadId());
+            foreach (var n in new[] { 2, 3, 4 })
+                jobs.Enqueue(n);
+            done.Wait();
+            jobs.Stop();
 
             RALMEFEN.Splash.Splash.Instance.ShowTime = 500;
             using (var splasher = new RALMEFEN.Splash.Splasher(form => form.Text = "RALMEFEN"))

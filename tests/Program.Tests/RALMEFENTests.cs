@@ -86,6 +86,45 @@ public class RALMEFENTests
     }
 
     [Fact]
+    public void JobQueueRunsItsJobsInOrderOnItsOwnThread()
+    {
+        var jobs = new JobQueue<int>(100, "test jobs");
+        var done = new List<string>();
+        var last = new ManualResetEvent(false);
+        jobs.OnJobArrived += n =>
+        {
+            done.Add(n + " " + Thread.CurrentThread.Name);
+            if (n == 3) last.Set();
+        };
+        jobs.Start();
+        foreach (var n in new[] { 1, 2, 3 })
+            jobs.Enqueue(n);
+        Assert.True(last.WaitOne(5000));
+        jobs.Stop();
+
+        Assert.False(jobs.IsStarted);
+        Assert.Equal(new[] { "1 test jobs", "2 test jobs", "3 test jobs" }, done);
+    }
+
+    public struct Header
+    {
+        public int Id;
+        public short Channels;
+        public double Rate;
+    }
+
+    [Fact]
+    public void StructGoesToBytesAndBack()
+    {
+        var buffer = new byte[4 + System.Runtime.InteropServices.Marshal.SizeOf(typeof(Header))];
+        Assert.Equal(buffer.Length, BinarySerializator.ArrayFromStruct(new Header { Id = 7, Channels = 2, Rate = 8000.5 }, buffer, 4));
+        Assert.Equal(7, BitConverter.ToInt32(buffer, 4));
+        var back = BinarySerializator.StructFromArray<Header>(buffer, 4);
+        Assert.Equal(new Header { Id = 7, Channels = 2, Rate = 8000.5 }, back);
+        Assert.Throws<ArithmeticException>(() => BinarySerializator.ArrayFromStruct(back, buffer, 5));
+    }
+
+    [Fact]
     public void CycleBufferWrapsAndTellsFullFromEmpty()
     {
         var buffer = new CycleBuffer(10);
