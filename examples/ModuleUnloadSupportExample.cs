@@ -16,7 +16,7 @@ namespace Examples
             {
                 var devices = pedals.GetDeviceList();
                 foreach (var device in devices)
-                    Console.WriteLine("device: {0} {1}{2} {3:X4}:{4:X4} {5}", device.Type, device.PortName, device.DevicePath, device.VendorID, device.ProductID, device.ProductString);
+                    Console.WriteLine("device: {0} {1} {2:X4}:{3:X4} {4}", device.Type, device.Type == PedalType.USBPedal ? device.DevicePath : device.PortName, device.VendorID, device.ProductID, device.ProductString);
 
                 var info = new PedalInformation();
                 if (args.Length > 0 && (!args[0].StartsWith("/") || devices.Any(d => d.Type == PedalType.COMPort && d.PortName == args[0])))

@@ -109,8 +109,9 @@ namespace TranscrAddin
 		}
 
 		/// <summary>
-		///     The active document changed: a closed transcriber document is released, and the newly
-		///     active one is taken if it is a transcriber document.
+		///     The active document changed: a closed transcriber document is released. Only the first
+		///     change takes the active document if it is a transcriber document (one already open when
+		///     the add-in started); later ones leave a detached document detached.
 		/// </summary>
 		internal void App_DocumentChange()
 		{
@@ -121,8 +122,9 @@ namespace TranscrAddin
 			try
 			{
 				TranscriberLogic.CheckIfCurrentDocumentCorrect();
-				if ( ThisDocument == null && ThisApplication.Documents.Count > 0 )
+				if ( m_appDocumentChangeFirstCall && ThisDocument == null && ThisApplication.Documents.Count > 0 )
 					TakeDocument( ThisApplication.ActiveDocument );
+				m_appDocumentChangeFirstCall = false;
 				TranscriberLogic.TranscriberUi.UpdateRibbon();
 			}
 			catch ( Exception e )

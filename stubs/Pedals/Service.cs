@@ -61,7 +61,7 @@ namespace PedalsProcessing
         {
             var list = new List<PedalInformation>();
             foreach (string port in SerialPort.GetPortNames())
-                list.Add(new PedalInformation { Type = PedalType.COMPort, PortName = port });
+                list.Add(new PedalInformation { Type = PedalType.COMPort, PortName = port, DevicePath = port });
             const string hidraw = "/sys/class/hidraw";
             if (Directory.Exists(hidraw))
             {

@@ -41,6 +41,7 @@ public class ModuleUnloadSupportTests
 
             var list = pedals.GetDeviceList();
             Assert.Equal(SerialPort.GetPortNames(), list.Where(p => p.Type == PedalType.COM).Select(p => p.PortName));
+            Assert.Equal(SerialPort.GetPortNames(), list.Where(p => p.Type == PedalType.COM).Select(p => p.DevicePath));
             Assert.All(list.Where(p => p.Type == PedalType.USBPedal), p => Assert.StartsWith("/dev/hidraw", p.DevicePath));
             pedals.Dispose();
             Assert.Throws<ApplicationException>(() => pedals.Start(new PedalInformation()));

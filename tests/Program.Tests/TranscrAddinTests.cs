@@ -39,6 +39,7 @@ public class TranscrAddinTests : IDisposable
         public readonly List<string> Calls = new List<string>();
         public DialogResult Answer = DialogResult.Yes;
         public Func<TranscrOptions, ModificationFlags> OptionsDialog;
+        public HotKeysControl.HotKeys Unbound;
 
         public UiStandIn(TranscrOptions options, SoundPlayerViewModel player) : base(typeof(ITranscriberUi))
         {
@@ -71,6 +72,9 @@ public class TranscrAddinTests : IDisposable
                 case "ShowOptionsDialog":
                     args[2] = OptionsDialog(Options);
                     result = true;
+                    break;
+                case "UnbindPlayerShortCuts":
+                    Unbound = (HotKeysControl.HotKeys)args[0];
                     break;
             }
             return new ReturnMessage(result, args, args.Length, call.LogicalCallContext, call);
@@ -106,12 +110,15 @@ public class TranscrAddinTests : IDisposable
         public readonly UiStandIn Ui = new UiStandIn(new TranscrOptions(), new SoundPlayerViewModel(PlayerType.Transcriber));
         public readonly Commands Commands = new Commands();
 
-        public Word()
+        /// <param name="open">Documents open in the host before it starts the add-in.</param>
+        public Word(params WordDocument[] open)
         {
             // ConfigLib fixes the user's folder at its first use, for every part: taken before
             _ = ConfigLib.Config.Instance;
             Environment.SetEnvironmentVariable("XDG_CONFIG_HOME", Config);
             Environment.SetEnvironmentVariable("XDG_DATA_HOME", Config);
+            foreach (var document in open)
+                App.Open(document);
             AddIn = new Connect();
             Array custom = new object[0];
             AddIn.OnConnection(App, ext_ConnectMode.ext_cm_Startup, null, ref custom);
@@ -336,6 +343,24 @@ public class TranscrAddinTests : IDisposable
             Assert.Equal("Настройки педалей", form.Text);
         }
 
+        // COM ports as the pedal service lists them, and a USB pedal: the saved port is shown and kept
+        var devices = new[] { "/dev/ttyS0", "/dev/ttyS1" }.Select(port => new PedalInformation { PortName = port, DevicePath = port })
+            .Concat(new[] { new PedalInformation { Type = PedalType.USBPedal, DevicePath = "/dev/hidraw0" } }).ToArray();
+        var pedal = new PedalSettings { PedalInfo = new PedalInformation { PortName = "/dev/ttyS1", DevicePath = "/dev/ttyS1" } };
+        using (var form = new PedalSettingsForm(pedal, devices))
+        {
+            form.Show();
+            Find<Button>(form, "buttonOK").PerformClick();
+            Assert.Equal("/dev/ttyS1", pedal.PedalInfo.PortName);
+        }
+        pedal = new PedalSettings();
+        using (var form = new PedalSettingsForm(pedal, devices))
+        {
+            form.Show();
+            Find<Button>(form, "buttonOK").PerformClick();
+            Assert.Equal(PedalType.USBPedal, pedal.PedalInfo.Type);
+        }
+
         using (var form = new ProgressBarForm())
         {
             form.SetState("");
@@ -413,6 +438,25 @@ public class TranscrAddinTests : IDisposable
             word.Commands.Press("DetachTemplate");
             Assert.False(word.Logic.IsInited());
             Assert.Null(word.Logic.ThisDocument);
+
+            // switching to another document and back leaves it detached
+            word.App.Open(new WordDocument("other.doc", ""));
+            word.App.Activate(doc);
+            Assert.False(word.Logic.IsInited());
+            Assert.Null(word.Logic.ThisDocument);
+        }
+    }
+
+    [Fact]
+    public void ATranscriberDocumentOpenBeforeStartUpIsTakenOnTheFirstDocumentChange()
+    {
+        var doc = new WordDocument("interview.doc", "текст") { AttachedTemplate = "TRANSCRIBER_TEMPLATE_2016.DOTM" };
+        using (var word = new Word(doc))
+        {
+            Assert.False(word.Logic.IsInited());
+            word.App.Activate(doc);
+            Assert.True(word.Logic.IsInited());
+            Assert.Same(doc, word.Logic.ThisDocument);
         }
     }
 
@@ -438,11 +482,13 @@ public class TranscrAddinTests : IDisposable
         using (var word = new Word())
         {
             var doc = word.OpenTranscriberDocument();
+            var oldPlayPause = word.Ui.Options.HotKeys.PlayPause;
             word.Ui.OptionsDialog = options =>
             {
                 options.SpeakerNames.Add("Анна");
                 options.SpeakerNames.Add("Борис");
-                options.HotKeys.PlayPause = Keys.F9;
+                // the hot-keys dialog hands back a copy, as HotKeysForm does
+                options.HotKeys = new HotKeysControl.HotKeys(options.HotKeys) { PlayPause = Keys.F9 };
                 return ModificationFlags.SpeakersModified | ModificationFlags.HotKeysModified;
             };
             doc.Saved = true;
@@ -454,6 +500,7 @@ public class TranscrAddinTests : IDisposable
             // the old keys are unbound, then the new ones bound
             var calls = word.Ui.Calls;
             Assert.InRange(calls.LastIndexOf("UnbindPlayerShortCuts"), 0, calls.LastIndexOf("CreateShortCuts") - 1);
+            Assert.Equal(oldPlayPause, word.Ui.Unbound.PlayPause);
             TranscrOptions.ReadOptions(out var saved);
             Assert.Equal(Keys.F9, saved.HotKeys.PlayPause);
         }
