@@ -53,8 +53,9 @@ public class ASRInteractionTests : IDisposable
         public void PrepareForNewSession() { }
     }
 
-    /// <summary>Channel 1: 440 Hz at 250-550 ms and 880 Hz at 900-1300 ms; channel 2: 660 Hz at
-    /// 600-800 ms and 1400-1600 ms; 1.8 s.</summary>
+    /// <summary>Channel 1: 440 Hz at 250-550 ms and 880 Hz at 900-1300 ms, broken off at 1050-1110 ms
+    /// (shorter than a pause: one word, not all of it loud); channel 2: 660 Hz at 600-800 ms and
+    /// 1400-1600 ms; 1.8 s.</summary>
     private static short[] Tones(int rate, int channels)
     {
         var bursts = new[] { new[] { 440, 250, 550, 880, 900, 1300 }, new[] { 660, 600, 800, 660, 1400, 1600 } };
@@ -62,7 +63,8 @@ public class ASRInteractionTests : IDisposable
         for (int ch = 0; ch < channels; ch++)
             for (int b = 0; b < 6; b += 3)
                 for (int i = rate * bursts[ch][b + 1] / 1000; i < rate * bursts[ch][b + 2] / 1000; i++)
-                    samples[i * channels + ch] = (short)(8000 * Math.Sin(2 * Math.PI * bursts[ch][b] * i / rate));
+                    if (ch > 0 || i < rate * 1050 / 1000 || i >= rate * 1110 / 1000)
+                        samples[i * channels + ch] = (short)(8000 * Math.Sin(2 * Math.PI * bursts[ch][b] * i / rate));
         return samples;
     }
 
