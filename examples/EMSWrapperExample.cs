@@ -10,7 +10,9 @@ namespace Examples
     /// <summary>
     /// EMSWrapper: licence activation against the licence server named by the exe's appSettings
     /// (httpPath), here the refusing stand-in: one-step activation, activation by request file, the
-    /// emulator replaying the result, the vendor login, and the local fingerprint from the dongle runtime (no key).
+    /// emulator replaying the result, the vendor login, and the local fingerprint from the dongle runtime (no key);
+    /// then the share of pings answered by pingHost (this machine) and by a name that does not resolve,
+    /// through stubs/Ping's stand-in for Windows' ping.
     /// Args: [product key] [user name] [mail].
     /// </summary>
     public static class EMSWrapperExample
@@ -43,6 +45,9 @@ namespace Examples
             {
                 Console.WriteLine("local fingerprint read: {0} ({1})", activator.OnlineC2V(), activator.GetErrorText());
             }
+
+            Console.WriteLine("ping ratio of {0}: {1}", ConfigurationManager.AppSettings["pingHost"], PingChecker.GetPingRatioForEMS());
+            Console.WriteLine("ping ratio of no-such-host.invalid: {0}", PingChecker.PingRatio("no-such-host.invalid", 2));
         }
 
         private static void Print(string what, ActivationResult result)

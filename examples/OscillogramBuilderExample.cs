@@ -7,7 +7,7 @@ using PcmDataProviders;
 
 namespace Examples
 {
-    /// <summary>OscillogramBuilder: show the waveform of a WAV in an OscillogramBox (a stereo WAV is written when none is given), with a text label; zoom in, move the cursor, pan, then close.</summary>
+    /// <summary>OscillogramBuilder: show the waveform of a WAV in an OscillogramBox (a stereo WAV is written when none is given), with a text label, its build timed by a PerfCounter; zoom in, move the cursor, pan, then close.</summary>
     public static class OscillogramBuilderExample
     {
         public static void Run(string[] args)
@@ -47,7 +47,9 @@ namespace Examples
                 {
                     var label = new TextLabel(Guid.NewGuid(), "фрагмент", 1.0, 0.5, ChannelsEnum.Both, Color.FromArgb(96, Color.Orange), new TextTags("пример"));
                     var phonogram = new PhonogramDescriptor(provider, 0, new[] { Color.DarkGreen, Color.DarkBlue }, new System.Collections.Generic.List<TextLabel> { label });
+                    var counter = OscillogramBuilder.PerfCounter.Create();
                     box.LoadSignals(new[] { new PhonogramDescriptorCollection(new[] { phonogram }, Color.White, null, 1) });
+                    Console.WriteLine("oscillogram built in {0} µs", counter.GetDuration());
                     timer.Start();
                 };
                 form.FormClosing += (s, e) => box.UnloadSignals();

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Reflection;
 
@@ -13,6 +14,7 @@ namespace Examples
         [STAThread]
         public static int Main(string[] args)
         {
+            PutStandInProgramsOnPath();
             var examples = typeof(Program).Assembly.GetTypes()
                 .Where(t => t.Name.EndsWith("Example") && t.GetMethod("Run") != null)
                 .OrderBy(t => t.Name).ToList();
@@ -31,6 +33,19 @@ namespace Examples
                 example.GetMethod("Run").Invoke(null, new object[] { args.Skip(1).ToArray() });
             }
             return 0;
+        }
+
+        /// <summary>The stand-ins of Windows programs (stubs/Cmd's cmd.exe, stubs/Ping's ping) go first
+        /// on this process's PATH, as Windows has its own on its path.</summary>
+        public static void PutStandInProgramsOnPath()
+        {
+            var dir = new DirectoryInfo(AppDomain.CurrentDomain.BaseDirectory);
+            while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "Cmd")))
+                dir = dir.Parent;
+            var path = Environment.GetEnvironmentVariable("PATH") ?? "";
+            var stubs = Path.Combine(dir.FullName, "stubs");
+            if (!path.StartsWith(Path.Combine(stubs, "Cmd")))
+                Environment.SetEnvironmentVariable("PATH", Path.Combine(stubs, "Cmd") + Path.PathSeparator + Path.Combine(stubs, "Ping") + Path.PathSeparator + path);
         }
     }
 }

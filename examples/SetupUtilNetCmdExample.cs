@@ -8,7 +8,9 @@ namespace Examples
     /// <summary>
     /// SetupUtilNetCmd: the installer's custom actions, each run as the installer runs it, with its
     /// CustomActionData set. CopyFile copies a file (a generated one when no args are given) into a
-    /// folder; RunCommandDeffered and RemoveFolders need cmd.exe and Windows, and fail here.
+    /// folder; RunCommandDeffered runs a command that prints and succeeds and one that exits 1;
+    /// RemoveFolders removes the folder. Commands go to cmd.exe, here stubs/Cmd's stand-in, which runs
+    /// them with /bin/sh.
     /// Args: [file to copy] [destination folder].
     /// </summary>
     public static class SetupUtilNetCmdExample
@@ -29,9 +31,11 @@ namespace Examples
 
             session["CustomActionData"] = "COMMAND=echo done;FLAGS=WOW32";
             Console.WriteLine("RunCommandDeffered -> " + CustomActions.RunCommandDeffered(session));
+            session["CustomActionData"] = "COMMAND=exit 1";
+            Console.WriteLine("RunCommandDeffered (exit 1) -> " + CustomActions.RunCommandDeffered(session));
 
-            session["CustomActionData"] = "DIRECTORIES=rmdir /s /q \"" + destination + "\"";
-            Console.WriteLine("RemoveFolders -> " + CustomActions.RemoveFolders(session));
+            session["CustomActionData"] = "DIRECTORIES=rm -r \"" + destination + "\"";
+            Console.WriteLine("RemoveFolders -> " + CustomActions.RemoveFolders(session) + ", folder still there: " + Directory.Exists(destination));
         }
     }
 }

@@ -60,4 +60,11 @@ public class EMSWrapperTests
     {
         Assert.Equal(200, OneStepActivationImpl.ActivateByFile(Path.Combine(Path.GetTempPath(), "нет-такого-файла.xml")));
     }
+
+    [Fact]
+    public void EveryPingOfThisMachineIsAnswered()
+    {
+        Examples.Program.PutStandInProgramsOnPath();
+        Assert.Equal(1, PingChecker.PingRatio("127.0.0.1", 2));
+    }
 }

@@ -155,4 +155,12 @@ public class OscillogramBuilderTests
             box.UnloadSignals();
         }
     }
+
+    [Fact]
+    public void PerfCounterMeasuresMicroseconds()
+    {
+        var counter = PerfCounter.Create();
+        Thread.Sleep(50);
+        Assert.True(counter.GetDuration() >= 50000);
+    }
 }

@@ -28,4 +28,27 @@ public class SetupUtilNetCmdTests
             Directory.Delete(destination, true);
         }
     }
+
+    [Fact]
+    public void RunCommandDefferedSucceedsOnlyWhenTheCommandExitsWithZero()
+    {
+        Examples.Program.PutStandInProgramsOnPath();
+        var session = new Session();
+        session["CustomActionData"] = "COMMAND=exit 0";
+        Assert.Equal(ActionResult.Success, CustomActions.RunCommandDeffered(session));
+        session["CustomActionData"] = "COMMAND=exit 1";
+        Assert.Equal(ActionResult.Failure, CustomActions.RunCommandDeffered(session));
+    }
+
+    [Fact]
+    public void RemoveFoldersRunsItsCommandOnTheFolder()
+    {
+        Examples.Program.PutStandInProgramsOnPath();
+        var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), Path.GetRandomFileName())).FullName;
+        File.WriteAllText(Path.Combine(folder, "файл.txt"), "");
+        var session = new Session();
+        session["CustomActionData"] = "DIRECTORIES=rm -r \"" + folder + "\"";
+        Assert.Equal(ActionResult.Success, CustomActions.RemoveFolders(session));
+        Assert.False(Directory.Exists(folder));
+    }
 }
