@@ -8,8 +8,9 @@ using UserProfile;
 namespace Examples
 {
     /// <summary>
-    /// UserProfile: saves a profile (options, player settings, a filter, layout strings and a tab
-    /// order) to its XML file and loads it back as the next start of the program would.
+    /// UserProfile: saves a profile (options with one of the output devices selected, player settings,
+    /// a filter, layout strings and a tab order) to its XML file and loads it back as the next start of
+    /// the program would.
     /// </summary>
     public static class UserProfileExample
     {
@@ -34,6 +35,7 @@ namespace Examples
             tabs.TabPages.Remove(page);
             tabs.TabPages.Insert(0, page);
             config.Save(tabs);
+            config._Options.WavDevsOutput.SelWavDevs.Add(WavDevsList.SystemWavDevs[1]);
             config.Save();
             Console.WriteLine("saved {0} ({1} bytes)", file, new FileInfo(file).Length);
 
@@ -48,6 +50,8 @@ namespace Examples
             Console.WriteLine("player: ring {0}, denoiser {1}", loaded._PlayerSettingsImage._Ring, loaded._PlayerSettingsImage._DenoiserMode);
             Console.WriteLine("filter 1 empty: {0}, recent filters: {1}", loaded.CallsFilterState1.IsEmpty(), loaded.RecentFilters.Count);
             Console.WriteLine("TranscriberLayout = {0}, PlayerDocked = {1}", loaded.Load("TranscriberLayout"), loaded.LoadBoolean("PlayerDocked"));
+            Console.WriteLine("output devices: {0} selected of {1}", new WavDevsListTypeConverter().ConvertToString(loaded._Options.WavDevsOutput),
+                string.Join(", ", Array.ConvertAll(WavDevsList.SystemWavDevs, d => d.Name)));
             Console.Write("tab order:");
             foreach (TabPage tab in reloadedTabs.TabPages)
                 Console.Write(" " + tab.Text);

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Infragistics.Win.UltraWinTabControl;
@@ -41,6 +42,23 @@ public class UserProfileTests
 
         File.WriteAllText(file, File.ReadAllText(file).Replace("<_ConfigFormatVersion>", "<_ConfigFormatVersion>9."));
         Assert.Equal(15, Reload()._Options.DaysToStoreAuditLog);
+    }
+
+    [Fact]
+    public void ASavedOutputDeviceThatNoDeviceHasIsDroppedOnLoad()
+    {
+        var file = Path.Combine(Path.GetTempPath(), "userprofile-test", "devices.xml");
+        File.Delete(file);
+        Config.SetConfigPathForTranscriber(file);
+        var config = Reload();
+        var device = WavDevsList.SystemWavDevs[0].Name;
+        config._Options.WavDevsOutput.SelWavDevs.Add(WavDevsList.SystemWavDevs[0]);
+        config.Save();
+        var saved = "Name=\"" + device + "\" />";
+        File.WriteAllText(file, File.ReadAllText(file).Replace(saved, saved + "<anyType xsi:type=\"WavDev\" Number=\"7\" Name=\"Нет такого\" />"));
+        Assert.Contains("Нет такого", File.ReadAllText(file));
+
+        Assert.Equal(new[] { device }, Reload()._Options.WavDevsOutput.SelWavDevs.Cast<WavDev>().Select(d => d.Name));
     }
 
     private static UltraTabControl Tabs(params string[] names)
