@@ -12,15 +12,14 @@ namespace Examples
 {
     /// <summary>
     /// PlayerViewModel: the player's audio module opens a file (or a generated WAV) in the synced
-    /// reader, sets a speed (an atempo filter) and is pulled by the sound output as NAudio would
-    /// pull it; prints the filter and how long the output lasts for the media played. The sound
-    /// card itself (winmm) is not there under Mono, so the module reports that and plays on.
+    /// reader, sets a speed (an atempo filter) and plays it through its own PlayHandler on the
+    /// sound card (NAudio over winmm's stand-in); prints the filter, then the media seconds played
+    /// and the seconds that took.
     /// </summary>
     public static class PlayerViewModelExample
     {
         private class AudioModule : BaseAudioModule
         {
-            public IPlayerWaveProvider Provider => WaveProvider;
             public string Filter => FilterBuilder.GetFilter(ChannelsCount);
         }
 
@@ -45,24 +44,16 @@ namespace Examples
                     Thread.Sleep(Math.Max(1, reader.Proceed()));
             }) { IsBackground = true };
             demuxer.Start();
+            // the module plays on the sound card (the stand-in, stubs/WinMM) until the position stops
+            double position = -1;
+            var clock = System.Diagnostics.Stopwatch.StartNew();
+            TimeSpan moved = TimeSpan.Zero;
+            module.PositionChanged += p => { if (p != position) { position = p; moved = clock.Elapsed; } };
             module.PlayHandler(cancel.Token);
-
-            // what the sound output would do: pull 100 ms buffers until the position stops moving
-            var buffer = new byte[module.Provider.WaveFormat.AverageBytesPerSecond / 10];
-            double position = -1, last = -1;
-            int played = 0, still = 0;
-            module.Provider.PositionChanged += p => position = p;
-            while (still < 20)
-            {
-                module.Provider.Read(buffer, 0, buffer.Length);
-                still = position == last ? still + 1 : 0;
-                if (still == 0)
-                    played++;
-                last = position;
-                Thread.Sleep(20);
-            }
+            while (clock.Elapsed - moved < TimeSpan.FromSeconds(1))
+                Thread.Sleep(50);
             cancel.Cancel();
-            Console.WriteLine("speed {0}: {1:F2} s of media in {2:F1} s of output", speed, last, played / 10.0);
+            Console.WriteLine("speed {0}: {1:F2} s of media played in {2:F1} s", speed, position, moved.TotalSeconds);
             module.Dispose();
             reader.Dispose();
         }

@@ -86,8 +86,8 @@ public class PlayerViewModelTests
         var errors = new List<string>();
         module.OnError += errors.Add;
         module.Init(reader, stream);
-        // without a sound card (winmm under Mono) the module says so and goes on
-        Assert.All(errors, e => Assert.StartsWith("инициализация аппаратуры аудиовыхода", e));
+        // the sound card (winmm's stand-in) is opened without an error
+        Assert.Empty(errors);
         Assert.Equal(new object[] { 2.0, 2, 8000 }, new object[] { module.Duration, module.ChannelsCount, module.SampleRate });
         int idx = stream.AudioDescription.Index;
 

@@ -568,6 +568,55 @@ public class TranscrAddinTests : IDisposable
     }
 
     [Fact]
+    public void TheMicrophoneIsRecordedIntoTheNewFileAndRecognizedIntoTheDocument()
+    {
+        // the microphone (winmm's stand-in) hears 440 Hz at 250-550 ms and 880 Hz at 900-1300 ms, at the theme's 16 kHz
+        var sound = new byte[2 * 16000 * 14 / 10];
+        foreach (var burst in new[] { new[] { 440, 250, 550 }, new[] { 880, 900, 1300 } })
+            for (int i = 16 * burst[1]; i < 16 * burst[2]; i++)
+                BitConverter.GetBytes((short)(8000 * Math.Sin(2 * Math.PI * burst[0] * i / 16000))).CopyTo(sound, 2 * i);
+        string microphone = Path.Combine(Path.GetTempPath(), "transcraddin-microphone.raw");
+        string recording = Path.Combine(Path.GetTempPath(), "transcraddin-recording.wav");
+        File.WriteAllBytes(microphone, sound);
+        File.Delete(recording);
+        Environment.SetEnvironmentVariable("WINMM_WAVEIN", microphone);
+        try
+        {
+            using (var word = new Word())
+            {
+                var doc = word.OpenTranscriberDocument();
+                Assert.True(word.Logic.RecordRecognize(recording));
+                // the host's message loop; the UI's stop comes after the bursts; the player can't
+                // open the recording under Mono (WPF) and says so in a message box, closed here
+                for (int i = 0; i < 300 && !(word.Ui.WasCalled("OnRecognitionFinished") && word.Ui.WasCalled("SetRecordingStopped")); i++)
+                {
+                    if (i == 18)
+                        word.Commands.Press("StopRecording");
+                    foreach (var box in System.Windows.Forms.Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                        box.BeginInvoke(new Action(box.Close));
+                    System.Windows.Forms.Application.DoEvents();
+                    System.Threading.Thread.Sleep(100);
+                }
+
+                Assert.True(word.Ui.WasCalled("SetRecordingStopped"));
+                Assert.Matches(@"^Тон4\d\d тон8\d\d $", doc.Text);
+                using (var reader = new NAudio.Wave.WaveFileReader(recording))
+                {
+                    Assert.Equal(new NAudio.Wave.WaveFormat(16000, 16, 1), reader.WaveFormat);
+                    var recorded = new byte[reader.Length];
+                    reader.Read(recorded, 0, recorded.Length);
+                    Assert.Equal(sound, recorded.Take(sound.Length));
+                    Assert.All(recorded.Skip(sound.Length), b => Assert.Equal(0, b));
+                }
+            }
+        }
+        finally
+        {
+            Environment.SetEnvironmentVariable("WINMM_WAVEIN", null);
+        }
+    }
+
+    [Fact]
     public void SavingAsTakesTheSoundFileNameAndClosingReleasesTheDocument()
     {
         using (var word = new Word())
