@@ -111,5 +111,9 @@ public class PlayerTranscoderTests
         Assert.Equal(1000, left.First());
         Assert.Equal(20000, left.Last());
         Assert.All(right, s => Assert.Equal(-5000, s));
+
+        // the reader thread's half when the stream description is given: a file gone by then
+        typeof(BaseOscillogramModule).GetMethod("InitReaderAndRenderOscilloAsync", flags).Invoke(module, new object[] { path + ".gone", "", CancellationToken.None });
+        Assert.Single(errors);
     }
 }

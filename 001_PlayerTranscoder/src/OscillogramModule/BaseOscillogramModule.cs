@@ -156,17 +156,33 @@ namespace PlayerTranscoder.OscillogramModule
         private void InitReaderAndRenderOscilloAsync(string url, string mimeType, CancellationToken token)
         {
             var reader = new FFReader();
-            reader.SetFrameConsumer(FrOnAudioFrameReady);
-            reader.Open(url, mimeType);
-
-            var audioDescription = reader.GetStreams().FirstOrDefault(st => st.StreamType == StreamDescription.Type.Audio);
-            if (audioDescription == null)
+            AudioStreamDescription audioStreamDescription;
+            try
             {
+                reader.SetFrameConsumer(FrOnAudioFrameReady);
+                reader.Open(url, mimeType);
+
+                var audioDescription = reader.GetStreams().FirstOrDefault(st => st.StreamType == StreamDescription.Type.Audio);
+                if (audioDescription == null)
+                {
+                    UiContext.Post(() => { BuildingOscillo = false; });
+                    return;
+                }
+
+                audioStreamDescription = audioDescription.AudioDescription;
+                AddAudioGraph(reader, audioStreamDescription);
+            }
+            catch (Exception e)
+            {
+                reader.Dispose();
+                UiContext.Post(() =>
+                {
+                    OscillogramDataList = new ObservableCollection<FullOscillogramData>();
+                });
+
+                RaiseOnError(Resources.PlayerOscilloErrorBuild + ": ", e);
                 return;
             }
-
-            var audioStreamDescription = audioDescription.AudioDescription;
-            AddAudioGraph(reader, audioStreamDescription);
             RenderOscilloAsync(reader, audioStreamDescription.Index, token);
         }
 
@@ -193,6 +209,7 @@ namespace PlayerTranscoder.OscillogramModule
                     var audioDescription = readerForDuration.GetStreams().FirstOrDefault(st => st.StreamType == StreamDescription.Type.Audio);
                     if (audioDescription == null)
                     {
+                        BuildingOscillo = false;
                         return;
                     }
 
