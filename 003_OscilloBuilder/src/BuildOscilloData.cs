@@ -77,6 +77,8 @@ namespace OscilloBuilder
             SetDirty();
             OriginalSamplesCount = 0;
             _step = 1;
+            _stepLeft = 0;
+            _residue = new short[0];
             ReducedLen = 0;
         }
 
@@ -168,7 +170,7 @@ namespace OscilloBuilder
                         var avr = CalcAverage(data, currentPos, curStep);
                         // A block already open is merged by peak with the value stored so far
                         // instead of being overwritten.
-                        var first = _stepLeft > 0;
+                        var first = _stepLeft > 0 && _stepLeft < _step;
                         _stepLeft -= curStep;
                         if (!first)
                             _data[ReducedLen] = avr;
