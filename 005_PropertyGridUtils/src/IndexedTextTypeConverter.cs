@@ -21,7 +21,7 @@ namespace PropertyGridUtils
 	{
 
 		/// <summary>
-		/// Set on first use and kept for the life of this converter, even if later contexts hold
+		/// Set again from the current context on each use, since later contexts may hold
 		/// other instances.
 		/// </summary>
 		private IIndexedTextProvider _IndexedTextProvider;
@@ -47,6 +47,7 @@ namespace PropertyGridUtils
                 throw new ApplicationException(ResStringLoader.LoadString("ErrorIndexedTextTypeConverterNullContextOrInstance"));
             }
 
+            _IndexedTextProvider = null;
             if (_IndexedTextProvider == null)
 			{
                 PropDispNameWrapper wrap;
