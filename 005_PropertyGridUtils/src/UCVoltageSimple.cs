@@ -80,6 +80,13 @@ namespace PropertyGridUtils
 
 			{
 
+				if (m_Timer != null)
+				{
+					m_Timer.Stop();
+					m_Timer.Dispose();
+					m_Timer = null;
+				}
+
 				if(components != null)
 
 				{
