@@ -144,7 +144,7 @@ namespace ConfigLib
 			{
 				using ( RegistryKey key = Registry.LocalMachine.OpenSubKey( mRegKey ) )
 				{
-					Int32 ret = (Int32) key.GetValue( "QMSynchTimeout", 2 );
+					Int32 ret = key == null ? 2 : (Int32) key.GetValue( "QMSynchTimeout", 2 );
 
 					if ( ret <= 0 )
 					{
@@ -156,7 +156,7 @@ namespace ConfigLib
 			}
 			set
 			{
-				using ( RegistryKey key = Registry.LocalMachine.OpenSubKey( mRegKey, true ) )
+				using ( RegistryKey key = Registry.LocalMachine.CreateSubKey( mRegKey ) )
 				{
 					key.SetValue( "QMSynchTimeout", value ) ;
 				}
