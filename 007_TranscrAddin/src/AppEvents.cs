@@ -279,9 +279,8 @@ namespace TranscrAddin
 				return;
 
 			BUserCanceledSavingDialog = false;
-			// Read before the try and before the null check on PlayerWrapper, so a null
-			// PlayerWrapper throws here, outside the catch.
-			bool bModePlayReadOnlyBackup = TranscriberLogic.PlayerWrapper.MbModePlayReadOnly;
+			// Read before the try; a null PlayerWrapper counts as not read-only.
+			bool bModePlayReadOnlyBackup = TranscriberLogic.PlayerWrapper != null && TranscriberLogic.PlayerWrapper.MbModePlayReadOnly;
 
 			try
 			{
@@ -350,7 +349,7 @@ namespace TranscrAddin
 				m_bSaving = false;
 			}
 			// Restores the read-only mode captured on entry if anything in the try changed it.
-			if ( bModePlayReadOnlyBackup != TranscriberLogic.PlayerWrapper.MbModePlayReadOnly )
+			if ( TranscriberLogic.PlayerWrapper != null && bModePlayReadOnlyBackup != TranscriberLogic.PlayerWrapper.MbModePlayReadOnly )
 				TranscriberLogic.TranscriberUi.SetReadOnlyMode( bModePlayReadOnlyBackup );
 		} // App_DocumentBeforeSave
 
