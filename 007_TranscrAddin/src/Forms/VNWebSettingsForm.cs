@@ -60,7 +60,9 @@ namespace TranscrAddin.Forms
 
         private void buttonOK_Click(object sender, EventArgs e)
         {
-            VNWebSettings.ServerUrl = String.Format("http://{0}:{1}/{2}/", textBoxServer.Text, textBoxServerPort.Text, textBoxServerName.Text);            
+            Uri tmpCurrentServerUrl;
+            String tmpScheme = Uri.TryCreate(VNWebSettings.ServerUrl, UriKind.Absolute, out tmpCurrentServerUrl) ? tmpCurrentServerUrl.Scheme : "http";
+            VNWebSettings.ServerUrl = String.Format("{0}://{1}:{2}/{3}/", tmpScheme, textBoxServer.Text, textBoxServerPort.Text, textBoxServerName.Text);            
             // With the box unchecked or no proxy host, the proxy is cleared rather than left at
             // its old value.
             if (checkBoxUseProxy.Checked && !String.IsNullOrEmpty(textBoxProxy.Text))
