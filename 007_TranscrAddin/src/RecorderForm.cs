@@ -465,12 +465,12 @@ namespace TranscrAddin
 			UpdateSelectedFormatForFileExt();
 
 			
-			SelectSampleRate(m_micRecSettings.SampleRate);
+			FillSampleRateComboBox();
 			UpdateControlsForSelectedSampleRate();
 			SelectBitsPerSample(m_micRecSettings.BitsPerSample);
 			SelectBitRate(m_micRecSettings.BitRate);
 
-			SelectChannelsCount(m_micRecSettings.ChannelsCount);
+			SelectChannelsCount(m_disableStereo ? (short) 1 : m_micRecSettings.ChannelsCount);
 
 			// This matches the slider range to the mixer's 0..100 percent scale.
 			trackBarLeft.Maximum = 100;
@@ -966,7 +966,7 @@ namespace TranscrAddin
 		/// </summary>
 		private bool RefreshDevicesComboBox()
 		{
-			short nDeviceIDOld = GetSelectedDeviceID();
+			short nDeviceIDOld = comboBoxDevice.Items.Count > 0 ? GetSelectedDeviceID() : m_micRecSettings.DeviceID;
 
 			FillDevicesComboBox();
 
