@@ -615,8 +615,9 @@ namespace TranscrAddin.Ui {
 
             try {
                 if (playerToolBar == null) {
-                    playerToolBar = ThisApplication.CommandBars[transcrToolbarName];
-                } else {
+                    playerToolBar = ThisApplication.CommandBars[playerToolbarName];
+                }
+                if (playerToolBar != null) {
                     TranscriberLogic.Logger.Info("Found Transcriber ToolBar '" + playerToolBar.Name + "' deleting!!!");
                     playerToolBar.Delete();
                     playerToolBar = null;
@@ -627,8 +628,9 @@ namespace TranscrAddin.Ui {
 
             try {
                 if (recognitionToolBar == null) {
-                    recognitionToolBar = ThisApplication.CommandBars[recognitionToolBar];
-                } else {
+                    recognitionToolBar = ThisApplication.CommandBars[recognitionToolBarName];
+                }
+                if (recognitionToolBar != null) {
                     TranscriberLogic.Logger.Info("Found Transcriber ToolBar '" + recognitionToolBar.Name + "' deleting!!!");
                     recognitionToolBar.Delete();
                     recognitionToolBar = null;
@@ -639,8 +641,9 @@ namespace TranscrAddin.Ui {
 
             try {
                 if (transcriberToolBar == null) {
-                    transcriberToolBar = ThisApplication.CommandBars[transcriberToolBar];
-                } else {
+                    transcriberToolBar = ThisApplication.CommandBars[transcrToolbarName];
+                }
+                if (transcriberToolBar != null) {
                     TranscriberLogic.Logger.Info("Found Transcriber ToolBar '" + transcriberToolBar.Name + "' deleting!!!");
                     transcriberToolBar.Delete();
                     transcriberToolBar = null;
