@@ -572,13 +572,13 @@ namespace PlayerViewModel
         }
 
         // Format is set only when an audio stream is found, so with a file open and no audio,
-        // Format.ToUpper throws. The sample rate is shown in whole kHz, for example 44100 becomes
+        // it may be null and shows as empty. The sample rate is shown in whole kHz, for example 44100 becomes
         // "44 kHz".
         return string.Format("{0}: {1}\r\n{2}: {3}, {4} {5}, {6}, {7}",
                              Resource.Path,
                              Url,
                              Resource.AudioProperties,
-                             Format.ToUpper(),
+                             (Format ?? string.Empty).ToUpper(),
                              BitsPerSample != 0 ? BitsPerSample + " " + Resource.Bits + "," : "",
                              (SampleRate / 1000) + " " + Resource.KHz,
                              Chanels == 1 ? Resource.Mono : Chanels == 2 ? Resource.Stereo : Resource.Channels + ": " + Chanels,
@@ -1272,6 +1272,7 @@ namespace PlayerViewModel
         return;
       }
 
+      PositionChanged -= IntervalPositionChanged;
       PositionChanged += IntervalPositionChanged;
       // Intervals play in start order whatever the input order, and overlaps are not merged.
       intervals = intervals.OrderBy(i => i.StartPosition).ToList();
