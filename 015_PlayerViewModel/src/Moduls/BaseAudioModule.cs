@@ -78,6 +78,7 @@ namespace PlayerViewModel.Moduls
             if (Stream != null)
             {
                 Player = new WaveOutEvent();
+                Player.PlaybackStopped += ReInitPlayer;
                     Init(FfmpegReader, Stream);
                 if (e.Exception != null)
                     PlayAfterPauseHandler();
