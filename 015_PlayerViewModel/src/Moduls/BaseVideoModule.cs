@@ -202,8 +202,12 @@ namespace PlayerViewModel.Moduls
                             frame.Data[0].GetBytes(buffer, 0, buffer.Length);
                         }
                         var bitmap = BitmapSource.Create(frame.Width, frame.Height, 96, 96, PixelFormats.Rgb24, null, buffer, frame.Linesize[0]);
-                        SignallogramModule.OriginalHeight = frame.Height;
-                        SignallogramModule.OriginalWidth = frame.Width;
+                        var signallogramModule = SignallogramModule;
+                        if (signallogramModule != null)
+                        {
+                            signallogramModule.OriginalHeight = frame.Height;
+                            signallogramModule.OriginalWidth = frame.Width;
+                        }
 
                         _currentFrameNumber = frame.BestEffortTimestamp;
                         // Freezing is required because the bitmap is made on this thread and used
