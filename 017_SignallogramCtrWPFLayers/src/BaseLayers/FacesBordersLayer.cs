@@ -124,7 +124,7 @@ namespace SignallogramCtrWPF.Layers.BaseLayers
         {
             // Boxes 40 units high or less get the label at the box edge; taller boxes move it down
             // by 20 frame units, scaled.
-            if ((topHeightY - bottomHeightY) / SignallogramDataModule.OriginalHeight * ScaleInfo.CurrentHeight <= 40)
+            if ((bottomHeightY - topHeightY) / SignallogramDataModule.OriginalHeight * ScaleInfo.CurrentHeight <= 40)
                 return topHeightY / SignallogramDataModule.OriginalHeight * ScaleInfo.CurrentHeight;
             else
                 return ((topHeightY + 20) / SignallogramDataModule.OriginalHeight * ScaleInfo.CurrentHeight);
