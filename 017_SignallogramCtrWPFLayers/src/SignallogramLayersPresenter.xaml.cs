@@ -79,14 +79,21 @@ namespace SignallogramCtrWPF.Layers
             if (_scaleInfo.CurrentHeight < 1)
                 _scaleInfo.SetHeight(ActualHeight);
 
+            if (SignallogramDataModule != null)
+            {
+                SignallogramDataModule.Initialised -= DataInitialized;
+                SignallogramDataModule.Initialised += DataInitialized;
+            }
             layer.SetCanvas(canvas, _scaleInfo);
         }
 
         private void Canvas_Unloaded(object sender, RoutedEventArgs e)
         {
-            // Any canvas unloading drops the presenter's Initialised handler, even while other
-            // layers remain.
-            if(SignallogramDataModule!=null)
+            // A canvas unloading while its layer is still listed means the presenter itself is
+            // unloading, so the Initialised handler is dropped; Canvas_Loaded restores it.
+            var canvas = sender as Canvas;
+            var layer = canvas == null ? null : canvas.DataContext as ILayer;
+            if(SignallogramDataModule!=null && layer != null && Layers.Contains(layer))
                 SignallogramDataModule.Initialised -= DataInitialized;
         }
 
