@@ -94,7 +94,7 @@ namespace EMSWrapper
             if (xmlDoc == null) { throw new Exception("Internal error, please contact your administrator."); }
             XmlNodeList stats = xmlDoc.GetElementsByTagName("stat");
             if (stats != null && stats.Item(0).InnerText.ToUpper().Equals("OK")) { return; }
-            else if (stats != null && stats.Item(0).InnerText.ToUpper().Equals("FAIL")) { throw new EMSException(stats.Item(0).InnerText, stats.Item(0).InnerText); }
+            else if (stats != null && stats.Item(0).InnerText.ToUpper().Equals("FAIL")) { throw new EMSException(ExtractValueFromXMLDoc(ref xmlDoc, "desc"), ExtractValueFromXMLDoc(ref xmlDoc, "code")); }
             else { throw new Exception("Internal error, please contact your administrator."); }
         }
         public static Dictionary<string, string> createParameterList(MethodBase method)
