@@ -234,7 +234,7 @@ namespace EMSWrapper
             }
 
             // The content type only labels the request, since a GET sends no body.
-            if (requestParameters.ContainsKey("XML"))
+            if (requestParameters != null && requestParameters.ContainsKey("XML"))
                 httpWebRequest.ContentType = "text/xml";
             else
                 httpWebRequest.ContentType = "application/x-www-form-urlencoded";
@@ -256,6 +256,8 @@ namespace EMSWrapper
 
                 // The server's error body is rethrown as EMSException with code "0", so callers
                 // find the server text in errorDesc.
+                if (e.Response == null)
+                    throw new EMSException(e.Message, "0");
                 using (var sr = new StreamReader(@e.Response.GetResponseStream()))
                 {
                     sOutput = sr.ReadToEnd();
@@ -303,6 +305,8 @@ namespace EMSWrapper
             catch (WebException e)
             {
                 
+                if (e.Response == null)
+                    throw new EMSException(e.Message, "0");
                 using (var sr = new StreamReader(@e.Response.GetResponseStream()))
                 {
                     DltResult = sr.ReadToEnd();
@@ -332,7 +336,7 @@ namespace EMSWrapper
                 httpWebRequest.Headers.Add("Cookie", String.Format("JSESSIONID={0}", token.SessionId));
                 httpWebRequest.CookieContainer = token.cookieContainer;
             }
-            if (requestParameters.ContainsKey("XML"))
+            if (requestParameters != null && requestParameters.ContainsKey("XML"))
                 httpWebRequest.ContentType = "text/xml";
             else
                 httpWebRequest.ContentType = "application/x-www-form-urlencoded";
@@ -368,10 +372,11 @@ namespace EMSWrapper
 
                 response = (HttpWebResponse)httpWebRequest.GetResponse();
                 status = response.StatusCode;
-                // An Id is set only on 201 Created, read from the Location header as a 16-bit
-                // integer. A missing header gives 0, and text other than a number up to 32767
-                // makes the conversion throw.
-                Id = (status == HttpStatusCode.Created) ? Convert.ToInt16(response.Headers["Location"]) : 0;
+                // An Id is set only on 201 Created, read from the last path segment of the
+                // Location header. A missing header or a segment that is not a number gives 0.
+                string location = response.Headers["Location"];
+                int createdId;
+                Id = (status == HttpStatusCode.Created && location != null && Int32.TryParse(location.TrimEnd('/').Substring(location.TrimEnd('/').LastIndexOf('/') + 1), out createdId)) ? createdId : 0;
                 var encoding = System.Text.Encoding.UTF8;
                 reader = new StreamReader(response.GetResponseStream(), encoding);
                 result = reader.ReadToEnd();
@@ -380,6 +385,8 @@ namespace EMSWrapper
             {
                
 
+                if (e.Response == null)
+                    throw new EMSException(e.Message, "0");
                 using (var sr = new StreamReader(@e.Response.GetResponseStream()))
                 {
                     result = sr.ReadToEnd();
@@ -409,7 +416,7 @@ namespace EMSWrapper
                 httpWebRequest.Headers.Add("Cookie", String.Format("JSESSIONID={0}", token.SessionId)); //add in the cookie
                 httpWebRequest.CookieContainer = token.cookieContainer;
             }
-            if (requestParameters.ContainsKey("XML"))
+            if (requestParameters != null && requestParameters.ContainsKey("XML"))
                 httpWebRequest.ContentType = "text/xml";
             else
                 httpWebRequest.ContentType = "application/x-www-form-urlencoded";
@@ -470,6 +477,8 @@ namespace EMSWrapper
 
               
 
+                if (e.Response == null)
+                    throw new EMSException(e.Message, "0");
                 using (var sr = new StreamReader(@e.Response.GetResponseStream()))
                 {
                     result = sr.ReadToEnd();
