@@ -168,10 +168,10 @@ namespace ASRInteraction
         /// <param name="word">Слово</param>
         internal string GetWord(AsrResult word)
         {
-            if (_upper)
+            if (_upper && !string.IsNullOrEmpty(word.Text))
             {
                 var formated = new StringBuilder(word.Text);
-                // Throws on empty text because index 0 does not exist.
+                // Empty text is skipped above, so index 0 exists here.
                 formated[0] = char.ToUpper(formated[0]);
                 word.Text = formated.ToString();
                 _upper = false;
