@@ -119,6 +119,7 @@ namespace ASRInteraction
         /// <param name="theme">Тема</param>
         protected override void Recognize(IStreamDataProvider provider, ThemeSelection theme)
         {
+            _lastRecievedDataOffset = 0;
             // Each call opens a new session and replaces the one held in _session.
             using (_session = new VNWebSession(VNWebIp, Proxy))
             {
