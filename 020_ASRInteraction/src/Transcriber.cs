@@ -84,7 +84,7 @@ namespace ASRInteraction
             if (_processing) throw new Exception("Инициализация транскрайбера уже запущена");
             // A running recognizer was started with another binding, so it is shut down before a
             // new one is launched.
-            if (_asrRecognition != null && !_asrRecognition.HasExited)
+            if (_asrRecognition != null)
             {
                 Quit();
                 IsInited = false;
@@ -372,19 +372,24 @@ namespace ASRInteraction
                 _writer.WriteLine(QuitString);
                 _task = StartListener(ExitingString);
                 _asrRecognition.WaitForExit();
+            }
 
+            if (_pipeBytes != null)
+            {
                 if (_pipeBytes.IsConnected)
-                {
                     _pipeBytes.Disconnect();
-                    _pipeBytes.Dispose();
-                }
+                _pipeBytes.Dispose();
+            }
 
+            if (_pipeResults != null)
+            {
                 if (_pipeResults.IsConnected)
-                {
                     _pipeResults.Disconnect();
-                    _pipeResults.Dispose();
-                }
+                _pipeResults.Dispose();
+            }
 
+            if (_asrRecognition != null)
+            {
                 _asrRecognition.Dispose();
                 _asrRecognition = null;
             }
