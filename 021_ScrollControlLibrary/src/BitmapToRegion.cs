@@ -20,9 +20,9 @@ namespace ScrollControlLibrary
         public static Region ConvertNET(Bitmap bitmap)
         {
             Region region= new Region(Rectangle.Empty);  
+            Color color=Color.Empty;  
             for(int i=0;i < bitmap.Width;i++)  
             {  
-                Color color=Color.Empty;  
                 for(int j=0;j < bitmap.Height;j++)  
                 {  
                     Color color2=bitmap.GetPixel(i,j);  
@@ -32,7 +32,7 @@ namespace ScrollControlLibrary
                     if(color2 !=color)  
                     {  
                         int x=j;  
-                        while(j < bitmap.Height && bitmap.GetPixel(i,j++)!=color);  
+                        while(j < bitmap.Height && bitmap.GetPixel(i,j)!=color) j++;  
                         region.Union(Rectangle.FromLTRB(i,x,i+1,j));  
                     }  
                 }  
