@@ -127,6 +127,9 @@ namespace ScrollControlLibrary
                         shadowImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
                         BackgroundDownImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
                     }
+                    if (sizeStyle == SizeStyles.Child)
+                        this.Size = BackgroundImage.Size;
+                    this.Region = SetRegion();
                 }
                 else
                 {
@@ -333,13 +336,15 @@ namespace ScrollControlLibrary
                 if (DisplayRectangle.Width != 0 && DisplayRectangle.Height != 0)
                 {
                     //以图片为参照区域进行缩放
-                    Bitmap bg = (Bitmap)(new Bitmap(backgroundImage).GetThumbnailImage(
+                    using (Bitmap copy = new Bitmap(backgroundImage))
+                    using (Bitmap bg = (Bitmap)copy.GetThumbnailImage(
                         DisplayRectangle.Width, DisplayRectangle.Height,
-                        null, IntPtr.Zero));
+                        null, IntPtr.Zero))
+                    {
+                        Region bmr = BitmapToRegion.Convert(bg);
 
-                    Region bmr = BitmapToRegion.Convert(bg);
-
-                    return bmr;
+                        return bmr;
+                    }
                 }
             }
             return null;
