@@ -31,6 +31,7 @@ namespace ScrollControlLibrary
             set
             {
                 this.valueRange = value;
+                TickFrequency = tickFrequencyS;
             }
         }
 
@@ -69,8 +70,8 @@ namespace ScrollControlLibrary
             {
                 return tickFrequencyS;
             }
-            // Stores both the given count and valueRange divided by it; set ValueRange first or
-            // this gives zero.
+            // Stores both the given count and valueRange divided by it; ValueRange recomputes it
+            // when it changes.
             set
             {
                 if (valueRange == 0)
@@ -274,8 +275,8 @@ namespace ScrollControlLibrary
             }
             Pen p = new Pen(Color.Black, 1);
             // Spacing of ticks across the track not covered by buttons and stick; with one tick
-            // the divisor is zero and spacing turns to infinity or NaN.
-            x = (float)(this.ScrollWidth - this.DownWidth - this.UpWidth - this.StickWidth) / (float)(tickFrequency - 1);
+            // the divisor is held at one.
+            x = (float)(this.ScrollWidth - this.DownWidth - this.UpWidth - this.StickWidth) / (float)Math.Max(tickFrequency - 1, 1);
             switch (scrollBarStyle)
             {
                 case ScrollBarStyle.Bottom:
@@ -343,8 +344,8 @@ namespace ScrollControlLibrary
                     }
                     break;
                 case ScrollBarStyle.Rigth:
-                    // This side draws one tick more than the others.
-                    for (float i = 0; i < tickFrequency + 1; i++)
+                    // This side draws as many ticks as the others.
+                    for (float i = 0; i < tickFrequency; i++)
                     {
                         float Y = this.UpWidth + (x * i) + this.StickWidth / 2;
                         float X1 = scrollHeight - this.TickDistance - y;
@@ -354,7 +355,7 @@ namespace ScrollControlLibrary
                     }
                     if (tickLocation == TickLocations.Both)
                     {
-                        for (float i = 0; i < tickFrequency + 1; i++)
+                        for (float i = 0; i < tickFrequency; i++)
                         {
                             float Y = this.UpWidth + (x * i) + this.StickWidth / 2;
                             float X1 = scrollHeight - this.TickDistance;
