@@ -50,11 +50,11 @@ namespace ScrollControlLibrary
                         if (buttonsHeight == 0)
                             buttonsHeight = Size.Width;
                     }
-                    if (stickWidth == 0)
-                        stickWidth = Size.Width / 3;
-                    // In Manual mode stickWidth defaults to a third of the width and stickHeight
-                    // takes the full height.
-                    stickHeight = Size.Height;
+                    if (stickHeight == 0)
+                        stickHeight = Size.Width / 3;
+                    // In Manual mode stickHeight defaults to a third of the width and stickWidth
+                    // takes the full width.
+                    stickWidth = Size.Width;
                     break;
             }
         }
