@@ -14,6 +14,7 @@ namespace ThreadingTools
     {
         private static readonly ILog Logger = LogLib.Logger.GetLogger("AbstractServer");
         private volatile bool _isBusy;
+        private int _pending;
         private SynchronizationContext _context;
         private readonly Thread _thread;
         private EventWaitHandle _started;
@@ -104,11 +105,11 @@ namespace ThreadingTools
             // Signalled only after _context and _timer exist, which Start relies on.
             _started.Set();
             Logger.DebugFormat("Workthread {0} Run", _thread.Name);
-            // Once any exception escapes the loop, reRun stays true, so from then on only a normal
-            // exit ends the loop.
+            // reRun is reset on each pass, so only a normal exit ends the loop.
             var reRun = false;
             do
             {
+                reRun = false;
                 try
                 {
                     Application.Run();
@@ -130,6 +131,7 @@ namespace ThreadingTools
         public void Proceed(ICommand command)
         {
             Logger.DebugFormat("Workthread {0} command sheduling {1}", _thread.Name, command);
+            Interlocked.Increment(ref _pending);
             _isBusy = true;
             _context.Post(ProceedCommandInThread, command);
 
@@ -162,7 +164,8 @@ namespace ThreadingTools
             {
                 // Cleared after EvStop or EvError handlers return, so IsBusy stays true while
                 // those handlers run.
-                _isBusy = false;
+                if (Interlocked.Decrement(ref _pending) == 0)
+                    _isBusy = false;
             }
 
         }
