@@ -32,7 +32,6 @@ namespace RALMEFEN.Controls
             wholeRect.Height -= 1;
             e.Graphics.DrawRectangle(new Pen(Color.LightGray), wholeRect);
             brush.Dispose();
-            e.Graphics.Dispose();
         }
 
         private void DecoratedPanel_SizeChanged(object sender, EventArgs e)
