@@ -195,6 +195,21 @@ namespace RALMEFEN.PropertyGridExtensions
 		}
 
 		/// <summary>
+		/// Runs the action on the control's thread when needed, otherwise directly.
+		/// </summary>
+		private static void RunOnControl(Control _control, MethodInvoker _action)
+		{
+			if (_control.InvokeRequired)
+			{
+				_control.Invoke(_action);
+			}
+			else
+			{
+				_action();
+			}
+		}
+
+		/// <summary>
 		/// Updates values of embedded controls.
 		/// </summary>
 		private void UpdateControlValue(PropertyDescriptor _desc)
@@ -208,7 +223,7 @@ namespace RALMEFEN.PropertyGridExtensions
             IValuePresentation present = control as IValuePresentation;
             if (present != null)
             {
-                control.Invoke(new MethodInvoker(delegate()
+                RunOnControl(control, new MethodInvoker(delegate()
                 {
                     present.Value = value;
                 }));
@@ -219,7 +234,7 @@ namespace RALMEFEN.PropertyGridExtensions
                 {
                     throw new System.ApplicationException("Cannot load value to a control!");
                 }
-                control.Invoke(new MethodInvoker(delegate()
+                RunOnControl(control, new MethodInvoker(delegate()
                 {
                     control.Text = (string)_desc.Converter.ConvertTo(value, typeof(string));
                 }));
@@ -305,7 +320,7 @@ namespace RALMEFEN.PropertyGridExtensions
 			AccessibleObject ao = (AccessibleObject)gi.GetType().GetProperty("AccessibilityObject", BindingFlags.Public | BindingFlags.Instance).GetValue(gi, null);
 			Rectangle r = ao.Bounds;
 			r = RectangleToClient(r);
-			r.X = labelWidth + this.Left + 1;
+			r.X = labelWidth + ((Control)gridView).Left + 1;
 			r.Width -= labelWidth - 1;
 			return r;
 		}
