@@ -237,7 +237,7 @@ namespace RALMEFEN.Splash
             }
 
             Application.DoEvents();
-            for (int i = 0; i < 100; i++)
+            for (int i = 0; i < 100 && !this.CanHideOperationSplash; i++)
             {
                 Thread.Sleep(this.showTime / 100);
                 Application.DoEvents();
@@ -271,12 +271,12 @@ namespace RALMEFEN.Splash
         }
 
         /// <summary>
-        /// Does not reset m_ownerOperation, so an owner left from an earlier call with an owner is
-        /// used again.
+        /// Resets m_ownerOperation, so the dialog is shown without an owner.
         /// </summary>
         public void ShowOperation(string _message)
         {
             m_messageOperation = _message;
+            m_ownerOperation = null;
             m_ThreadOperation = new Thread(new ThreadStart(OperationWorkThread));
             m_ThreadOperation.IsBackground = true;
             m_ThreadOperation.Start();
@@ -300,6 +300,7 @@ namespace RALMEFEN.Splash
                     }
                     // Closes the dialog on the thread that owns it, which ends ShowDialog on the
                     // worker thread.
+                    this.CanHideOperationSplash = true;
                     m_FormOperationSplash.Invoke(new CloseDialogHandler(this.m_FormOperationSplash.AppClose));
                     // Waits up to 5 s for the worker thread to finish, then aborts it.
                     if (!m_ThreadOperation.Join(5000))
