@@ -313,6 +313,7 @@ namespace RALMEFEN.Utils
 				throw new System.ArithmeticException("Buffer to small");
 			}
 			IntPtr tempPtr = Marshal.AllocHGlobal(Marshal.SizeOf(str));
+			GCHandle bufferHandle = GCHandle.Alloc(buffer, GCHandleType.Pinned);
 			IntPtr tempPtr1 = Marshal.UnsafeAddrOfPinnedArrayElement(buffer, index);
 			try
 			{
@@ -322,6 +323,7 @@ namespace RALMEFEN.Utils
 			finally
 			{
 				Marshal.FreeHGlobal(tempPtr);
+				bufferHandle.Free();
 			}
 			return index + length;
 		}
