@@ -108,6 +108,7 @@ namespace RALMEFEN.Utils
                             {
                                 _result = _node.Value.ReadAll();
                                 _read = _size;
+                                _size = 0;
                             }
                             else
                             {
