@@ -294,7 +294,7 @@ namespace RALMEFEN.Utils
                         // Wakes the worker out of its interval wait so Join can usually finish
                         // within m_joinTimeout.
                         m_stopEvent.Set();
-                        if (!m_thread.Join(m_joinTimeout))
+                        if ((m_thread.ThreadState & System.Threading.ThreadState.Unstarted) == 0 && !m_thread.Join(m_joinTimeout))
                         {
                             // Abort is only tried after Join times out, for example while the
                             // action itself is still running or the thread is suspended.
