@@ -70,7 +70,10 @@ namespace RALMEFEN.Utils
 						m_WritePos = 0;
 					}
 				}
-				m_WasWritten = true;
+				if (length > 0)
+				{
+					m_WasWritten = true;
+				}
 			}
 		}
 
@@ -121,7 +124,10 @@ namespace RALMEFEN.Utils
 						m_ReadPos = 0;
 					}
 				}
-				m_WasWritten = false;
+				if (len1 + len2 > 0)
+				{
+					m_WasWritten = false;
+				}
 				return len1 + len2;
 			}
 		}
