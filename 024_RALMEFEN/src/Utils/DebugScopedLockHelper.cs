@@ -132,9 +132,15 @@ namespace RALMEFEN.Utils
                             // StackTrace for another thread needs that thread suspended. It is
                             // resumed right after capture.
                             info.m_Thread.Suspend();
-                            StackTrace trace = new StackTrace(info.m_Thread, true);
-                            sb.AppendFormat("\nThread: {0}, Object: '{1}', Stack trace:\n{2}", thrName, info.m_LockObj, trace);
-                            info.m_Thread.Resume();
+                            try
+                            {
+                                StackTrace trace = new StackTrace(info.m_Thread, true);
+                                sb.AppendFormat("\nThread: {0}, Object: '{1}', Stack trace:\n{2}", thrName, info.m_LockObj, trace);
+                            }
+                            finally
+                            {
+                                info.m_Thread.Resume();
+                            }
                         }
                         else
                         {
