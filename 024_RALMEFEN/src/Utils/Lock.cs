@@ -138,8 +138,8 @@ namespace RALMEFEN.Utils
             #region Public Methods
 
             /// <summary>
-            /// Returns false instead of throwing when another thread owns the point or recording
-            /// fails.
+            /// Returns false instead of throwing when another thread owns the point; a failing
+            /// event handler does not undo the recorded acquire.
             /// </summary>
             public bool TryAquire(ThreadInfo _info, string _stack)
             {
@@ -148,7 +148,7 @@ namespace RALMEFEN.Utils
                 if (result == true)
                 {
                     try { Aquire(_info, _stack); }
-                    catch { result = false; }
+                    catch { }
                 }
 
                 return result;
@@ -178,9 +178,9 @@ namespace RALMEFEN.Utils
                     ThreadName = Owner.Thread.Name,
                     ReentranceCount = Depth
                 };
-                FireLockEvent(info);
-
                 Owner.Stacks.Push(new DebugPoint(_stack));
+
+                FireLockEvent(info);
             }
 
             /// <summary>
@@ -208,7 +208,8 @@ namespace RALMEFEN.Utils
                     ThreadName = Owner.Thread.Name,
                     ReentranceCount = Depth
                 };
-                FireLockEvent(info);
+                try { FireLockEvent(info); }
+                catch { }
 
                 return Depth == 0;
             }            
@@ -513,13 +514,13 @@ namespace RALMEFEN.Utils
                     }
 
                     foreach (var id in collection)
-                    {
-                        m_references.Remove(id);
-                        // Raised while m_syncRoot is held; the handler takes the global Lock root,
-                        // so the global root must never be held while calling Register.
-                        ThreadDisposed.Raize(this, new ThreadDisposedEventArgs(id));
-                    }
+                    { m_references.Remove(id); }
                 }
+
+                // Raised after m_syncRoot is released; the handler takes the global Lock root,
+                // which a thread calling Register may already hold.
+                foreach (var id in collection)
+                { ThreadDisposed.Raize(this, new ThreadDisposedEventArgs(id)); }
             }
 
             #endregion
