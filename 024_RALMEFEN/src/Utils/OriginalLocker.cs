@@ -70,17 +70,21 @@ namespace RALMEFEN.Utils
 		/// <param name="_value"></param>
 		private void SwitchReference( T _value )
 		{
-			// The m_locker check makes a set made from BeforeAction or AfterAction a no-op, since
-			// m_locker is non-null only while the swap runs.
-			if ( m_locker == null && !Object.Equals( m_value, _value ) )
-			{
-				// The old value is captured before the swap so handlers see both sides.
-				var args = new ReferenceChangedEventArgs< T > { OldValue = m_value, NewValue = _value };
+			ReferenceChangedEventArgs< T > args = null;
 
-				// OptionalLock is given m_syncRoot, which is null when the reference was built
-				// unsynchronized.
-				using ( m_locker = new OptionalLock( m_syncRoot ) )
+			// OptionalLock is given m_syncRoot, which is null when the reference was built
+			// unsynchronized.
+			using ( var locker = new OptionalLock( m_syncRoot ) )
+			{
+				// The m_locker check makes a set made from BeforeAction or AfterAction a no-op, since
+				// m_locker is non-null only while the swap runs.
+				if ( m_locker == null && !Object.Equals( m_value, _value ) )
 				{
+					// The old value is captured before the swap so handlers see both sides.
+					args = new ReferenceChangedEventArgs< T > { OldValue = m_value, NewValue = _value };
+
+					m_locker = locker;
+
 					// BeforeAction sees only the outgoing non-null value, and AfterAction only the
 					// incoming non-null one.
 					if ( m_value != null )
@@ -90,14 +94,16 @@ namespace RALMEFEN.Utils
 
 					if ( m_value != null )
 						AfterAction?.Invoke(m_value);
-				}
-				// Cleared after the using block so that later sets are accepted again.
-				m_locker = null;
 
-				// Raised after the lock is released, so handlers can read or set Value without
-				// running inside the swap.
-				EventTools.Raize( ReferenceChanged, this, args );
+					// Cleared before the lock is released so that later sets are accepted again.
+					m_locker = null;
+				}
 			}
+
+			// Raised after the lock is released, so handlers can read or set Value without
+			// running inside the swap.
+			if ( args != null )
+				EventTools.Raize( ReferenceChanged, this, args );
 		}
 		
 		public bool IsSyncronized => m_syncRoot != null;
