@@ -24,7 +24,17 @@ namespace RALMEFEN.Utils
 
 				// With Begin the switch runs at once; with Finish it runs on Dispose.
 				if ( m_place == StateSwitchPlace.Begin )
-					m_manager.SwitchState();
+				{
+					try
+					{
+						m_manager.SwitchState();
+					}
+					catch
+					{
+						m_locker.Dispose();
+						throw;
+					}
+				}
 			}
 			else
 			{
