@@ -58,11 +58,11 @@ namespace RALMEFEN.Utils
                     int now, diff;
                     now = Environment.TickCount;
                     diff = now - this.time;
-                    // TickCount wraps from int.MaxValue to int.MinValue. A negative difference is
-                    // corrected by adding int.MaxValue.
+                    // Unchecked subtraction already handles the TickCount wrap; a negative
+                    // difference means the start lies ahead of now and counts as 0.
                     if (diff < 0)
                     {
-                        diff += int.MaxValue;
+                        diff = 0;
                     }
                     return diff;
                 }
@@ -80,7 +80,7 @@ namespace RALMEFEN.Utils
                     diff = now - this.time;
                     if (diff < 0)
                     {
-                        diff += int.MaxValue;
+                        diff = 0;
                     }
                     // Restarts the interval when it reports true, so each elapsed period is
                     // reported only once.
@@ -106,7 +106,7 @@ namespace RALMEFEN.Utils
                 diff = now - this.time;
                 if (diff < 0)
                 {
-                    diff += int.MaxValue;
+                    diff = 0;
                 }
                 return diff;
             }
