@@ -44,9 +44,9 @@ namespace RALMEFEN.Utils
 		[System.Security.Permissions.SecurityPermission(System.Security.Permissions.SecurityAction.LinkDemand, UnmanagedCode=true)]
 		public void SetAbsolute(DateTime dueTime, TimeSpan period)
 		{
-			// A positive value makes the Win32 timer treat the time as absolute; dueTime is not
+			// A positive value makes the Win32 timer treat the time as absolute; dueTime is
 			// converted to UTC first.
-			long fileTime = dueTime.Ticks - m_fileTimeToDateTimeDelta;
+			long fileTime = dueTime.ToUniversalTime().Ticks - m_fileTimeToDateTimeDelta;
 			SafeNativeMethods.SetWaitableTimer(
 					Handle,
 					ref fileTime,
