@@ -42,11 +42,11 @@ namespace RALMEFEN.Utils
 					throw new ApplicationException( "Can't found 'WAVEfmt ' chunk!" );
 					
 					
-				br.ReadUInt32();
-				// Skips the 16 standard format bytes, then reads cbSize and skips that many extra
-				// bytes. This assumes an fmt chunk of 18 bytes or more.
+				UInt32 fmtSize = br.ReadUInt32();
+				// Skips the 16 standard format bytes, then reads cbSize when the fmt chunk has one
+				// and skips that many extra bytes.
 				br.BaseStream.Seek( 16, SeekOrigin.Current );
-				UInt16 r1 = br.ReadUInt16();
+				UInt16 r1 = fmtSize >= 18 ? br.ReadUInt16() : (UInt16) 0;
 					
 				br.BaseStream.Seek( r1, SeekOrigin.Current );
 
