@@ -53,6 +53,10 @@ namespace RALMEFEN.Utils
                                        int wParam, ref COPYDATASTRUCT1 lParam);
 
         [DllImport("User32.dll")]
+        static extern int SendMessage (int hWnd, int Msg, 
+                                       int wParam, ref COPYDATASTRUCT2 lParam);
+
+        [DllImport("User32.dll")]
         static extern int PostMessage (int hWnd, int Msg, 
                                        int wParam, ref COPYDATASTRUCT1 lParam);
 
@@ -90,13 +94,22 @@ namespace RALMEFEN.Utils
             {
                 byte[] sarr = System.Text.Encoding.UTF8.GetBytes(msg);
                 int len = sarr.Length;
-                COPYDATASTRUCT1 cds;
-                cds.dwData = (IntPtr)id;
-                cds.lpData = msg;
-                cds.cbData = len;
-                // The target handle is also passed as wParam, where the sender handle would
-                // normally go.
-                result = SendMessage(hWnd, WM_COPYDATA, hWnd, ref cds);
+                IntPtr buf = Marshal.AllocHGlobal(len);
+                try
+                {
+                    Marshal.Copy(sarr, 0, buf, len);
+                    COPYDATASTRUCT2 cds;
+                    cds.dwData = (IntPtr)id;
+                    cds.lpData = buf;
+                    cds.cbData = len;
+                    // The target handle is also passed as wParam, where the sender handle would
+                    // normally go.
+                    result = SendMessage(hWnd, WM_COPYDATA, hWnd, ref cds);
+                }
+                finally
+                {
+                    Marshal.FreeHGlobal(buf);
+                }
             }
 			return result;
         }
