@@ -24,8 +24,8 @@ namespace RALMEFEN.Utils.XmlSerialization
 		{
 			get
 			{
-				// Formatting uses the current culture, while parsing uses the invariant culture.
-				return m_value.ToString( DateFormat );
+				// Formatting and parsing both use the invariant culture.
+				return m_value.ToString( DateFormat, CultureInfo.InvariantCulture );
 			}
 			set
 			{
