@@ -66,9 +66,9 @@ namespace RALMEFEN.Utils
 			}
 			catch ( Exception e )
 			{
-				// Failures are only logged at Debug level; the caller gets no sign the save
-				// failed.
-				Log.Debug( "XmlTools.Save:", e );
+				// Failures are logged and passed on to the caller.
+				Log.Error( "XmlTools.Save:", e );
+				throw;
 			}
 		}
 
