@@ -158,8 +158,8 @@ namespace WaveFormatEx
                 && wfx.nBlockAlign == nBlockAlign
                 && wfx.wBitsPerSample == wBitsPerSample)
             {
-                // If either side has null extra bytes, the extra bytes are not compared, so a null
-                // array equals any array.
+                // A null extra array equals only a null or empty array, matching how Serialize
+                // writes both and how GetHashCode counts both.
                 if (wfx.extra_info != null && extra_info != null)
                 {
                     if (wfx.extra_info.Length != extra_info.Length)
@@ -173,6 +173,11 @@ namespace WaveFormatEx
                             return false;
                         }
                     }
+                }
+                else if ((wfx.extra_info != null && wfx.extra_info.Length > 0)
+                    || (extra_info != null && extra_info.Length > 0))
+                {
+                    return false;
                 }
                 return true;
             }
