@@ -74,8 +74,7 @@ namespace VNWAgent.Data
 
         public AsrProcData(){}
         /// <summary>
-        /// WaitAnyway and WaitResult are accepted here but never stored, so they stay null after
-        /// construction.
+        /// WaitAnyway and WaitResult are stored as given; they stay null when not passed.
         /// </summary>
         public AsrProcData(bool _isMic, bool? _notend = null, bool _immediately = false, bool? _waitAnyway = null, int? _waitResult = null,
             bool _allHypos = false, string _asrPath= "", bool _endGrammar = false, bool _specWords = false,
@@ -90,6 +89,8 @@ namespace VNWAgent.Data
             m_isMic = _isMic;
             m_allHypos = _allHypos;
             m_notend = _notend;
+            m_waitAnyway = _waitAnyway;
+            m_waitResult = _waitResult;
         }
         /// <summary>
         /// Copies only the first group of options and the path; IsMic, AllHypos, Notend, WaitAnyway
