@@ -100,7 +100,7 @@ namespace VNWAgent.Helpers
             // Reads the bytes as little-endian Int16 samples; an odd last byte is dropped.
             int len = sound_data.Length;
             Int16[] buf = new Int16[len / sizeof(Int16)];
-            Buffer.BlockCopy(sound_data, 0, buf, 0, len);
+            Buffer.BlockCopy(sound_data, 0, buf, 0, buf.Length * sizeof(Int16));
             UInt32 sz8000 = (UInt32)buf.Length;
 
             bool result = false;
