@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Linq;
 using VNWAgent.Data;
@@ -28,5 +29,17 @@ public class VNWAgentTests
         var words = hypos.Single().ASRResults;
         Assert.Equal(new[] { "a:250:300:False", "b:900:200:True" }, words.Select(w => w.Text + ":" + w.Start + ":" + w.Length + ":" + w.End));
         Assert.Null(XmlHandler.GetAsrData("<rStream Status=\"OK\"/>"));
+
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        try
+        {
+            var hypo = XmlHandler.GetAsrData("<asr><hypo prob=\"0.5\"><word text=\"a\" len=\"300\" index=\"0\" start=\"250\" pNorm=\"0.85\" end=\"false\"/></hypo></asr>").Single();
+            Assert.Equal(new[] { 0.5, 0.85 }, new[] { hypo.Probability, hypo.ASRResults.Single().PNorm });
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }

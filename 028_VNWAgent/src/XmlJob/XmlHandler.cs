@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml;
 using System.Xml.Linq;
@@ -514,10 +515,9 @@ namespace VNWAgent.XmlJob
                 foreach (var hypo in hypoXmls)
                 {
                     double prob = 0;
-                    // Dots are turned into commas so that a comma-decimal culture parses "0.85";
-                    // under a dot-decimal culture, the comma is treated as a group separator and
-                    // gives 85. A missing prob attribute throws.
-                    double.TryParse(hypo.Attribute(PROB).Value.Replace('.', ','), out prob);
+                    // The value is parsed with the invariant culture so that "0.85" reads the
+                    // same under any culture. A missing prob attribute throws.
+                    double.TryParse(hypo.Attribute(PROB).Value, NumberStyles.Float, CultureInfo.InvariantCulture, out prob);
                     var hyp = new HypoResult(prob);
                     // Words are taken at any depth under hypo, in document order.
                     var wordsXml = hypo.Descendants().Where(x => x.Name == WORD).ToList();
@@ -531,7 +531,7 @@ namespace VNWAgent.XmlJob
                                             Convert.ToInt32(word.Attribute(LEN).Value),
                                             Convert.ToInt32(word.Attribute(INX).Value),
                                             Convert.ToInt32(word.Attribute(START).Value),
-                                            Convert.ToDouble(word.Attribute(NORM).Value.Replace('.', ',')),
+                                            Convert.ToDouble(word.Attribute(NORM).Value, CultureInfo.InvariantCulture),
                                             Convert.ToBoolean(word.Attribute(END).Value));
                         listAsrRes.Add(res);
                     }
