@@ -282,8 +282,8 @@ namespace OscillogramCtrlWPF
             {
                 OscillogramChannelHeight = (OscilloListBox.ActualHeight-6)/OscillogramDataList.Count;
             }
-            // New managers start without a selection layer, so the current mode is reapplied to
-            // them.
+            // New managers start with an inactive selection layer, so the current mode is
+            // reapplied to them.
             ApplyPresentationMode();
             
             

@@ -57,12 +57,13 @@ namespace OscillogramCtrlWPF.Layers
                     Layers.Add(new OscilloLayer(_oscillogramData.OscilloData));
                     Layers.Add(new PlayPositionLayer(_duration, true));
                     _rectLayer = new RectanglesLayer(LayerType.Segmentation, _duration);
-                    // The selection layer is created but not added to Layers here, so it receives
-                    // no canvas or mouse input through the presenter.
+                    // The selection layer is added last so it sits on top and receives a canvas and
+                    // mouse input through the presenter.
                     _selectionLayer = new SelectSegmentationLayer(LayerType.Selection, _duration);
                     _playRepeatLayer = new PlayRepeatPositionLayer(_duration);
                     Layers.Add(_rectLayer);
                     Layers.Add(_playRepeatLayer);
+                    Layers.Add(_selectionLayer);
                     break;
             }
             _oscillogramData.SegmentationChanged += OscillogramDataOnSegmentationChanged;
