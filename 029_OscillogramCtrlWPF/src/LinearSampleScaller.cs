@@ -16,7 +16,7 @@ namespace OscillogramCtrlWPF
         {
             // Uses the magnitude, so -100 and 100 give the same height; -32768 gives slightly more
             // than maxVaue.
-            return Math.Abs(sample)*_scaleFactor;
+            return Math.Abs((int)sample)*_scaleFactor;
         }
     }
 }

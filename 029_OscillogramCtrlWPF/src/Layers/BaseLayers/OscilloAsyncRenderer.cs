@@ -62,8 +62,7 @@ namespace OscillogramCtrlWPF.Layers.BaseLayers
 					double curWidth = 0.0;
 					for (int i = 0; i < drawingSamplesCount; i++)
 					{
-						short absValue = Math.Abs(visible[i]);
-						double renderAmp = sampleScaller.GetRescaledValue(absValue);
+						double renderAmp = sampleScaller.GetRescaledValue(visible[i]);
 						// Top rounds away from zero and bottom to even, so a bar sits symmetric on
 						// the centre line.
 						int origAmpTop = (int)Math.Round(zeroAmp - renderAmp, MidpointRounding.AwayFromZero);
