@@ -53,6 +53,8 @@ namespace OscillogramCtrlWPF.Render
 				{
 					// Always released, or no later BeginRender could ever start.
 					_free.Set();
+					// A request that came in after the loop's last check is started here.
+					if (_pendingTask.Try()) BeginRender();
 				}
 			});
 		}
