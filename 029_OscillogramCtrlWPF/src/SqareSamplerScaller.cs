@@ -15,7 +15,7 @@ namespace OscillogramCtrlWPF
 
         public double GetRescaledValue(short sample)
         {
-            return Math.Sqrt(Math.Abs(sample))*_scaleFactor;
+            return Math.Sqrt(Math.Abs((int)sample))*_scaleFactor;
         }
     }
 }
