@@ -14,7 +14,7 @@ namespace UserProfile
 	{
 		/// <summary>
 		/// Default values live in these fields. For MaxRecordingsCountThousands and AutoUpdateHours
-		/// they differ from the DefaultValue attributes, 5 against 3 and 3 against 3. A value equal
+		/// they match the DefaultValue attributes, 5 and 3. A value equal
 		/// to the attribute is treated as the default by the property grid.
 		/// </summary>
 		private int _AutoUpdatePeriod = 60;
@@ -40,7 +40,7 @@ namespace UserProfile
 		/// 50 in the grid only. The setter accepts any int.
 		/// </summary>
 		[PropertyGridUtils.DisplayName("HotlistOptionsMaxRecordingsCountThousands", 0)]
-		[DefaultValue(3)]
+		[DefaultValue(5)]
 		[DisplayTrackBar(1, 50)]
 		[TypeConverter(typeof(MyInt32TypeConverter))]
 		public int MaxRecordingsCountThousands
