@@ -47,7 +47,7 @@ namespace UserProfile
         /// The track bar limits this to 5..100. It is counted in thousands, so 20 means 20,000
         /// recordings.
         /// </summary>
-        [TypeConverter(typeof(MyInt32TypeConverter)), DefaultValue(10), DisplayTrackBar(5, 100), DisplayName("OptionsMaxRecordingsCountThousands", 0)]
+        [TypeConverter(typeof(MyInt32TypeConverter)), DefaultValue(20), DisplayTrackBar(5, 100), DisplayName("OptionsMaxRecordingsCountThousands", 0)]
         public int MaxRecordingsCountThousands
         {
             get { return (_MaxRecordingsCountThousands); }
@@ -115,7 +115,7 @@ namespace UserProfile
         /// <summary>
         /// The track bar allows 1..100 days.
         /// </summary>
-        [TypeConverter(typeof(MyInt32TypeConverter)), DefaultValue(30), DisplayName("OptionsDaysToStoreAuditLog", 0), DisplayTrackBar(1, 100)]
+        [TypeConverter(typeof(MyInt32TypeConverter)), DefaultValue(15), DisplayName("OptionsDaysToStoreAuditLog", 0), DisplayTrackBar(1, 100)]
         public int DaysToStoreAuditLog
         {
             get { return (_DaysToStoreAuditLog); }

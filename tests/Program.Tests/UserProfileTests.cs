@@ -16,6 +16,8 @@ public class UserProfileTests
         Config.SetConfigPathForTranscriber(file);
         var config = Reload();
         config._Options.DaysToStoreAuditLog = 45;
+        config._Options.MaxRecordingsCountThousands = 10;
+        config._HotListOptions.MaxRecordingsCountThousands = 3;
         config._PlayerSettingsImage._DenoiserMode = PlayerSettingsImage.DenoiserMode.DenoiserModeMicrophone;
         config._PlayerSettingsImage._VideoEnable = false;
         config.CallsFilterState1.Comments.Enabled = true;
@@ -28,6 +30,7 @@ public class UserProfileTests
         var loaded = Reload();
         Assert.NotSame(config, loaded);
         Assert.Equal(45, loaded._Options.DaysToStoreAuditLog);
+        Assert.Equal(new[] { 10, 3 }, new[] { loaded._Options.MaxRecordingsCountThousands, loaded._HotListOptions.MaxRecordingsCountThousands });
         Assert.Equal(PlayerSettingsImage.DenoiserMode.DenoiserModeMicrophone, loaded._PlayerSettingsImage._DenoiserMode);
         Assert.False(loaded._PlayerSettingsImage._VideoEnable);
         Assert.False(loaded.CallsFilterState1.IsEmpty());
