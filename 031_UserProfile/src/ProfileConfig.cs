@@ -453,8 +453,9 @@ namespace UserProfile
 			int bandIndex = 0;
 			foreach (UltraGridBandColumnSettings[] columnsSettings in columnsSettingsListByBands)
 			{
-				// Assumes the grid still has at least as many bands as were saved. An extra saved
-				// band throws an exception that is not caught here.
+				// Saved bands beyond the grid's current band count are skipped.
+				if (bandIndex >= grid.DisplayLayout.Bands.Count)
+					break;
 				UltraGridBand band = grid.DisplayLayout.Bands[bandIndex];
 				
 				foreach (UltraGridBandColumnSettings columnSettings in columnsSettings)
