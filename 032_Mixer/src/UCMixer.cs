@@ -215,6 +215,7 @@ namespace Mixer
 		private void _Mixer_OnCountChanged(int count)
 		{
 			ChannelsCount = count;
+			UpdateControl(false);
 		}
 	}
 }
