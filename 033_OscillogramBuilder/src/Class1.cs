@@ -26,6 +26,8 @@ namespace OscillogramBuilder {
 		private double m_reducedCopyToOrigPcmCoeff;
 		private IPcmDataProvider m_dataProvider;
 		private object m_locker = new object();
+		private object m_providerLocker = new object();
+		private bool m_providerMoved;
 		private AutoResetEvent m_newDataLoaded;
 		private ThreadStart m_newDataCallback;
 		private AutoResetEvent m_stopExecSignal;
@@ -167,8 +169,11 @@ namespace OscillogramBuilder {
 				reducedSamplesPerChan = _origSamplesPerChan;
 				result = new short[reducedSamplesPerChan*m_channelCount];
 
-				m_dataProvider.SetPosition(reducedIndexPerChan);
-				m_dataProvider.GetData(result, 0, reducedSamplesPerChan);
+				lock (m_providerLocker) {
+					m_dataProvider.SetPosition(reducedIndexPerChan);
+					m_dataProvider.GetData(result, 0, reducedSamplesPerChan);
+					m_providerMoved = true;
+				}
 				reducedIndexPerChan = 0;
 			}
 			else
@@ -387,7 +392,14 @@ namespace OscillogramBuilder {
 								m_newDataLoaded.Set();
 							}
 						
-							AsyncReader(pcmSrc, m_dataProvider, tmpBuff, ref offset);
+							lock (m_providerLocker) {
+								// A draw may have moved the shared provider; resume from the last read frame.
+								if (m_providerMoved) {
+									m_dataProvider.SetPosition(offset);
+									m_providerMoved = false;
+								}
+								AsyncReader(pcmSrc, m_dataProvider, tmpBuff, ref offset);
+							}
 		
 							if (m_stopExecSignal.WaitOne(0, false)) {
 								Log.Debug("OscilloBuilder.Init: Oscillogram mini image calculating stopped. Exit signal cought. Source name: {0}", m_dataProvider.SourceName);
