@@ -142,7 +142,7 @@ namespace OscillogramBuilder.OscilloBox
                 if (m_timeLinePosition == VerticalPositionEnum.Top)
                     return new Rectangle(ClientRectangle.Left + m_labelsAreaWidth, ClientRectangle.Top, ClientRectangle.Width - m_labelsAreaWidth, m_timeLineHeight);
                 else
-                    return new Rectangle(ClientRectangle.Left + m_labelsAreaWidth, ClientRectangle.Bottom - m_timeLineHeight, ClientRectangle.Width - m_labelsAreaWidth, ClientRectangle.Bottom);
+                    return new Rectangle(ClientRectangle.Left + m_labelsAreaWidth, ClientRectangle.Bottom - m_timeLineHeight, ClientRectangle.Width - m_labelsAreaWidth, m_timeLineHeight);
             }
         }
 
@@ -1783,7 +1783,10 @@ namespace OscillogramBuilder.OscilloBox
         {
             try
             {
-                Boolean enableZoom = m_EnableZoom;
+                lock (m_zoomLoadLocker)
+                {
+                    if (m_zoomLoadCount++ == 0) m_zoomBeforeLoad = m_EnableZoom;
+                }
                 // Zoom stays off while loading, because ChangeScale would recalculate against
                 // signals that are still loading. The caller's setting is put back once all loads
                 // have completed.
@@ -1809,7 +1812,6 @@ namespace OscillogramBuilder.OscilloBox
                         default: Invoke(new ThreadStart(ShowPicture)); break;
                     }
                 }
-                m_EnableZoom = enableZoom;
                 ThreadStart redrawDelegate = new ThreadStart(ShowPicture);
                 // The last redraw is posted without waiting, because this worker has nothing left
                 // to do after it.
@@ -1817,6 +1819,13 @@ namespace OscillogramBuilder.OscilloBox
             }
             catch (Exception)
             {
+            }
+            finally
+            {
+                lock (m_zoomLoadLocker)
+                {
+                    if (--m_zoomLoadCount == 0) m_EnableZoom = m_zoomBeforeLoad;
+                }
             }
 
         }
@@ -1987,6 +1996,9 @@ namespace OscillogramBuilder.OscilloBox
         private ContextMenuStrip m_editTagMenu;
         private bool m_HideCursor = false;
         private volatile bool m_EnableZoom = true;
+        private readonly object m_zoomLoadLocker = new object();
+        private int m_zoomLoadCount = 0;
+        private bool m_zoomBeforeLoad = true;
         private double m_HeightSqueezeCoef = 0;
         private List<TextLabel> m_userLabelList = new List<TextLabel>();
         private List<TextLabel> m_editLabelList = new List<TextLabel>();
