@@ -92,6 +92,10 @@ namespace OscillogramBuilder.OscilloBox
                     // Label_CollectionChanged.
                     m_tags.Add(_collection.Tags);
                     m_labels.Add(_collection);
+
+                    foreach (var label in _collection)
+                        if (label.TxtLabel.Level > m_levelCount)
+                            m_levelCount = label.TxtLabel.Level;
                 }
             }
         }
