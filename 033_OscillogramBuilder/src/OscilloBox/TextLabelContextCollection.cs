@@ -214,8 +214,9 @@ namespace OscillogramBuilder.OscilloBox
         {
             if (_contexts != null)
             {
-                // Changes are not taken under SyncRoot, unlike the lookups.
-                m_labels.AddRange(_contexts);
+                // Changes are taken under SyncRoot, like the lookups.
+                lock (SyncRoot)
+                    m_labels.AddRange(_contexts);
                 OnCollectionChanged(EventArgs.Empty);
             }
         }
@@ -229,7 +230,8 @@ namespace OscillogramBuilder.OscilloBox
 
             if (_label != null)
             {
-                ret = m_labels.Remove(_label);
+                lock (SyncRoot)
+                    ret = m_labels.Remove(_label);
                 // Raised even when the label was not found and nothing was removed.
                 OnCollectionChanged(EventArgs.Empty);
             }
@@ -242,7 +244,8 @@ namespace OscillogramBuilder.OscilloBox
         /// </summary>
         public void Clear()
         {
-            m_labels.Clear();
+            lock (SyncRoot)
+                m_labels.Clear();
             OnCollectionChanged(EventArgs.Empty);
         }
 
