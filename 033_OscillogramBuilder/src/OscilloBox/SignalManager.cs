@@ -277,6 +277,8 @@ namespace OscillogramBuilder.OscilloBox
 							m_imageWindow = imageWindow;
 						}
 						m_newDataLoadedFlag = false;
+						if (m_image != null)
+							m_image.Dispose();
 						if (imageSize.Width > 0 && imageSize.Height > 0 && imageWindow.IsInWindow)
 						{
 							// The new empty bitmap is visible to DrawItem until CalcImage fills

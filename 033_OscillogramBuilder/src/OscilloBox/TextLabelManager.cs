@@ -201,6 +201,9 @@ namespace OscillogramBuilder.OscilloBox
             {
                 m_newDataLoadedFlag = false;
 
+                if (m_image != null)
+                    m_image.Dispose();
+
                 // A size or duration of zero or less drops the image, so the label is neither
                 // drawn nor hit.
                 if (imageSize.Width > 0 && imageSize.Height > 0 && wnd.DurationInSec > 0d)

@@ -46,7 +46,10 @@ namespace OscillogramBuilder.OscilloBox
     /// </summary>
     public void CalcTimeLine(Size _resolution, TimeSpan _windowStartTime, TimeSpan _windowEndTime)
     {
+      var old = m_timeLine;
       m_timeLine = CreateTimeLine(_resolution, _windowStartTime, _windowEndTime);
+      if (old != null && old != m_timeLine)
+        old.Dispose();
     }
 
     // очищает настройки, после этого следующий вызов CalcTimeLine приведет к перерисовке таймлайна
