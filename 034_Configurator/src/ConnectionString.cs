@@ -81,7 +81,7 @@ namespace Configurator
 					Match m = r.Match(i);
 					if (m.Success)
 					{
-						string name = m.Groups[1].Value;
+						string name = m.Groups[1].Value.Trim();
 						string val = m.Groups[2].Value;
 					
 						switch (name.ToLower()) {

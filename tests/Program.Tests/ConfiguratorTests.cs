@@ -74,6 +74,7 @@ public class ConfiguratorTests
     {
         var stored = EncryptedStringConvertor.Encrypt("Integrated Security=SSPI;Persist Security Info=False;Data Source=db1;Initial Catalog=Calls;");
         Assert.Equal("[db1].[Calls]", new ConnectionStringConverter().ConvertTo(stored, typeof(string)));
+        Assert.Equal("[db1].[Calls]", new ConnectionStringConverter().ConvertTo(EncryptedStringConvertor.Encrypt("Integrated Security=SSPI; Data Source=db1; Initial Catalog=Calls;"), typeof(string)));
 
         var host = new EditorHost();
         object edited;
