@@ -73,11 +73,17 @@ namespace PcmDataProviders
             {
                 lock (m_lock)
                 {
-                    // After the stream is ended the reader stops waiting and reports the samples
-                    // left between the current position and the buffer end, without copying them.
+                    // After the stream is ended the reader stops waiting and copies whatever part
+                    // of the request is already in the buffer.
                     if (EndStream)
                     {
-                        readCount = m_bufferSize - m_position;
+                        int endOffset = m_position + _startIndex;
+                        readCount = Math.Max(0, Math.Min(_toReadSamples, m_dataInBuffer - endOffset));
+                        if (readCount > 0)
+                        {
+                            Array.Copy(m_samples, endOffset, _targetBuff, 0, readCount);
+                            m_position += readCount;
+                        }
                         break;
                     }
                     else
@@ -185,9 +191,9 @@ namespace PcmDataProviders
         public void AddSamples(short[] samples)
         {
             Monitor.Enter(m_lock);
-            // The comparison is strict, so a block that exactly fills the free space also takes
-            // the wrap-around path.
-            if ((m_bufferSize - m_dataInBuffer) > samples.Length)
+            // A block that exactly fills the free space is stored in place; only a larger block
+            // takes the wrap-around path.
+            if ((m_bufferSize - m_dataInBuffer) >= samples.Length)
             {
                 Array.Copy(samples, 0, m_samples, m_dataInBuffer, samples.Length);
                 m_dataInBuffer += samples.Length;
@@ -210,11 +216,11 @@ namespace PcmDataProviders
             }
             else
             {
-                // When the new block does not fit, only its last (length minus free space) samples
-                // are kept, written from the buffer start. With a buffer of 100, 90 samples
-                // already stored and 30 incoming, the last 20 are stored at index 0 and the first
-                // 10 are dropped.
-                int samplesToEnd = samples.Length - (m_bufferSize - m_dataInBuffer);
+                // When the new block does not fit, only its last (length minus free space, at most
+                // the buffer size) samples are kept, written from the buffer start. With a buffer
+                // of 100, 90 samples already stored and 30 incoming, the last 20 are stored at
+                // index 0 and the first 10 are dropped.
+                int samplesToEnd = Math.Min(samples.Length - (m_bufferSize - m_dataInBuffer), m_bufferSize);
                 m_dataInBuffer = 0;
                 Array.Copy(samples, samples.Length - samplesToEnd, m_samples, m_dataInBuffer, samplesToEnd);
                 m_dataInBuffer = samplesToEnd;
