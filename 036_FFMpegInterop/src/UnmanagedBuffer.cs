@@ -164,6 +164,7 @@ namespace FFMpegInterop
                 {
                     NativeMethods.ReleaseBufferRef(tp);
                     NativeMethods.delete(tp);
+                    _pWrapperBuffer = null;
                 }
 
             }

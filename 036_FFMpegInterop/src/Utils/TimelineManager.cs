@@ -95,8 +95,7 @@ namespace FFMpegInterop.Utils
 
         /// <summary>
         /// Destroys the native lock before freeing the object, since the lock lives inside it. The
-        /// pointer is not reset, so a finalizer run after Dispose would free it again unless
-        /// GC.SuppressFinalize has been called.
+        /// pointer is reset, so a second release frees nothing.
         /// </summary>
         private void ReleaseUnmanagedData()
         {
@@ -104,6 +103,7 @@ namespace FFMpegInterop.Utils
             {
                 Module1.DestroyTimelineLock((std.tr1.NativeLock*)_pTimelineManager);
                 Module1.delete(_pTimelineManager);
+                _pTimelineManager = null;
             }
         }
 
