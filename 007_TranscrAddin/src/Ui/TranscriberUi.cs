@@ -2377,7 +2377,7 @@ namespace TranscrAddin.Ui {
                 // through Invoke.
                 if (_progressBarForm.InvokeRequired)
                     _progressBarForm.Invoke((MethodInvoker)(() => {
-                        bs();
+                        HideProgressBarForm();
                     }));
                 else
                     _progressBarForm.Hide();
@@ -2566,7 +2566,7 @@ namespace TranscrAddin.Ui {
             }
         }
 
-        private void bs() {
+        private void HideProgressBarForm() {
             _progressBarForm.Hide();
         }
     }
