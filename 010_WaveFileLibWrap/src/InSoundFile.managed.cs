@@ -17,7 +17,7 @@ namespace WaveFileLibWrap
 			{
 				// A null stream means the native library could not open the file; the exception is
 				// thrown after the field is set, so the field is null too.
-				InputSoundFileStream* stream = Module1.ui((char*)ptr.ToPointer());
+				InputSoundFileStream* stream = Module1.OpenInputSoundFileStream((char*)ptr.ToPointer());
 				m_nativeStream = stream;
 				if (stream == null)
 				{
