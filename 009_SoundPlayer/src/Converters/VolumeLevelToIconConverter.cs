@@ -66,21 +66,21 @@ namespace SoundPlayer.Converters
             {
                 return null;
             }
-            var value = values[0] as double?;
-            var minimum = values[1] as double?;
-            var maximum = values[2] as double?;
-            if (value == null || minimum == null || maximum == null)
+            var minimum = values[0] as double?;
+            var maximum = values[1] as double?;
+            var value = values[2] as double?;
+            if (minimum == null || maximum == null || value == null)
             {
                 return null;
             }
 
-            // Within 0.001 of the maximum counts as equal, which avoids exact floating-point
+            // Within 0.001 of the minimum counts as equal, which avoids exact floating-point
             // comparison.
-            if (Math.Abs(maximum.Value - value.Value)<0.001)
+            if (Math.Abs(value.Value - minimum.Value)<0.001)
             {
                 return VolumeMuted16;
             }
-            else if ((maximum.Value - value.Value)/(minimum.Value-value.Value) > MiddleRate)
+            else if ((value.Value - minimum.Value)/(maximum.Value-minimum.Value) > MiddleRate)
             {
                 return VolumeHigh16;
             }
