@@ -389,8 +389,8 @@ namespace OscillogramBuilder.OscilloBox
 					}
 
 					var size = new Size(img.Width, img.Height);
-					// The whole image height is given to each channel while channels are stacked
-					// by that same height, so with two channels the second starts below the image.
+					// Each bitmap gets the whole height; DataToBmpMultichan divides it by the channel
+					// count, which centres channel i at (2i+1)/(2n) of the image.
 					ushort heightHalf = (ushort)size.Height;
 					for (int i = 0; i < m_bitmaps.Length; i++)
 					{

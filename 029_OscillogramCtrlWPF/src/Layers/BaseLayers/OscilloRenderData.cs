@@ -127,8 +127,9 @@ namespace OscillogramCtrlWPF.Layers.BaseLayers
             }
         }
         /// <summary>
-        /// Scrolls by mouse drag. Without lInverted the shift is negated, so dragging right moves
-        /// the view toward earlier samples.
+        /// Scrolls by mouse drag. With lInverted the waveform follows the pointer, so dragging right
+        /// shows earlier samples; without it the shift is negated and dragging right shows later
+        /// ones.
         /// </summary>
         public void RecalculateScaleInfoMM(Point startPos, Point clickPos, bool lInverted)
         {

@@ -115,9 +115,9 @@ namespace OscillogramCtrlWPF.Layers.BaseLayers
                     }
                     else if (cursorPos.X > CurrentWidth)
                     {
-                        // Cursor right of the canvas: scroll right by Step unless the window would
-                        // pass the end, then extend the selection to the right edge of the visible
-                        // window.
+                        // Cursor right of the canvas: scroll right by Step (RaiseVisibleDataChanged
+                        // holds the window at the end), then extend the selection to the right edge
+                        // of the visible window.
                         int newOffset = ScaleInfo.OffsetWidth + Step > ScaleInfo.TotalWidth ? ScaleInfo.OffsetSample : ScaleInfo.OffsetSample + Step;
                         ScaleInfo.SetSampleOffset(newOffset);
                         double rightWidth = Duration.Duration * ScaleInfo.OffsetWidth / ScaleInfo.TotalWidth;
