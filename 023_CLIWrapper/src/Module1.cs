@@ -12,17 +12,17 @@ internal partial class Module1
     [FixedAddressValueType]
     internal static int ExitHandled;
     [FixedAddressValueType]
-    internal static b.Progress.State StartupProgress;
+    internal static CrtImplementationDetails.Progress.State StartupProgress;
     [FixedAddressValueType]
     internal static bool ExitPending;
     [FixedAddressValueType]
-    internal static b.Progress.State ShutdownProgress;
+    internal static CrtImplementationDetails.Progress.State ShutdownProgress;
     [FixedAddressValueType]
     internal static int ExitEventsEnabled;
     [FixedAddressValueType]
-    internal static b.Progress.State LoadProgress;
+    internal static CrtImplementationDetails.Progress.State LoadProgress;
     [FixedAddressValueType]
-    internal static b.Progress.State UnloadProgress;
+    internal static CrtImplementationDetails.Progress.State UnloadProgress;
     [FixedAddressValueType]
     internal static uint __exit_list_size_app_domain;
     [FixedAddressValueType]
@@ -469,14 +469,14 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Both words are zeroed first, so pr receives an unlinked iterator.
+    /// Both words are zeroed first, so IteratorBase12Assign receives an unlinked iterator.
     /// </summary>
     [SpecialName]
     internal static unsafe std._Iterator_base12* IteratorBase12Copy(std._Iterator_base12* self, std._Iterator_base12* _Right)
     {
         *((int*)self) = 0;
         *((int*)self + 4 / 4) = 0;
-        pr(self, _Right);
+        IteratorBase12Assign(self, _Right);
         return self;
     }
 
@@ -556,9 +556,9 @@ internal partial class Module1
         *((int*)self + 20 / 4) = 15;
         *((int*)self + 16 / 4) = 0;
         *(sbyte*)self = 0;
-        // The copy starts from an empty string in inline mode, so tj never sees garbage size or
-        // capacity fields.
-        tj(self, _Right, 0u, uint.MaxValue);
+        // The copy starts from an empty string in inline mode, so NativeStringAssignRange never sees
+        // garbage size or capacity fields.
+        NativeStringAssignRange(self, _Right, 0u, uint.MaxValue);
         return self;
     }
 
@@ -598,7 +598,7 @@ internal partial class Module1
         *((int*)self + 20 / 4) = 7;
         *((int*)self + 16 / 4) = 0;
         *(short*)self = 0;
-        tr(self, _Right, 0u, uint.MaxValue);
+        NativeString2AssignRange(self, _Right, 0u, uint.MaxValue);
         return self;
     }
 
@@ -619,7 +619,7 @@ internal partial class Module1
             while (*(short*)end != 0);
         }
         uint length = (uint)(int)((nint)end - (nint)_Ptr >> 1);
-        tr(self, _Ptr, length);
+        NativeString2AssignRange(self, _Ptr, length);
         return self;
     }
 
@@ -1101,7 +1101,7 @@ internal partial class Module1
 
     /// <summary>
     /// Appends a copy of _Val. If _Val lies inside this list, its index is saved before growth,
-    /// because vb may reallocate the storage and move the element.
+    /// because FileListReserve may reallocate the storage and move the element.
     /// </summary>
     internal static unsafe void FileListPushBack(NativeFileList* self, NativeString2* _Val)
     {
@@ -1124,7 +1124,7 @@ internal partial class Module1
             // first.
             if ((int)end == *((int*)self + 8 / 4))
             {
-                vb(self, 1u);
+                FileListReserve(self, 1u);
             }
             // The source is found again from the saved index, which stays valid after
             // reallocation.
@@ -1145,7 +1145,7 @@ internal partial class Module1
                     *((int*)slot + 20 / 4) = 7;
                     *((int*)slot + 16 / 4) = 0;
                     *(short*)slot = 0;
-                    tr(slot, source, 0u, uint.MaxValue);
+                    NativeString2AssignRange(slot, source, 0u, uint.MaxValue);
                     constructed = true;
                 }
             }
@@ -1164,7 +1164,7 @@ internal partial class Module1
         {
             if ((int)end == *((int*)self + 8 / 4))
             {
-                vb(self, 1u);
+                FileListReserve(self, 1u);
             }
             void* slot = (void*)*((int*)self + 4 / 4);
             NativeString2* place = (NativeString2*)slot;
@@ -1180,7 +1180,7 @@ internal partial class Module1
                     *((int*)slot + 20 / 4) = 7;
                     *((int*)slot + 16 / 4) = 0;
                     *(short*)slot = 0;
-                    tr((NativeString2*)slot, _Val, 0u, uint.MaxValue);
+                    NativeString2AssignRange((NativeString2*)slot, _Val, 0u, uint.MaxValue);
                     constructed = true;
                 }
             }
@@ -1320,7 +1320,7 @@ internal partial class Module1
             while (*(short*)end != 0);
         }
         uint length = (uint)(int)((nint)end - (nint)_Ptr >> 1);
-        return tr(self, _Ptr, length);
+        return NativeString2AssignRange(self, _Ptr, length);
     }
 
     internal static unsafe std.ez* EzInit(std.ez* self, NativeCopyOnly* _Al)
@@ -1673,7 +1673,7 @@ internal partial class Module1
 
     internal static unsafe NativeString2* NativeString2Assign(NativeString2* self, NativeString2* _Right)
     {
-        return tr(self, _Right, 0u, uint.MaxValue);
+        return NativeString2AssignRange(self, _Right, 0u, uint.MaxValue);
     }
 
     internal static unsafe NativeCopyOnly* NativeString2GetAllocator(NativeString2* self, NativeCopyOnly* result)
@@ -1718,7 +1718,7 @@ internal partial class Module1
 
     internal static unsafe NativeString* AssignableAllocate(NativeAssignable* self, uint _Count)
     {
-        return ym(_Count, 0);
+        return AllocateStrings(_Count, 0);
     }
 
     internal static unsafe uint CharBufferMaxSize(NativeCharBuffer* self)
@@ -1888,7 +1888,7 @@ internal partial class Module1
 
     internal static unsafe NativeString2* NativeString2CopyAssign(NativeString2* self, NativeString2* _Right)
     {
-        return tr(self, _Right, 0u, uint.MaxValue);
+        return NativeString2AssignRange(self, _Right, 0u, uint.MaxValue);
     }
 
     /// <summary>
@@ -1951,7 +1951,7 @@ internal partial class Module1
 
     internal static unsafe NativeString2* BitwiseCopyAllocate(NativeBitwiseCopy* self, uint _Count)
     {
-        return ys(_Count, 0);
+        return AllocateStrings2(_Count, 0);
     }
 
     internal static unsafe uint BitwiseCopyMaxSize(NativeBitwiseCopy* self)
@@ -1985,7 +1985,7 @@ internal partial class Module1
 
     internal static unsafe char* CopyOnlyAllocate(NativeCopyOnly* self, uint _Count)
     {
-        return yt(_Count, 0);
+        return AllocateChars(_Count, 0);
     }
 
     internal static unsafe uint CopyOnlyMaxSize(NativeCopyOnly* self)
@@ -2024,19 +2024,19 @@ internal partial class Module1
     internal static unsafe NativeString* VectorOfStringsUninitCopy(NativeVectorOfStrings* self, NativeStringIterator _First, NativeStringIterator _Last, NativeString* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return zm(_First, _Last, _Ptr, (NativeAssignable*)((nint)self + 12), tag);
+        return UninitCopyStringsCore(_First, _Last, _Ptr, (NativeAssignable*)((nint)self + 12), tag);
     }
 
     internal static unsafe sbyte* CharBufferUninitCopy(NativeCharBuffer* self, NativeSByteIterator _First, NativeSByteIterator _Last, sbyte* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return zo(_First, _Last, _Ptr, (NativeMarker*)((nint)self + 12), tag);
+        return UninitCopyCharsCore(_First, _Last, _Ptr, (NativeMarker*)((nint)self + 12), tag);
     }
 
     internal static unsafe sbyte* ByteBufferUninitCopy(NativeByteBuffer* self, NativeSByteIterator2 _First, NativeSByteIterator2 _Last, sbyte* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return zq(_First, _Last, _Ptr, (NativeRelocatable*)((nint)self + 12), tag);
+        return UninitCopyBytesCore(_First, _Last, _Ptr, (NativeRelocatable*)((nint)self + 12), tag);
     }
 
     internal static unsafe NativeString2* ForwardString2(NativeString2* _Val)
@@ -2063,7 +2063,7 @@ internal partial class Module1
                 *((int*)_Pdest + 20 / 4) = 7;
                 *((int*)_Pdest + 16 / 4) = 0;
                 *(short*)_Pdest = 0;
-                tr(_Pdest, _Src, 0u, uint.MaxValue);
+                NativeString2AssignRange(_Pdest, _Src, 0u, uint.MaxValue);
                 constructed = true;
             }
         }
@@ -2092,7 +2092,7 @@ internal partial class Module1
                 *((int*)_Pdest + 20 / 4) = 7;
                 *((int*)_Pdest + 16 / 4) = 0;
                 *(short*)_Pdest = 0;
-                tr(_Pdest, _Src, 0u, uint.MaxValue);
+                NativeString2AssignRange(_Pdest, _Src, 0u, uint.MaxValue);
                 constructed = true;
             }
         }
@@ -2172,7 +2172,7 @@ internal partial class Module1
     internal static unsafe NativeString2* FileListUninitMove(NativeFileList* self, NativeString2* _First, NativeString2* _Last, NativeString2* _Ptr)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return zv(_First, _Last, _Ptr, (NativeBitwiseCopy*)((nint)self + 12), 0, tag);
+        return UninitMoveStrings2Core(_First, _Last, _Ptr, (NativeBitwiseCopy*)((nint)self + 12), 0, tag);
     }
 
     internal static unsafe void DestroyString2Range(NativeString2* _First, NativeString2* _Last, NativeBitwiseCopy* _Al)
@@ -2211,7 +2211,7 @@ internal partial class Module1
                 *((int*)_Ptr + 20 / 4) = 7;
                 *((int*)_Ptr + 16 / 4) = 0;
                 *(short*)_Ptr = 0;
-                tr(_Ptr, _Val, 0u, uint.MaxValue);
+                NativeString2AssignRange(_Ptr, _Val, 0u, uint.MaxValue);
                 constructed = true;
             }
         }
@@ -2227,7 +2227,7 @@ internal partial class Module1
     internal static unsafe NativeString* UninitCopyStrings(NativeStringIterator _First, NativeStringIterator _Last, NativeString* _Dest, NativeAssignable* _Al)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return zm(_First, _Last, _Dest, _Al, tag);
+        return UninitCopyStringsCore(_First, _Last, _Dest, _Al, tag);
     }
 
     /// <summary>
@@ -2242,7 +2242,7 @@ internal partial class Module1
     internal static unsafe sbyte* UninitCopyChars(NativeSByteIterator _First, NativeSByteIterator _Last, sbyte* _Dest, NativeMarker* _Al)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return zo(_First, _Last, _Dest, _Al, tag);
+        return UninitCopyCharsCore(_First, _Last, _Dest, _Al, tag);
     }
 
     /// <summary>
@@ -2256,7 +2256,7 @@ internal partial class Module1
     internal static unsafe sbyte* UninitCopyBytes(NativeSByteIterator2 _First, NativeSByteIterator2 _Last, sbyte* _Dest, NativeRelocatable* _Al)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return zq(_First, _Last, _Dest, _Al, tag);
+        return UninitCopyBytesCore(_First, _Last, _Dest, _Al, tag);
     }
 
     internal static unsafe sbyte* NullPointer(sbyte* self)
@@ -2289,7 +2289,7 @@ internal partial class Module1
                 *((int*)_Ptr + 20 / 4) = 7;
                 *((int*)_Ptr + 16 / 4) = 0;
                 *(short*)_Ptr = 0;
-                tr(_Ptr, _Val, 0u, uint.MaxValue);
+                NativeString2AssignRange(_Ptr, _Val, 0u, uint.MaxValue);
                 constructed = true;
             }
         }
@@ -2356,7 +2356,7 @@ internal partial class Module1
     internal static unsafe NativeString2* UninitMoveStrings2(NativeString2* _First, NativeString2* _Last, NativeString2* _Dest, NativeBitwiseCopy* _Al)
     {
         std._Nonscalar_ptr_iterator_tag tag = default(std._Nonscalar_ptr_iterator_tag);
-        return zv(_First, _Last, _Dest, _Al, 0, tag);
+        return UninitMoveStrings2Core(_First, _Last, _Dest, _Al, 0, tag);
     }
 
     internal static unsafe std._Nonscalar_ptr_iterator_tag String2PtrCategory(NativeString2* first, NativeString2* last)
@@ -2399,7 +2399,7 @@ internal partial class Module1
                 *((int*)_Ptr + 20 / 4) = 7;
                 *((int*)_Ptr + 16 / 4) = 0;
                 *(short*)_Ptr = 0;
-                tr(_Ptr, _Val, 0u, uint.MaxValue);
+                NativeString2AssignRange(_Ptr, _Val, 0u, uint.MaxValue);
                 constructed = true;
             }
         }
@@ -2533,8 +2533,8 @@ internal partial class Module1
     }
 
     /// <summary>
-    /// Narrow version: the destination starts as an empty inline string, capacity 15, before tj
-    /// copies into it.
+    /// Narrow version: the destination starts as an empty inline string, capacity 15, before
+    /// NativeStringAssignRange copies into it.
     /// </summary>
     internal static unsafe void ConstructAssignable(NativeAssignable* _Alval, NativeString* _Pdest, NativeString* _Src)
     {
@@ -2552,7 +2552,7 @@ internal partial class Module1
                 *((int*)_Pdest + 20 / 4) = 15;
                 *((int*)_Pdest + 16 / 4) = 0;
                 *(sbyte*)_Pdest = 0;
-                tj(_Pdest, _Src, 0u, uint.MaxValue);
+                NativeStringAssignRange(_Pdest, _Src, 0u, uint.MaxValue);
                 constructed = true;
             }
         }
@@ -2763,7 +2763,7 @@ internal partial class Module1
                 *((int*)_Ptr + 20 / 4) = 15;
                 *((int*)_Ptr + 16 / 4) = 0;
                 *(sbyte*)_Ptr = 0;
-                tj(_Ptr, _Val, 0u, uint.MaxValue);
+                NativeStringAssignRange(_Ptr, _Val, 0u, uint.MaxValue);
                 constructed = true;
             }
         }
@@ -2891,7 +2891,7 @@ internal partial class Module1
                 *((int*)_Ptr + 20 / 4) = 15;
                 *((int*)_Ptr + 16 / 4) = 0;
                 *(sbyte*)_Ptr = 0;
-                tj(_Ptr, _Val, 0u, uint.MaxValue);
+                NativeStringAssignRange(_Ptr, _Val, 0u, uint.MaxValue);
                 constructed = true;
             }
         }
@@ -3395,17 +3395,17 @@ internal partial class Module1
 
     internal static void ThrowNestedLoadFailure(Exception innerException, Exception nestedException)
     {
-        throw new b.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
+        throw new CrtImplementationDetails.ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
     }
 
     internal static void ThrowModuleLoadFailure(string errorMessage)
     {
-        throw new b.ModuleLoadException(errorMessage);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage);
     }
 
     internal static void ThrowModuleLoadFailure(string errorMessage, Exception innerException)
     {
-        throw new b.ModuleLoadException(errorMessage, innerException);
+        throw new CrtImplementationDetails.ModuleLoadException(errorMessage, innerException);
     }
 
     internal static void RegisterUninitializer(EventHandler handler)
@@ -3434,9 +3434,10 @@ internal partial class Module1
     internal static bool ShouldRunExitCallback()
     {
         int result;
-        // True when aec() holds and og is clear, or when aed() holds, oi is clear and native
-        // startup has not begun.
-        if (aec() && !og || aed() && !oi && __native_startup_state == __enative_startup_state.__uninitialized)
+        // True when HasPerDomainInitializers() holds and PerDomainInitialized is clear, or when
+        // HasPerProcessInitializers() holds, PerProcessInitialized is clear and native startup has
+        // not begun.
+        if (HasPerDomainInitializers() && !PerDomainInitialized || HasPerProcessInitializers() && !PerProcessInitialized && __native_startup_state == __enative_startup_state.__uninitialized)
         {
             result = 1;
         }
@@ -3450,7 +3451,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsExitCallbackRegistered()
     {
-        return oh;
+        return ExitCallbackRegistered;
     }
 
     internal static void ResetExitEventsEnabled()
@@ -3470,34 +3471,35 @@ internal partial class Module1
 
     internal static void ResetLoadProgress()
     {
-        LoadProgress = b.Progress.State.Uninitialized;
+        LoadProgress = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     internal static void ResetShutdownProgress()
     {
-        ShutdownProgress = b.Progress.State.Uninitialized;
+        ShutdownProgress = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     internal static void ResetUnloadProgress()
     {
-        UnloadProgress = b.Progress.State.Uninitialized;
+        UnloadProgress = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     internal static void ResetStartupProgress()
     {
-        StartupProgress = b.Progress.State.Uninitialized;
+        StartupProgress = CrtImplementationDetails.Progress.State.Uninitialized;
     }
 
     [SecurityCritical]
-    internal static unsafe void ThrowDefaultAppDomainLoadFailure(b.LanguageSupport* self)
+    internal static unsafe void ThrowDefaultAppDomainLoadFailure(CrtImplementationDetails.LanguageSupport* self)
     {
-        // The message is stored before aeg() runs, so it is already present if aeg throws.
+        // The message is stored before InitializeDefaultAppDomain() runs, so it is already present if
+        // InitializeDefaultAppDomain throws.
         GcHandleSetString((GcHandleSlot*)self, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-        aeg();
+        InitializeDefaultAppDomain();
     }
 
     [DebuggerStepThrough, SecurityCritical]
-    internal static unsafe void RegisterUnloadEventsOrThrow(b.LanguageSupport* self)
+    internal static unsafe void RegisterUnloadEventsOrThrow(CrtImplementationDetails.LanguageSupport* self)
     {
         // The message is set before registration, so a failure in RegisterUninitializer reports
         // this stage.
@@ -3513,22 +3515,22 @@ internal partial class Module1
 
     /// <summary>
     /// Runs _exit_callback and then clears the related flags. The C runtime is shut down and the
-    /// startup state reset only when ot is set.
+    /// startup state reset only when NativeStartedByDomain is set.
     /// </summary>
     [SecurityCritical]
     internal static unsafe int ExitCallbackHandler(void* cookie)
     {
         _exit_callback();
-        og = false;
-        if (ot)
+        PerDomainInitialized = false;
+        if (NativeStartedByDomain)
         {
             _cexit();
             // Resetting the startup state to uninitialized lets a later load start the native
             // runtime again.
             __native_startup_state = __enative_startup_state.__uninitialized;
-            ot = false;
+            NativeStartedByDomain = false;
         }
-        oi = false;
+        PerProcessInitialized = false;
         // Always returns 0.
         return 0;
     }
@@ -3552,11 +3554,11 @@ internal partial class Module1
         }
         // The decrement is taken before the callback runs, so the final step depends on the count
         // as it stood when this event arrived.
-        bool flag = Interlocked.Decrement(ref oj) == 0;
+        bool flag = Interlocked.Decrement(ref InitializedDomainCount) == 0;
         RunAppExitCallback();
         if (flag)
         {
-            aex();
+            CleanUpProcess();
         }
     }
 
@@ -3565,17 +3567,17 @@ internal partial class Module1
     /// undoing is wrapped together with the original failure.
     /// </summary>
     [DebuggerStepThrough, SecurityCritical, ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-    internal static unsafe void ExitAppDomainSafely(b.LanguageSupport* self, Exception innerException)
+    internal static unsafe void ExitAppDomainSafely(CrtImplementationDetails.LanguageSupport* self, Exception innerException)
     {
         try
         {
             // The count is decremented before the exit callback runs. Only the caller that takes
             // it to zero runs the final step.
-            bool flag = Interlocked.Decrement(ref oj) == 0;
+            bool flag = Interlocked.Decrement(ref InitializedDomainCount) == 0;
             RunAppExitCallback();
             if (flag)
             {
-                aex();
+                CleanUpProcess();
             }
         }
         catch (Exception nested)
@@ -3591,14 +3593,14 @@ internal partial class Module1
     }
 
     [SecurityCritical]
-    internal static unsafe b.LanguageSupport* ImHandleInit(b.LanguageSupport* self)
+    internal static unsafe CrtImplementationDetails.LanguageSupport* ImHandleInit(CrtImplementationDetails.LanguageSupport* self)
     {
         GcHandleAllocate((GcHandleSlot*)self);
         return self;
     }
 
     [SecurityCritical]
-    internal static unsafe void ImHandleRelease(b.LanguageSupport* self)
+    internal static unsafe void ImHandleRelease(CrtImplementationDetails.LanguageSupport* self)
     {
         GcHandleFree((GcHandleSlot*)self);
     }
@@ -3608,7 +3610,7 @@ internal partial class Module1
     /// undoes the count increment and rethrows as a module load failure.
     /// </summary>
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success), DebuggerStepThrough, SecurityCritical]
-    internal static unsafe void InitializeNativeModule(b.LanguageSupport* self)
+    internal static unsafe void InitializeNativeModule(CrtImplementationDetails.LanguageSupport* self)
     {
         bool flag = false;
         RuntimeHelpers.PrepareConstrainedRegions();
@@ -3625,10 +3627,10 @@ internal partial class Module1
             }
             finally
             {
-                Interlocked.Increment(ref oj);
+                Interlocked.Increment(ref InitializedDomainCount);
                 flag = true;
             }
-            aeu(self);
+            RunStartupSteps(self);
         }
         catch (Exception failure)
         {
@@ -3711,10 +3713,10 @@ internal partial class Module1
     [DebuggerStepThrough, SecurityCritical]
     internal static unsafe void SetValueHandleTarget(object value)
     {
-        // ValueHandle is cleared before afk(value) runs, so GetValueHandleTarget returns null
-        // until afk sets it again.
+        // ValueHandle is cleared before SetLockObject(value) runs, so GetValueHandleTarget returns
+        // null until SetLockObject sets it again.
         ValueHandle = null;
-        afk(value);
+        SetLockObject(value);
     }
 
     [DebuggerStepThrough, SecuritySafeCritical]
@@ -3722,7 +3724,7 @@ internal partial class Module1
     internal static bool HasLockObject()
     {
         int result;
-        if (afl() == null)
+        if (GetLockObject() == null)
         {
             result = 0;
         }
@@ -3751,25 +3753,25 @@ internal partial class Module1
     [SecurityCritical, DebuggerStepThrough]
     internal static void ExitLockDepth()
     {
-        // When the depth drops to 0, afm() runs. Calls must therefore pair exactly with
+        // When the depth drops to 0, FreeLockObject() runs. Calls must therefore pair exactly with
         // EnterLockDepth, or the final step runs early or never.
         LockDepth--;
         if (LockDepth == 0)
         {
-            afm();
+            FreeLockObject();
         }
     }
 
     [DebuggerStepThrough, SecurityCritical]
     internal static void MonitorEnterLock()
     {
-        Monitor.Enter(afl());
+        Monitor.Enter(GetLockObject());
     }
 
     [SecurityCritical, DebuggerStepThrough]
     internal static void MonitorExitLock()
     {
-        Monitor.Exit(afl());
+        Monitor.Exit(GetLockObject());
     }
 
     [DebuggerStepThrough, SecurityCritical]
@@ -3940,9 +3942,9 @@ internal partial class Module1
             IntPtr block = Marshal.AllocHGlobal(128);
             // The list starts empty, with begin equal to end, both stored encoded as
             // _atexit_helper expects.
-            oy = (delegate*<void>*)EncodePointer(block.ToPointer());
-            oz = oy;
-            ox = 32u;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(block.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size = 32u;
             // Returns 1 only when the lock object exists. Otherwise it returns 0 and nothing is
             // allocated.
             result = 1;
@@ -3970,7 +3972,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static ModuleHandle GetThisModuleHandle()
     {
-        return typeof(b.ThisModule).Module.ModuleHandle;
+        return typeof(CrtImplementationDetails.ThisModule).Module.ModuleHandle;
     }
 
     [SecurityCritical, DebuggerStepThrough]

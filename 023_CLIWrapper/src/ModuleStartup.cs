@@ -20,29 +20,29 @@ internal partial class Module1
     /// Per-domain start-up done, exit callback registered, per-process start-up done, and the
     /// native runtime started by this domain.
     /// </summary>
-    internal static bool og, oh, oi, ot;
+    internal static bool PerDomainInitialized, ExitCallbackRegistered, PerProcessInitialized, NativeStartedByDomain;
 
     /// <summary>
     /// Domains whose start-up has run.
     /// </summary>
-    internal static int oj;
+    internal static int InitializedDomainCount;
 
     /// <summary>
     /// The module's exit list: its capacity, and its begin and end, encoded.
     /// </summary>
-    internal static uint ox;
+    internal static uint __exit_list_size;
 
-    internal static unsafe delegate*<void>* oy, oz;
+    internal static unsafe delegate*<void>* __onexitbegin_m, __onexitend_m;
 
     /// <summary>
     /// Whether per-domain and per-process initializers are present.
     /// </summary>
-    internal static bool aec()
+    internal static bool HasPerDomainInitializers()
     {
         return false;
     }
 
-    internal static bool aed()
+    internal static bool HasPerProcessInitializers()
     {
         return false;
     }
@@ -50,14 +50,14 @@ internal partial class Module1
     /// <summary>
     /// Initializes the default domain: there are no initializers to run.
     /// </summary>
-    internal static void aeg()
+    internal static void InitializeDefaultAppDomain()
     {
     }
 
     /// <summary>
     /// The start-up steps: the default domain, then the unload handler.
     /// </summary>
-    internal static unsafe void aeu(b.LanguageSupport* self)
+    internal static unsafe void RunStartupSteps(CrtImplementationDetails.LanguageSupport* self)
     {
         ThrowDefaultAppDomainLoadFailure(self);
         RegisterUnloadEventsOrThrow(self);
@@ -66,24 +66,24 @@ internal partial class Module1
     /// <summary>
     /// Process-wide clean-up when the last domain leaves: there is no native state to release.
     /// </summary>
-    internal static void aex()
+    internal static void CleanUpProcess()
     {
     }
 
     /// <summary>
     /// The lock object of the exit lists, kept through a GC handle in ValueHandle.
     /// </summary>
-    internal static unsafe void afk(object value)
+    internal static unsafe void SetLockObject(object value)
     {
         ValueHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
     }
 
-    internal static unsafe object afl()
+    internal static unsafe object GetLockObject()
     {
         return ValueHandle == null ? null : GCHandle.FromIntPtr(new IntPtr(ValueHandle)).Target;
     }
 
-    internal static unsafe void afm()
+    internal static unsafe void FreeLockObject()
     {
         GCHandle.FromIntPtr(new IntPtr(ValueHandle)).Free();
         ValueHandle = null;
@@ -96,7 +96,7 @@ internal partial class Module1
 
     internal static unsafe void _exit_callback()
     {
-        RunExitList(oy, oz);
+        RunExitList(__onexitbegin_m, __onexitend_m);
     }
 
     /// <summary>

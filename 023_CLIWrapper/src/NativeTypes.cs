@@ -141,7 +141,7 @@ internal struct NativeSByteIterator2 { private int storage; }
 [NativeCppClass, StructLayout(LayoutKind.Sequential, Size = 4)]
 internal struct NativeStringIterator { private int storage; }
 
-namespace b
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Marks this module, whose handle resolves the module's method tokens.

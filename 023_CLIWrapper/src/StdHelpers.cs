@@ -16,27 +16,27 @@ internal partial class Module1
     /// </summary>
     [DllImport("MSVCP100.dll", EntryPoint = "?assign@?$basic_string@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@std@@QAEAAV12@ABV12@II@Z", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe NativeString2* tr(NativeString2* self, NativeString2* _Right, uint _Roff, uint _Count);
+    internal static extern unsafe NativeString2* NativeString2AssignRange(NativeString2* self, NativeString2* _Right, uint _Roff, uint _Count);
 
     /// <summary>
     /// std::wstring::assign(const wchar_t*, count).
     /// </summary>
     [DllImport("MSVCP100.dll", EntryPoint = "?assign@?$basic_string@_WU?$char_traits@_W@std@@V?$allocator@_W@2@@std@@QAEAAV12@PB_WI@Z", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe NativeString2* tr(NativeString2* self, char* _Ptr, uint _Count);
+    internal static extern unsafe NativeString2* NativeString2AssignRange(NativeString2* self, char* _Ptr, uint _Count);
 
     /// <summary>
     /// std::string::assign(const string&amp;, pos, count).
     /// </summary>
     [DllImport("MSVCP100.dll", EntryPoint = "?assign@?$basic_string@DU?$char_traits@D@std@@V?$allocator@D@2@@std@@QAEAAV12@ABV12@II@Z", CallingConvention = CallingConvention.ThisCall)]
     [MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe NativeString* tj(NativeString* self, NativeString* _Right, uint _Roff, uint _Count);
+    internal static extern unsafe NativeString* NativeStringAssignRange(NativeString* self, NativeString* _Right, uint _Roff, uint _Count);
 
     /// <summary>
     /// vector&lt;wstring&gt;::_Reserve: room for _Count more entries; a full list moves to a block grown
     /// by half.
     /// </summary>
-    internal static unsafe void vb(NativeFileList* self, uint _Count)
+    internal static unsafe void FileListReserve(NativeFileList* self, uint _Count)
     {
         uint size = FileListSize(self);
         if (MaxCollectionSize(self) - _Count < size)
@@ -66,17 +66,17 @@ internal partial class Module1
     /// <summary>
     /// std::_Allocate for 28-byte strings, wide strings and wide characters.
     /// </summary>
-    internal static unsafe NativeString* ym(uint _Count, int __unnamed001)
+    internal static unsafe NativeString* AllocateStrings(uint _Count, int __unnamed001)
     {
         return (NativeString*)Allocate(_Count, 28);
     }
 
-    internal static unsafe NativeString2* ys(uint _Count, int __unnamed001)
+    internal static unsafe NativeString2* AllocateStrings2(uint _Count, int __unnamed001)
     {
         return (NativeString2*)Allocate(_Count, 28);
     }
 
-    internal static unsafe char* yt(uint _Count, int __unnamed001)
+    internal static unsafe char* AllocateChars(uint _Count, int __unnamed001)
     {
         return (char*)Allocate(_Count, 2);
     }
@@ -94,7 +94,7 @@ internal partial class Module1
     /// std::_Uninitialized_copy of strings, of characters and of bytes, and _Uninitialized_move
     /// of wide strings; each returns the end of the copies.
     /// </summary>
-    internal static unsafe NativeString* zm(NativeStringIterator _First, NativeStringIterator _Last, NativeString* _Dest, NativeAssignable* _Al, _Nonscalar_ptr_iterator_tag __unnamed004)
+    internal static unsafe NativeString* UninitCopyStringsCore(NativeStringIterator _First, NativeStringIterator _Last, NativeString* _Dest, NativeAssignable* _Al, _Nonscalar_ptr_iterator_tag __unnamed004)
     {
         for (; StringIteratorNotEqual(&_First, &_Last); StringIteratorIncrement(&_First), _Dest = (NativeString*)((nint)_Dest + 28))
         {
@@ -103,7 +103,7 @@ internal partial class Module1
         return _Dest;
     }
 
-    internal static unsafe sbyte* zo(NativeSByteIterator _First, NativeSByteIterator _Last, sbyte* _Dest, NativeMarker* _Al, _Nonscalar_ptr_iterator_tag __unnamed004)
+    internal static unsafe sbyte* UninitCopyCharsCore(NativeSByteIterator _First, NativeSByteIterator _Last, sbyte* _Dest, NativeMarker* _Al, _Nonscalar_ptr_iterator_tag __unnamed004)
     {
         for (; SByteIteratorNotEqual(&_First, &_Last); SByteIteratorIncrement(&_First), _Dest++)
         {
@@ -112,7 +112,7 @@ internal partial class Module1
         return _Dest;
     }
 
-    internal static unsafe sbyte* zq(NativeSByteIterator2 _First, NativeSByteIterator2 _Last, sbyte* _Dest, NativeRelocatable* _Al, _Nonscalar_ptr_iterator_tag __unnamed004)
+    internal static unsafe sbyte* UninitCopyBytesCore(NativeSByteIterator2 _First, NativeSByteIterator2 _Last, sbyte* _Dest, NativeRelocatable* _Al, _Nonscalar_ptr_iterator_tag __unnamed004)
     {
         for (; SByteIterator2NotEqual(&_First, &_Last); SByteIterator2Increment(&_First), _Dest++)
         {
@@ -121,7 +121,7 @@ internal partial class Module1
         return _Dest;
     }
 
-    internal static unsafe NativeString2* zv(NativeString2* _First, NativeString2* _Last, NativeString2* _Dest, NativeBitwiseCopy* _Al, int __unnamed004, _Nonscalar_ptr_iterator_tag __unnamed005)
+    internal static unsafe NativeString2* UninitMoveStrings2Core(NativeString2* _First, NativeString2* _Last, NativeString2* _Dest, NativeBitwiseCopy* _Al, int __unnamed004, _Nonscalar_ptr_iterator_tag __unnamed005)
     {
         for (; _First != _Last; _First = (NativeString2*)((nint)_First + 28), _Dest = (NativeString2*)((nint)_Dest + 28))
         {
@@ -133,7 +133,7 @@ internal partial class Module1
     /// <summary>
     /// _Iterator_base12::operator=: the iterator joins the container of _Right.
     /// </summary>
-    internal static unsafe _Iterator_base12* pr(_Iterator_base12* self, _Iterator_base12* _Right)
+    internal static unsafe _Iterator_base12* IteratorBase12Assign(_Iterator_base12* self, _Iterator_base12* _Right)
     {
         *(int*)self = *(int*)_Right;
         return self;

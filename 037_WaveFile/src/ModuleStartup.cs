@@ -1,10 +1,10 @@
 using System;
 using System.Runtime.InteropServices;
-using b;
+using CrtImplementationDetails;
 
 /// <summary>
-/// The start-up state of this module that Module1.2.cs reads and writes. No initializers are
-/// compiled into the module, and nothing adds to its exit lists.
+/// The start-up state of this module that Module1.CrtStartup.cs reads and writes. No initializers
+/// are compiled into the module, and nothing adds to its exit lists.
 /// </summary>
 internal partial class Module1
 {
@@ -19,24 +19,24 @@ internal partial class Module1
 	/// Per-domain start-up done, exit callback registered, per-process start-up done, and the
 	/// native runtime started by this domain.
 	/// </summary>
-	internal static bool bs, bu, bv, cf;
+	internal static bool PerDomainInitialized, ExitCallbackRegistered, PerProcessInitialized, NativeStartedByDomain;
 
 	/// <summary>
 	/// Domains whose start-up has run.
 	/// </summary>
-	internal static int bw;
+	internal static int InitializedDomainCount;
 
 	/// <summary>
 	/// The module's exit list: begin and end, encoded, and its capacity.
 	/// </summary>
-	internal static unsafe delegate*<void>* dz, ea;
+	internal static unsafe delegate*<void>* __onexitbegin_m, __onexitend_m;
 
-	internal static ulong dy;
+	internal static ulong __exit_list_size;
 
 	/// <summary>
 	/// Whether per-domain initializers are present.
 	/// </summary>
-	internal static bool gg()
+	internal static bool HasPerDomainInitializers()
 	{
 		return false;
 	}
@@ -44,7 +44,7 @@ internal partial class Module1
 	/// <summary>
 	/// Whether per-process initializers are present.
 	/// </summary>
-	internal static bool gh()
+	internal static bool HasPerProcessInitializers()
 	{
 		return false;
 	}
@@ -52,40 +52,40 @@ internal partial class Module1
 	/// <summary>
 	/// Initializes the default domain: there are no initializers to run.
 	/// </summary>
-	internal static void gk()
+	internal static void InitializeDefaultAppDomain()
 	{
 	}
 
 	/// <summary>
 	/// The start-up steps: the default domain, then the unload handler.
 	/// </summary>
-	internal static unsafe void gy(LanguageSupport* t)
+	internal static unsafe void RunStartupSteps(LanguageSupport* t)
 	{
-		gt(t);
-		gx(t);
+		ThrowDefaultAppDomainLoadFailure(t);
+		RegisterUnloadEventsOrThrow(t);
 	}
 
 	/// <summary>
 	/// Process-wide clean-up when the last domain leaves: there is no native state to release.
 	/// </summary>
-	internal static void hb()
+	internal static void CleanUpProcess()
 	{
 	}
 
-	internal static unsafe void hn(object value)
+	internal static unsafe void SetLockObject(object value)
 	{
-		ec = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
+		ValueHandle = GCHandle.ToIntPtr(GCHandle.Alloc(value)).ToPointer();
 	}
 
-	internal static unsafe object ho()
+	internal static unsafe object GetLockObject()
 	{
-		return ec == null ? null : GCHandle.FromIntPtr(new IntPtr(ec)).Target;
+		return ValueHandle == null ? null : GCHandle.FromIntPtr(new IntPtr(ValueHandle)).Target;
 	}
 
-	internal static unsafe void hp()
+	internal static unsafe void FreeLockObject()
 	{
-		GCHandle.FromIntPtr(new IntPtr(ec)).Free();
-		ec = null;
+		GCHandle.FromIntPtr(new IntPtr(ValueHandle)).Free();
+		ValueHandle = null;
 	}
 
 	internal static unsafe void _app_exit_callback()
@@ -95,7 +95,7 @@ internal partial class Module1
 
 	internal static unsafe void _exit_callback()
 	{
-		RunExitList(dz, ea);
+		RunExitList(__onexitbegin_m, __onexitend_m);
 	}
 
 	/// <summary>

@@ -51,7 +51,7 @@ internal struct _MMCKINFO
 /// </summary>
 [NativeCppClass]
 [StructLayout(LayoutKind.Sequential, Size = 8)]
-internal struct aa
+internal struct GcHandleSlot
 {
     private long storage;
 }

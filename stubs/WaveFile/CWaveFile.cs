@@ -7,7 +7,7 @@ internal partial class Module1
 	private const int E_FAIL = unchecked((int)0x80004005);
 
 	/// <summary>The constructor: no file open.</summary>
-	internal static unsafe CWaveFile* fi(CWaveFile* t)
+	internal static unsafe CWaveFile* WaveFileConstruct(CWaveFile* t)
 	{
 		for (int i = 0; i < sizeof(CWaveFile); i++)
 			((byte*)t)[i] = 0;
@@ -15,25 +15,25 @@ internal partial class Module1
 	}
 
 	/// <summary>The destructor: closes the file.</summary>
-	internal static unsafe void fj(CWaveFile* t)
+	internal static unsafe void WaveFileDestruct(CWaveFile* t)
 	{
-		fq(t);
+		WaveFileClose(t);
 	}
 
 	/// <summary>GetSize: bytes of wave data in the open file.</summary>
-	internal static unsafe uint fn(CWaveFile* t)
+	internal static unsafe uint WaveFileGetSize(CWaveFile* t)
 	{
 		return *(uint*)((byte*)t + 16);
 	}
 
 	/// <summary>ResetFile: back to the start of the data; fails when no file is open.</summary>
-	internal static unsafe int fo(CWaveFile* t)
+	internal static unsafe int WaveFileResetFile(CWaveFile* t)
 	{
 		return *(HMMIO__**)((byte*)t + 8) == null ? E_FAIL : 0;
 	}
 
 	/// <summary>Close: the file is closed and its size forgotten.</summary>
-	internal static unsafe int fq(CWaveFile* t)
+	internal static unsafe int WaveFileClose(CWaveFile* t)
 	{
 		*(HMMIO__**)((byte*)t + 8) = null;
 		*(uint*)((byte*)t + 16) = 0;

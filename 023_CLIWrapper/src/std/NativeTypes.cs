@@ -32,7 +32,7 @@ namespace std
 			*(int*)( (byte*)target + SizeOffset ) = 0;
 			*(short*)target = 0;
 			// Copies from offset 0 with count uint.MaxValue, which takes the whole source string.
-			Module1.tr( target, source, 0u, uint.MaxValue );
+			Module1.NativeString2AssignRange( target, source, 0u, uint.MaxValue );
 		}
 
 		/// <summary>

@@ -18,7 +18,7 @@ public class WaveFile : IDisposable
 		bool flag = false;
 		try
 		{
-			CWaveFile* ptr2 = ((ptr == null) ? null : ((CWaveFile*)Module1.fi(ptr)));
+			CWaveFile* ptr2 = ((ptr == null) ? null : ((CWaveFile*)Module1.WaveFileConstruct(ptr)));
 			flag = true;
 			m_pWavFile = ptr2;
 		}
@@ -43,7 +43,7 @@ public class WaveFile : IDisposable
 	{
 		// A nonzero result from the native rewind is reported as a generic exception with no error
 		// code.
-		if (Module1.fo(m_pWavFile) != 0)
+		if (Module1.WaveFileResetFile(m_pWavFile) != 0)
 		{
 			throw new Exception("Ошибка работы с файлом.");
 		}
@@ -54,7 +54,7 @@ public class WaveFile : IDisposable
 	/// </summary>
 	public unsafe uint GetSize()
 	{
-		return Module1.fn(m_pWavFile);
+		return Module1.WaveFileGetSize(m_pWavFile);
 	}
 
 	/// <summary>
@@ -62,7 +62,7 @@ public class WaveFile : IDisposable
 	/// </summary>
 	public unsafe void Close()
 	{
-		if (Module1.fq(m_pWavFile) != 0)
+		if (Module1.WaveFileClose(m_pWavFile) != 0)
 		{
 			throw new Exception("Ошибка при закрытии файла.");
 		}
@@ -80,7 +80,7 @@ public class WaveFile : IDisposable
 		{
 			return;
 		}
-		Module1.fj(ptr);
+		Module1.WaveFileDestruct(ptr);
 		Module1.delete(ptr);
 		m_pWavFile = null;
 	}

@@ -1,4 +1,4 @@
-namespace b
+namespace CrtImplementationDetails
 {
     using System.Runtime.InteropServices;
     using System.Runtime.CompilerServices;

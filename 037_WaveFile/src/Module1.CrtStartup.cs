@@ -7,31 +7,31 @@ using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using System.Security;
 using System.Threading;
-using b;
+using CrtImplementationDetails;
 using ModuleUnloadSupport;
 
 internal partial class Module1
 {
 	[FixedAddressValueType]
-	internal static Progress.State bd;
+	internal static Progress.State LoadProgress;
 
 	[FixedAddressValueType]
-	internal static bool bf;
+	internal static bool ExitPending;
 
 	[FixedAddressValueType]
-	internal static Progress.State bi;
+	internal static Progress.State StartupProgress;
 
 	[FixedAddressValueType]
-	internal static Progress.State bl;
+	internal static Progress.State ShutdownProgress;
 
 	[FixedAddressValueType]
-	internal static int bo;
+	internal static int ExitHandled;
 
 	[FixedAddressValueType]
-	internal static int bq;
+	internal static int ExitEventsEnabled;
 
 	[FixedAddressValueType]
-	internal static Progress.State bt;
+	internal static Progress.State UnloadProgress;
 
 	[FixedAddressValueType]
 	internal static ulong __exit_list_size_app_domain;
@@ -43,12 +43,12 @@ internal partial class Module1
 	internal static unsafe delegate*<void>* __onexitend_app_domain;
 
 	[FixedAddressValueType]
-	internal static int eb;
+	internal static int LockDepth;
 
 	[FixedAddressValueType]
-	internal static unsafe void* ec;
+	internal static unsafe void* ValueHandle;
 
-	internal static unsafe tWAVEFORMATEX* ft(CWaveFile* t)
+	internal static unsafe tWAVEFORMATEX* WaveFileGetFormat(CWaveFile* t)
 	{
 		return *(tWAVEFORMATEX**)t;
 	}
@@ -57,9 +57,9 @@ internal partial class Module1
 	/// Bit 0 of the flags decides whether the memory is freed as well; the returned pointer must
 	/// not be used when it was set.
 	/// </summary>
-	internal static unsafe void* fu(CWaveFile* t, uint A_0)
+	internal static unsafe void* WaveFileDestroyAndFree(CWaveFile* t, uint A_0)
 	{
-        fj(t);
+        WaveFileDestruct(t);
 		if ((A_0 & 1) != 0)
 		{
             delete(t);
@@ -68,7 +68,7 @@ internal partial class Module1
 	}
 
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fv()
+	internal static bool NativeDllMainIsAttached()
 	{
 		int num;
 		// uint.MaxValue marks that no native DLL entry reason was recorded, which means the module
@@ -85,13 +85,13 @@ internal partial class Module1
 	}
 
     [return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fw()
+	internal static bool NativeDllMainIsProcessAttach()
 	{
 		return (byte)((__native_dllmain_reason == 1) ? 1 : 0) != 0;
 	}
 
     [return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fx()
+	internal static bool NativeDllMainIsProcessDetach()
 	{
 		return (byte)((__native_dllmain_reason == 0) ? 1 : 0) != 0;
 	}
@@ -101,7 +101,7 @@ internal partial class Module1
     /// (0).
     /// </summary>
     [return: MarshalAs(UnmanagedType.U1)]
-	internal static bool fy()
+	internal static bool NativeRuntimeIsShuttingDown()
 	{
 		int num;
 		if (__native_dllmain_reason == uint.MaxValue)
@@ -129,28 +129,28 @@ internal partial class Module1
         return (byte)num2 != 0;
 	}
 
-	internal static void fz(Exception innerException, Exception nestedException)
+	internal static void ThrowNestedLoadFailure(Exception innerException, Exception nestedException)
 	{
 		throw new ModuleLoadExceptionHandlerException("A nested exception occurred after the primary exception that caused the C++ module to fail to load.\n", innerException, nestedException);
 	}
 
-	internal static void ga(string errorMessage)
+	internal static void ThrowModuleLoadFailure(string errorMessage)
 	{
 		throw new ModuleLoadException(errorMessage);
 	}
 
-	internal static void ga(string errorMessage, Exception innerException)
+	internal static void ThrowModuleLoadFailure(string errorMessage, Exception innerException)
 	{
 		throw new ModuleLoadException(errorMessage, innerException);
 	}
 
-	internal static void gb(EventHandler handler)
+	internal static void RegisterUninitializer(EventHandler handler)
 	{
 		ModuleUninitializer._ModuleUninitializer.AddHandler(handler);
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe int gf(void* cookie)
+	internal static unsafe int KeepAliveCookie(void* cookie)
 	{
 		GC.KeepAlive(int.MaxValue);
 		return 0;
@@ -158,12 +158,12 @@ internal partial class Module1
 
 	[SecuritySafeCritical]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool gi()
+	internal static bool ShouldRunExitCallback()
 	{
 		int num;
 		// Initialization runs when a domain's setup flag is not yet set, and the native part only
 		// while the native startup state is still zero.
-		if ((gg() && !bs) || (gh() && !bv && (int)__native_startup_state == 0))
+		if ((HasPerDomainInitializers() && !PerDomainInitialized) || (HasPerProcessInitializers() && !PerProcessInitialized && (int)__native_startup_state == 0))
 		{
 			num = 1;
 		}
@@ -175,100 +175,100 @@ internal partial class Module1
 	}
 
     [return: MarshalAs(UnmanagedType.U1)]
-	internal static bool gj()
+	internal static bool IsExitCallbackRegistered()
 	{
-		return bu;
+		return ExitCallbackRegistered;
 	}
 
-	internal static void gl()
+	internal static void ResetExitEventsEnabled()
 	{
-		bq = 0;
+		ExitEventsEnabled = 0;
 	}
 
-	internal static void gm()
+	internal static void ResetExitHandled()
 	{
-		bo = 0;
+		ExitHandled = 0;
 	}
 
-	internal static void gn()
+	internal static void ResetExitPending()
 	{
-		bf = false;
+		ExitPending = false;
 	}
 
-	internal static void go()
+	internal static void ResetLoadProgress()
 	{
-        bd = (Progress.State)0;
+        LoadProgress = (Progress.State)0;
 	}
 
-	internal static void gp()
+	internal static void ResetShutdownProgress()
 	{
-        bl = (Progress.State)0;
+        ShutdownProgress = (Progress.State)0;
 	}
 
-	internal static void gq()
+	internal static void ResetUnloadProgress()
 	{
-        bt = (Progress.State)0;
+        UnloadProgress = (Progress.State)0;
 	}
 
-	internal static void gr()
+	internal static void ResetStartupProgress()
 	{
-        bi = (Progress.State)0;
+        StartupProgress = (Progress.State)0;
 	}
 
 	[SecurityCritical]
-	internal static unsafe void gt(LanguageSupport* t)
+	internal static unsafe void ThrowDefaultAppDomainLoadFailure(LanguageSupport* t)
 	{
-		hj((aa*)t, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
-		gk();
+		GcHandleSetString((GcHandleSlot*)t, "The C++ module failed to load while attempting to initialize the default appdomain.\n");
+		InitializeDefaultAppDomain();
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe void gx(LanguageSupport* t)
+	internal static unsafe void RegisterUnloadEventsOrThrow(LanguageSupport* t)
 	{
-		hj((aa*)t, "The C++ module failed to load during registration for the unload events.\n");
-		gb(hc);
+		GcHandleSetString((GcHandleSlot*)t, "The C++ module failed to load during registration for the unload events.\n");
+		RegisterUninitializer(UnloadEventHandler);
 	}
 
 	[SecurityCritical]
-	internal static void gz()
+	internal static void RunAppExitCallback()
 	{
         _app_exit_callback();
 	}
 
 	[SecurityCritical]
-	internal static unsafe int ha(void* cookie)
+	internal static unsafe int ExitCallbackHandler(void* cookie)
 	{
         // Native runtime exit runs only if this domain did the native startup, and the startup
         // state is reset so it can be started again.
         _exit_callback();
-		bs = false;
-		if (cf)
+		PerDomainInitialized = false;
+		if (NativeStartedByDomain)
 		{
 			_cexit();
 			__native_startup_state = (__enative_startup_state)0;
-			cf = false;
+			NativeStartedByDomain = false;
 		}
-		bv = false;
+		PerProcessInitialized = false;
 		return 0;
 	}
 
 	[SecurityCritical]
 	[PrePrepareMethod]
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
-	internal static void hc(object source, EventArgs arguments)
+	internal static void UnloadEventHandler(object source, EventArgs arguments)
 	{
 		// The exchange makes the handler run its body at most once even if several unload events
-		// arrive; bq must be set first.
-		if (bq != 0 && Interlocked.Exchange(ref bo, 1) == 0)
+		// arrive; ExitEventsEnabled must be set first.
+		if (ExitEventsEnabled != 0 && Interlocked.Exchange(ref ExitHandled, 1) == 0)
 		{
 			// Only the last domain to leave, when the shared count falls to zero, runs the
-			// process-wide cleanup in hb.
-			bool num = Interlocked.Decrement(ref bw) == 0;
-			gz();
+			// process-wide cleanup in CleanUpProcess.
+			bool num = Interlocked.Decrement(ref InitializedDomainCount) == 0;
+			RunAppExitCallback();
 			if (num)
 			{
-				hb();
+				CleanUpProcess();
 			}
 		}
 	}
@@ -276,40 +276,40 @@ internal partial class Module1
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe void hd(LanguageSupport* t, Exception innerException)
+	internal static unsafe void ExitAppDomainSafely(LanguageSupport* t, Exception innerException)
 	{
 		try
 		{
-			bool num = Interlocked.Decrement(ref bw) == 0;
-			gz();
+			bool num = Interlocked.Decrement(ref InitializedDomainCount) == 0;
+			RunAppExitCallback();
 			if (num)
 			{
-				hb();
+				CleanUpProcess();
 			}
 		}
 		catch (Exception ex)
 		{
-			fz(innerException, ex);
+			ThrowNestedLoadFailure(innerException, ex);
 		}
 	}
 
 	[SecurityCritical]
-	internal static unsafe LanguageSupport* he(LanguageSupport* t)
+	internal static unsafe LanguageSupport* ImHandleInit(LanguageSupport* t)
 	{
-		hh((aa*)t);
+		GcHandleAllocate((GcHandleSlot*)t);
 		return t;
 	}
 
 	[SecurityCritical]
-	internal static unsafe void hf(LanguageSupport* t)
+	internal static unsafe void ImHandleRelease(LanguageSupport* t)
 	{
-		hi((aa*)t);
+		GcHandleFree((GcHandleSlot*)t);
 	}
 
 	[ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe void hg(LanguageSupport* t)
+	internal static unsafe void InitializeNativeModule(LanguageSupport* t)
 	{
 		// The counter is raised inside a finally of a constrained region so that an asynchronous
 		// abort cannot leave it unraised; the flag records whether it must be undone.
@@ -317,17 +317,17 @@ internal partial class Module1
 		RuntimeHelpers.PrepareConstrainedRegions();
 		try
 		{
-			hj((aa*)t, "The C++ module failed to load.\n");
+			GcHandleSetString((GcHandleSlot*)t, "The C++ module failed to load.\n");
 			RuntimeHelpers.PrepareConstrainedRegions();
 			try
 			{
 			}
 			finally
 			{
-				Interlocked.Increment(ref bw);
+				Interlocked.Increment(ref InitializedDomainCount);
 				flag = true;
 			}
-			gy(t);
+			RunStartupSteps(t);
 		}
 		catch (Exception innerException)
 		{
@@ -335,18 +335,18 @@ internal partial class Module1
 			// last stored message is thrown.
 			if (flag)
 			{
-				hd(t, innerException);
+				ExitAppDomainSafely(t, innerException);
 			}
-			ga(hk((aa*)t), innerException);
+			ThrowModuleLoadFailure(GcHandleGetString((GcHandleSlot*)t), innerException);
 		}
 	}
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
-	internal static unsafe aa* hh(aa* t)
+	internal static unsafe GcHandleSlot* GcHandleAllocate(GcHandleSlot* t)
 	{
-        // The slot holds a GCHandle with no target; hj later replaces the target with the message
-        // describing the current load step.
+        // The slot holds a GCHandle with no target; GcHandleSetString later replaces the target with
+        // the message describing the current load step.
         GCHandle gCHandle = GCHandle.Alloc(null);
 		*(IntPtr*)t = GCHandle.ToIntPtr(gCHandle);
 		return t;
@@ -354,7 +354,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static unsafe void hi(aa* t)
+	internal static unsafe void GcHandleFree(GcHandleSlot* t)
 	{
         // Frees the handle and zeroes the slot so a later read cannot reach a freed handle.
         GCHandle gCHandle = GCHandle.FromIntPtr(new IntPtr(*(long*)t));
@@ -364,7 +364,7 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static unsafe aa* hj(aa* t, string message)
+	internal static unsafe GcHandleSlot* GcHandleSetString(GcHandleSlot* t, string message)
 	{
         GCHandle gCHandle = GCHandle.FromIntPtr(new IntPtr(*(long*)t));
 		gCHandle.Target = message;
@@ -372,7 +372,7 @@ internal partial class Module1
 	}
 
 	[SecuritySafeCritical]
-	internal static unsafe string hk(aa* t)
+	internal static unsafe string GcHandleGetString(GcHandleSlot* t)
 	{
         GCHandle gCHandle = GCHandle.FromIntPtr(new IntPtr(*(long*)t));
 		return (string)gCHandle.Target;
@@ -380,30 +380,30 @@ internal partial class Module1
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static unsafe ValueType hl()
+	internal static unsafe ValueType GetValueHandleTarget()
 	{
-		if (ec != null)
+		if (ValueHandle != null)
 		{
-			return (ValueType)GCHandle.FromIntPtr(new IntPtr(ec));
+			return (ValueType)GCHandle.FromIntPtr(new IntPtr(ValueHandle));
 		}
 		return null;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static unsafe void hm(object value)
+	internal static unsafe void SetValueHandleTarget(object value)
 	{
-		ec = null;
-		hn(value);
+		ValueHandle = null;
+		SetLockObject(value);
 	}
 
 	[DebuggerStepThrough]
 	[SecuritySafeCritical]
 	[return: MarshalAs(UnmanagedType.U1)]
-    internal static bool hq()
+    internal static bool HasLockObject()
 	{
 		int num;
-		if (ho() == null)
+		if (GetLockObject() == null)
 		{
 			num = 0;
 		}
@@ -416,53 +416,53 @@ internal partial class Module1
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static void hr()
+	internal static void EnterLockDepth()
 	{
 		// The first entry creates the lock object and resets the depth; each later entry only
-		// raises the depth that hs lowers.
-		if (!hq())
+		// raises the depth that ExitLockDepth lowers.
+		if (!HasLockObject())
 		{
-			hm(new object());
-			eb = 0;
+			SetValueHandleTarget(new object());
+			LockDepth = 0;
 		}
-		eb++;
+		LockDepth++;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static void hs()
+	internal static void ExitLockDepth()
 	{
-		// When the depth returns to zero the lock object is released through hp.
-		eb--;
-		if (eb == 0)
+		// When the depth returns to zero the lock object is released through FreeLockObject.
+		LockDepth--;
+		if (LockDepth == 0)
 		{
-			hp();
+			FreeLockObject();
 		}
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static void ht()
+	internal static void MonitorEnterLock()
 	{
-		Monitor.Enter(ho());
+		Monitor.Enter(GetLockObject());
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static void hu()
+	internal static void MonitorExitLock()
 	{
-		Monitor.Exit(ho());
+		Monitor.Exit(GetLockObject());
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
-    internal static bool hv()
+    internal static bool TryMonitorEnter()
 	{
 		bool result = false;
-		if (hq())
+		if (HasLockObject())
 		{
-			ht();
+			MonitorEnterLock();
 			result = true;
 		}
 		return result;
@@ -471,12 +471,12 @@ internal partial class Module1
 	[SecurityCritical]
 	[DebuggerStepThrough]
     [return: MarshalAs(UnmanagedType.U1)]
-	internal static bool hw()
+	internal static bool TryMonitorExit()
 	{
 		bool result = false;
-		if (hq())
+		if (HasLockObject())
 		{
-			hu();
+			MonitorExitLock();
 			result = true;
 		}
 		return result;
@@ -485,17 +485,17 @@ internal partial class Module1
 	[SecurityCritical]
 	[DebuggerStepThrough]
 	[return: MarshalAs(UnmanagedType.U1)]
-	internal static bool hx()
+	internal static bool EnsureLockObject()
 	{
-		hr();
-		return hq();
+		EnterLockDepth();
+		return HasLockObject();
 	}
 
 	[SecurityCritical]
 	[DebuggerStepThrough]
-	internal static void hy()
+	internal static void ReleaseLockDepth()
 	{
-		hs();
+		ExitLockDepth();
 	}
 
 	[DebuggerStepThrough]
@@ -504,15 +504,15 @@ internal partial class Module1
 	{
 		bool flag = true;
 		int result = 0;
-		if (hx() == flag)
+		if (EnsureLockObject() == flag)
 		{
             // 256 bytes hold 32 eight-byte function pointers, which is why the list size is set to
             // 32.
             IntPtr intPtr = Marshal.AllocHGlobal(256);
 			// Begin and end start equal, meaning the exit list is empty.
-			dz = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
-			ea = dz;
-			dy = 32uL;
+			__onexitbegin_m = (delegate*<void>*)EncodePointer(intPtr.ToPointer());
+			__onexitend_m = __onexitbegin_m;
+			__exit_list_size = 32uL;
 			result = 1;
 		}
 		return result;
@@ -523,7 +523,7 @@ internal partial class Module1
 	internal static unsafe int _initatexit_app_domain()
 	{
 		bool flag = true;
-		if (hx() == flag)
+		if (EnsureLockObject() == flag)
 		{
             // 256 bytes give room for 32 eight-byte entries; begin equals end while nothing is
             // registered.
@@ -537,18 +537,18 @@ internal partial class Module1
 	}
 
 	[DebuggerStepThrough]
-	internal static ModuleHandle hz()
+	internal static ModuleHandle GetThisModuleHandle()
 	{
 		return typeof(ThisModule).Module.ModuleHandle;
 	}
 
 	[DebuggerStepThrough]
 	[SecurityCritical]
-	internal static unsafe delegate*<void*> ia(delegate*<void*> methodToken)
+	internal static unsafe delegate*<void*> ResolveMethodPointer(delegate*<void*> methodToken)
 	{
         // The token is a metadata method token of this module, resolved to a native entry point
         // that can be called directly.
-        IntPtr functionPointer = hz().ResolveMethodHandle((int)methodToken).GetFunctionPointer();
+        IntPtr functionPointer = GetThisModuleHandle().ResolveMethodHandle((int)methodToken).GetFunctionPointer();
 		return (delegate*<void*>)functionPointer.ToPointer();
 	}
 }

@@ -6,7 +6,7 @@ using System.Security.Permissions;
 using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 
-namespace b
+namespace CrtImplementationDetails
 {
 	/// <summary>
 	/// Runs registered module cleanup handlers when the domain unloads or the process exits;

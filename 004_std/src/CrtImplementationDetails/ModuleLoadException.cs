@@ -1,6 +1,6 @@
 using System;
 
-namespace b
+namespace CrtImplementationDetails
 {
     /// <summary>
     /// Thrown when a C++ module's start-up fails.

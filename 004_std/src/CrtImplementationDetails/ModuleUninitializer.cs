@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 
-namespace b
+namespace CrtImplementationDetails
 {
     using System.Runtime.CompilerServices;
     using System.Runtime.ConstrainedExecution;
