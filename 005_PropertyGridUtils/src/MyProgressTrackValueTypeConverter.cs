@@ -107,12 +107,17 @@ namespace PropertyGridUtils
 
 		{
 
-			// Text is handed to the base converter unchanged.
+			// Text is read as the new Value of the edited object, which the drop-down editor also
+			// writes into, and that object is handed back.
 			if ( (value.GetType() == typeof(string)) && context != null && context.Instance != null)
 
 			{
 
-				return base.ConvertFrom(context, culture, value);
+				MyProgressTrackValue trackValue = (MyProgressTrackValue)context.PropertyDescriptor.GetValue(context.Instance);
+
+				trackValue.Value = int.Parse((string)value, culture);
+
+				return trackValue;
 
 			}
 

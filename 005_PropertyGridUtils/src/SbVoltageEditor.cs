@@ -112,11 +112,11 @@ namespace PropertyGridUtils
 
 				ui = new UCVoltageSimple();
 
-				// Assigned only when the control is created; later edits show the same control
-				// with the first value. value must be a MyVoltage or null.
-				ui.Voltage = (MyVoltage)value;
-
 			}
+
+			// The control is kept between edits and is given the current value each time. value
+			// must be a MyVoltage or null.
+			ui.Voltage = (MyVoltage)value;
 
 
 

@@ -551,6 +551,7 @@ namespace TranscrAddin
 
 			if (saveFileDialog1.ShowDialog() == DialogResult.OK)
 			{
+			    textBoxFile.Text = saveFileDialog1.FileName;
 			    UpdateSelectedFormatForFileExt();
 			}
 		}

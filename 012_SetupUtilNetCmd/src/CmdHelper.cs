@@ -101,10 +101,11 @@ namespace SetupUtilNet.Cmd
 
             p.Start();
 
-            // Stdout is read to the end before stderr; a command that fills the stderr pipe buffer
-            // first will block here with stdout never closing.
+            // Stderr is read in the background while stdout is read here, so a command that fills
+            // either pipe buffer first doesn't block.
+            var stdErrorRead = p.StandardError.ReadToEndAsync();
             var stdOut = p.StandardOutput.ReadToEnd();
-            var stdError = p.StandardError.ReadToEnd();
+            var stdError = stdErrorRead.Result;
 
             p.WaitForExit();
 

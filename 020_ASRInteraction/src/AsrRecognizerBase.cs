@@ -183,12 +183,17 @@ namespace ASRInteraction
                 // TimeUnit is a rational seconds-per-tick value; with 1/8000 one tick is 0.000125
                 // s, so a Duration of 80000 ticks gives a fileLength of 10000 ms.
                 TimeUnitConverter = (double)audio.TimeUnit._num / audio.TimeUnit._den;
-                fileLength = (long)(audio.Duration * TimeUnitConverter * 1000);
+                _fileDuration = fileLength = (long)(audio.Duration * TimeUnitConverter * 1000);
                 SampleRate = audio.SampleRate;
 
                 if (FilesCount <= 0)
                 {
                     throw new Exception("Звуковой файл возможно поврежден");
+                }
+                // The decoder takes only mono and stereo (see PrepareFFMpegProcessing).
+                if (FilesCount > 2)
+                {
+                    throw new Exception("Неподдерживаемый формат. Каналов должно быть один или два.");
                 }
 
                 // The capacity of 1000 blocks bounds memory: the decoder waits in TryAdd when
@@ -226,8 +231,8 @@ namespace ASRInteraction
             AudioStreamDescription audio = streams[0].AudioDescription;
             AudioChannelsLayout audioChannelsLayout;
 
-            // Only mono and stereo are accepted; any other channel count throws here, on the
-            // decoder thread.
+            // Only mono and stereo are accepted; PrepareForRecognition has already refused any
+            // other channel count.
             switch (FilesCount)
             {
                 case 1:

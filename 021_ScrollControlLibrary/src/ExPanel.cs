@@ -95,10 +95,10 @@ namespace ScrollControlLibrary
                         (oldScrollBarStyle == ScrollBarStyle.Left && scrollBarStyle == ScrollBarStyle.Top))
                     {
                         BackgroundImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
-                        // shadowImage is rotated directly, so it must be set whenever a background
-                        // image is set and the style changes.
-                        shadowImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
-                        BackgroundDownImage.RotateFlip(RotateFlipType.Rotate90FlipNone);
+                        // The hover and pressed images are rotated through their fields, as their
+                        // getters may give the background image, which is already turned.
+                        shadowImage?.RotateFlip(RotateFlipType.Rotate90FlipNone);
+                        backgroundDownImage?.RotateFlip(RotateFlipType.Rotate90FlipNone);
                     }
                     // These four turns are a quarter turn counter-clockwise, so each image turns
                     // 270 degrees.
@@ -108,8 +108,8 @@ namespace ScrollControlLibrary
                         (oldScrollBarStyle == ScrollBarStyle.Left && scrollBarStyle == ScrollBarStyle.Bottom))
                     {
                         BackgroundImage.RotateFlip(RotateFlipType.Rotate270FlipNone);
-                        shadowImage.RotateFlip(RotateFlipType.Rotate270FlipNone);
-                        BackgroundDownImage.RotateFlip(RotateFlipType.Rotate270FlipNone);
+                        shadowImage?.RotateFlip(RotateFlipType.Rotate270FlipNone);
+                        backgroundDownImage?.RotateFlip(RotateFlipType.Rotate270FlipNone);
                     }
                     // Opposite sides need a half turn; setting the same style again matches no
                     // case and rotates nothing.
@@ -117,15 +117,15 @@ namespace ScrollControlLibrary
                         (oldScrollBarStyle == ScrollBarStyle.Top && scrollBarStyle == ScrollBarStyle.Bottom) )
                     {
                         BackgroundImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
-                        shadowImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
-                        BackgroundDownImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                        shadowImage?.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                        backgroundDownImage?.RotateFlip(RotateFlipType.Rotate180FlipNone);
                     }
                     if ((oldScrollBarStyle == ScrollBarStyle.Rigth && scrollBarStyle == ScrollBarStyle.Left) ||
                         (oldScrollBarStyle == ScrollBarStyle.Left && scrollBarStyle == ScrollBarStyle.Rigth))
                     {
                         BackgroundImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
-                        shadowImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
-                        BackgroundDownImage.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                        shadowImage?.RotateFlip(RotateFlipType.Rotate180FlipNone);
+                        backgroundDownImage?.RotateFlip(RotateFlipType.Rotate180FlipNone);
                     }
                     if (sizeStyle == SizeStyles.Child)
                         this.Size = BackgroundImage.Size;

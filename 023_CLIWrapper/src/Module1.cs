@@ -90,6 +90,10 @@ internal partial class Module1
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void LocaleFacetRelease(std.locale.facet* p0);
 
+    [System.Runtime.InteropServices.DllImport("MSVCP100.dll", EntryPoint = "?_Incref@facet@locale@std@@QAEXXZ", SetLastError = true, CallingConvention = CallingConvention.ThisCall)]
+    [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void LocaleFacetAddRef(std.locale.facet* p0);
+
     [System.Runtime.InteropServices.DllImport("MSVCR100.dll", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [System.Runtime.CompilerServices.MethodImpl(MethodImplOptions.Unmanaged), SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void FreeNarrowBuffer(sbyte* p0);
@@ -503,8 +507,9 @@ internal partial class Module1
     internal static unsafe std.locale* LocaleAssign(std.locale* self, std.locale* _Right)
     {
         int facet = *(int*)_Right;
+        LocaleFacetAddRef((std.locale.facet*)facet);
+        LocaleFacetRelease((std.locale.facet*)*(int*)self);
         *(int*)self = facet;
-        LocaleFacetRelease((std.locale.facet*)facet);
         return self;
     }
 
@@ -3892,7 +3897,7 @@ internal partial class Module1
                         catch (OutOfMemoryException)
                         {
                             // Fallback when the larger request fails: it asks ReAllocHGlobal for a
-                            // block just 8 bytes bigger.
+                            // block just 8 bytes, two slots, bigger.
                             IntPtr newSize = new IntPtr(*(int*)__pexit_list_size * 4 + 8);
                             IntPtr oldBlock = new IntPtr((void*)begin);
                             IntPtr block = Marshal.ReAllocHGlobal(oldBlock, newSize);
@@ -3900,7 +3905,7 @@ internal partial class Module1
                             // new block.
                             end = (delegate*<void>*)((nint)block.ToPointer() - (nint)begin + (nint)end);
                             begin = (delegate*<void>*)block.ToPointer();
-                            *(int*)__pexit_list_size = *(int*)__pexit_list_size + 4;
+                            *(int*)__pexit_list_size = *(int*)__pexit_list_size + 2;
                         }
                     }
                     *(int*)end = (int)func;

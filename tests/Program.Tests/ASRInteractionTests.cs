@@ -214,6 +214,38 @@ public class ASRInteractionTests : IDisposable
     }
 
     [Fact]
+    public void PreparationGivesTheFileLengthAndRefusesMoreThanTwoChannels()
+    {
+        var recognizer = new VocoAsrRecognizer();
+        try
+        {
+            // FFmpeg reads the file through a provider that gives no size, so the length comes from
+            // a fact chunk: 1 s of silence at 8000 Hz
+            var path = Path.Combine(Path.GetTempPath(), "asr-fact.wav");
+            using (var wav = new BinaryWriter(File.Create(path), System.Text.Encoding.ASCII))
+            {
+                wav.Write("RIFF".ToCharArray()); wav.Write(16048); wav.Write("WAVEfmt ".ToCharArray());
+                wav.Write(16); wav.Write((short)1); wav.Write((short)1); wav.Write(8000); wav.Write(16000); wav.Write((short)2); wav.Write((short)16);
+                wav.Write("fact".ToCharArray()); wav.Write(4); wav.Write(8000);
+                wav.Write("data".ToCharArray()); wav.Write(16000); wav.Write(new byte[16000]);
+            }
+            long length = 0;
+            recognizer.PrepareForRecognition(path, recognizer.GetTheme(0), new Writer(), ref length);
+            Assert.Equal(1000, length);
+            Assert.Equal(1000, recognizer.GetFileLengthInMs());
+
+            path = Path.Combine(Path.GetTempPath(), "asr-three-channels.wav");
+            using (var file = new OutSoundFile(path, 22050, 3))
+                file.Write(new short[22050 * 3]);
+            Assert.Throws<Exception>(() => recognizer.PrepareForRecognition(path, recognizer.GetTheme(0), new Writer(), ref length));
+        }
+        finally
+        {
+            recognizer.Quit();
+        }
+    }
+
+    [Fact]
     public void CancelStopsRecognitionAfterTheWordsSoFar()
     {
         var writer = Recognize("voco", 1, null, (recognizer, w) => w.OnWord = _ => recognizer.Cancel());

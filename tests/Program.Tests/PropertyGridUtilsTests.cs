@@ -70,6 +70,22 @@ public class PropertyGridUtilsTests
         Assert.Equal(Enum.GetValues(typeof(BoolValues)).Cast<object>(), converter.GetStandardValues(new Context(new PropDispNameWrapper(new Speakers(new IndexedNamesStore())), "Enabled")).Cast<object>());
     }
 
+    [Fact]
+    public void VoltageAndProgressEditorsWorkOnTheValueNowEdited()
+    {
+        var host = new DropDownHost();
+        var editor = new SbVoltageEditor();
+        var second = new MyVoltage { Voltage = 5000 };
+        editor.EditValue(null, host, new MyVoltage { Voltage = 12000 });
+        editor.EditValue(null, host, second);
+        Assert.Same(second, ((UCVoltageSimple)host.Shown).Voltage);
+
+        var speakers = new Speakers(new IndexedNamesStore());
+        var progress = new MyProgressTrackValueTypeConverter().ConvertFrom(new Context(speakers, "Progress"), null, "42");
+        Assert.Same(speakers.Progress, progress);
+        Assert.Equal(42, speakers.Progress.Value);
+    }
+
     /// <summary>An edited object as a program hands it to the grid: speakers by index in a shared store.</summary>
     public class Speakers : IIndexedTextProvider, IEnumInfoProvider
     {
@@ -87,10 +103,22 @@ public class PropertyGridUtilsTests
 
         public BoolValues Enabled { get; set; }
 
+        public MyProgressTrackValue Progress { get; } = new MyProgressTrackValue();
+
         public string this[int index] => _Names[index];
         public int IndexOf(string text) => _Names.IndexOf(text);
         public object[] GetStandardValues() => _Values;
         public ICollection GetEnabledValues(string propertyName) => _Values.Length > 0 ? new[] { BoolValues.BoolEnable } : null;
+    }
+
+    /// <summary>The grid's drop-down service: keeps the control it is asked to show.</summary>
+    private class DropDownHost : IServiceProvider, System.Windows.Forms.Design.IWindowsFormsEditorService
+    {
+        public System.Windows.Forms.Control Shown;
+        public object GetService(Type serviceType) => this;
+        public void DropDownControl(System.Windows.Forms.Control control) => Shown = control;
+        public void CloseDropDown() { }
+        public System.Windows.Forms.DialogResult ShowDialog(System.Windows.Forms.Form dialog) => System.Windows.Forms.DialogResult.OK;
     }
 
     private class Context : ITypeDescriptorContext

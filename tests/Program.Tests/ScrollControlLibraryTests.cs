@@ -61,6 +61,13 @@ public class ScrollControlLibraryTests
             bar.Value = 100;
             Assert.Equal(17, bar.panelStick.Top);
         }
+        // a part with a background image and no hover or pressed image turns it once
+        using (var part = new ExPanel { BackgroundImage = new Bitmap(9, 17) })
+        {
+            part.ScrollBarStyle = ScrollBarStyle.Bottom;
+            part.ScrollBarStyle = ScrollBarStyle.Rigth;
+            Assert.Equal(new Size(17, 9), part.BackgroundImage.Size);
+        }
     }
 
     private static void Click(Control part)

@@ -209,9 +209,8 @@ namespace TranscrAddin.Logic
                 _transcriberLogic.AttachedSoundFile = null;
                 var ret = PlayerManager.OpenFile(strFileName);
                 if (!ret)return false;
-                // The player's length is in milliseconds; dividing by 1000 here passes seconds
-                // into a handler that again divides by 1000 and treats its value as milliseconds.
-                PlayerState_OnSetFileSize((int)(PlayerManager.Length/1000.0));
+                // The player's length is in milliseconds, as the handler takes it.
+                PlayerState_OnSetFileSize((int)PlayerManager.Length);
                 _transcriberLogic.SetSndFileBoundToDocument(strFileName);
                 Log.Debug("saplayer Opened file");
 
@@ -467,10 +466,10 @@ namespace TranscrAddin.Logic
                 fileToOpen = _fileName;
             }
                 Log.Debug("Opening file " + fileToOpen);
-                // Returns before opening when the chosen file equals the current name, ignoring
-                // case; _fileName may have been replaced inside IsSubstitutingSoundFile just
-                // above.
-                if (AreFilesSame(fileToOpen, _fileName)) return true;
+                // Returns before opening when the chosen file is already open under the current
+                // name, ignoring case; _fileName may have been replaced inside
+                // IsSubstitutingSoundFile just above.
+                if (_fileIsOpened && AreFilesSame(fileToOpen, _fileName)) return true;
             if (!PlayerOpenFile(fileToOpen))
             {
                 MessageBox.Show(
