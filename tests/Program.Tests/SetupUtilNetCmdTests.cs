@@ -38,8 +38,8 @@ public class SetupUtilNetCmdTests
         Assert.Equal(ActionResult.Success, CustomActions.RunCommandDeffered(session));
         session["CustomActionData"] = "COMMAND=exit 1";
         Assert.Equal(ActionResult.Failure, CustomActions.RunCommandDeffered(session));
-        // more errors than a pipe holds, written before the output ends
-        session["CustomActionData"] = "COMMAND=yes error | head -c 200000 >&2; echo done";
+        // more errors than a pipe holds, written while the output is still open
+        session["CustomActionData"] = "COMMAND=yes error | head -c 200000 >&2";
         var run = System.Threading.Tasks.Task.Run(() => CustomActions.RunCommandDeffered(session));
         Assert.True(run.Wait(60000));
         Assert.Equal(ActionResult.Success, run.Result);
